@@ -1,0 +1,109 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using PelmeNia.ModelValidation;
+
+namespace CalteMex.Models.ViewPos
+{
+	/// <summary>
+	/// The generic forms and lists read these attributes, so the ApiName value and the
+	/// TableDisplayName text decide which service is used and what title is shown.
+	/// </summary>
+	[ApiName("APIPos")]
+	[TableDisplayName("Global Item Packing")]
+	public class glitempack
+	{
+		[Key]
+		[StringLength(450)]
+		[FormHidden]
+		[ListFieldHidden]
+		public string Id { get; set; }
+		[StringLength(450)]
+		[FormIgnore]
+		[ListFieldIgnore]
+		public string Label { get; set; }
+		[DisplayName("Pos_Type")]
+		[FormDropdown("APIPos", "GlPosType/DropDown/", new string[] { "CompId" })]
+		public string Fk_GlPosType_Name { get; set; }
+		[DisplayName("Pos_Type_Sub")]
+		[FormDropdown("APIPos", "GlPosTypeSub/DropDown/", new string[] { "CompId", "Fk_GlPosType_Name" })]
+		public string Fk_GlPosTypeSub_Name { get; set; }
+		/// <summary>
+		/// Name is required and may be up to 450 characters; an empty value fails validation with
+		/// the message below.
+		/// </summary>
+		[StringLength(450, ErrorMessage ="You can enter only 50 characters long!")]
+		[Required(ErrorMessage ="Oops! You missed this field!")]
+		public string Name { get; set; }
+		[StringLength(450, ErrorMessage = "You can enter only 450 characters long!")]
+		public string Remarks { get; set; }
+		[DisplayName("Global_Status")]
+		[FormIgnore]
+		public bool? GlobalStatus { get; set; }
+		[DisplayName("Select_Status")]
+		[FormIgnore]
+		[ListFieldIgnore]
+		public bool? SelectStatus { get; set; }
+		[DisplayName("Verified_Status")]
+		[FormIgnore]
+		public bool? VerifiedStatus { get; set; }
+		[DisplayName("Verified_On")]
+		[FormIgnore]
+		[ListFieldDateFormat("dd-MMM-yyyy hh:mm tt")]
+		public DateTime? VerifiedOn { get; set; }
+		[DisplayName("Verified_By")]
+		[FormIgnore]
+		public string VerifiedBy { get; set; }
+		[DisplayName("Active_Status")]
+		[FormIgnore]
+		public bool? ActiveStatus { get; set; }
+		[DisplayName("Activated_On")]
+		[FormIgnore]
+		[ListFieldDateFormat("dd-MMM-yyyy hh:mm tt")]
+		public DateTime? ActivatedOn { get; set; }
+		[DisplayName("Activated_By")]
+		[FormIgnore]
+		public string ActivatedBy { get; set; }
+		[FormIgnore]
+		[ListFieldIgnore]
+		public bool? IsDeleted { get; set; }
+		[FormIgnore]
+		public DateTime? DeletedOn { get; set; }
+		[FormIgnore]
+		[StringLength(450)]
+		public string DeletedBy { get; set; }
+		[DisplayName("Created_On")]
+		[FormIgnore]
+		[ListFieldDateFormat("dd-MMM-yyyy hh:mm tt")]
+		public DateTime? CreatedOn { get; set; }
+		[DisplayName("Created_By")]
+		[FormIgnore]
+		public string CreatedBy { get; set; }
+		[DisplayName("Modified_On")]
+		[FormIgnore]
+		[ListFieldDateFormat("dd-MMM-yyyy hh:mm tt")]
+		public DateTime? ModifiedOn { get; set; }
+		[DisplayName("Modified_By")]
+		[FormIgnore]
+		public string ModifiedBy { get; set; }
+		[DisplayName("Modification_Frequency")]
+		[FormIgnore]
+		public int? ModificationFrequency { get; set; }
+		[DisplayName("Business")]
+		[FormHidden]
+		public string CompId { get; set; }
+		[FormHidden]
+		[ListFieldIgnore]
+		public string CompGroupId { get; set; }
+		/// <summary>
+		/// RowVersion is the concurrency token and must be sent back exactly as it was loaded, or
+		/// the save is treated as a conflict.
+		/// </summary>
+		[Timestamp]
+		[ConcurrencyCheck]
+		[FormIgnore]
+		[ListFieldIgnore]
+		public Byte[] RowVersion { get; set; }
+	}
+}

@@ -1,0 +1,2 @@
+// This file is intentionally empty.
+// Blazor @using directives are in _Imports.razor

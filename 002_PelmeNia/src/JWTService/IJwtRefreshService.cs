@@ -1,0 +1,6 @@
+namespace PelmeNia.JWTService;
+
+public interface IJwtRefreshService
+{
+    Task<string?> TryRefreshAsync();
+}

@@ -1,0 +1,74 @@
+using System.Net.Http.Json;
+using System.Text.Json;
+using PelmeNia.Interface;
+using PelmeNia.OtherMethods;
+
+namespace PelmeNia.JWTService
+{
+    public class JwtRefreshService : IJwtRefreshService
+    {
+        private readonly IHttpClientFactory _httpFactory;
+        private readonly ITokenStore _tokenStore;
+
+        public JwtRefreshService(IHttpClientFactory httpFactory, ITokenStore tokenStore)
+        {
+            _httpFactory = httpFactory;
+            _tokenStore = tokenStore;
+        }
+
+        private static readonly SemaphoreSlim _lock = new(1, 1);
+
+        public async Task<string?> TryRefreshAsync()
+        {
+            await _lock.WaitAsync();
+            try
+            {
+                var expiryStr = await _tokenStore.GetAsync("token_expiry");
+
+                if (string.IsNullOrWhiteSpace(expiryStr))
+                {
+                    return null; // no expiry info
+                }
+
+                var expiry = DateTimeOffset.FromUnixTimeSeconds(long.Parse(expiryStr));
+
+                // 🔥 Still valid → skip refresh
+                if (expiry > DateTimeOffset.UtcNow.AddSeconds(10))
+                {
+                    return await _tokenStore.GetAsync("access_token");
+                }
+
+                var client = _httpFactory.CreateClient();
+
+                var response = await client.GetAsync("Account/RefreshMeWe");
+
+                if (!response.IsSuccessStatusCode)
+                {
+                    return null;
+                }
+
+                var json = await response.Content.ReadAsStringAsync();
+                var data = JsonSerializer.Deserialize<CsLoginCookies>(json);
+
+                if (string.IsNullOrWhiteSpace(data?.AccessToken))
+                {
+                    return null;
+                }
+
+                // Save new token
+                await _tokenStore.SetAsync("access_token", data.AccessToken);
+
+                // Save new expiry (1 min later)
+                await _tokenStore.SetAsync(
+                    "token_expiry",
+                    DateTimeOffset.UtcNow.AddMinutes(1).ToUnixTimeSeconds().ToString());
+
+                return data.AccessToken;
+            }
+            finally
+            {
+                _lock.Release();
+            }
+        }
+    }
+}
