@@ -1,4 +1,3 @@
-using PelmeNia.Interface;
 
 namespace PelmeNia.JWTService
 {

@@ -134,16 +134,9 @@ public class JwtAuthStateProvider : AuthenticationStateProvider
 
     private static byte[] ParseBase64WithoutPadding(string base64)
     {
-        // JWT segments are base64url without padding. A remainder of 2 needs "==" and a remainder
-        // of 3 needs "=". For example, a 10-character segment becomes 12.
-        switch (base64.Length % 4)
-        {
-            case 2: base64 += "=="; break;
-            case 3: base64 += "="; break;
-        }
-        // Base64url "-" and "_" are not translated, so a payload that contains them throws. That
-        // exception is caught in ParseClaims.
-        return Convert.FromBase64String(base64);
+        // JWT segments are base64url without padding: the decoder maps "-" and "_" and restores the
+        // padding.
+        return PelmeNia.CTSecurity.Base64UrlEncoder.DecodeBytes(base64);
     }
 
     public async Task ForceRefreshAsync()

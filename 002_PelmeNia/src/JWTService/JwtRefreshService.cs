@@ -1,6 +1,5 @@
 using System.Net.Http.Json;
 using System.Text.Json;
-using PelmeNia.Interface;
 using PelmeNia.OtherMethods;
 
 namespace PelmeNia.JWTService

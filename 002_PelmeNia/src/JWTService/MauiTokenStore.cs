@@ -1,4 +1,3 @@
-using PelmeNia.Interface;
 using Microsoft.Maui.Storage;
 using System;
 using System.Collections.Generic;

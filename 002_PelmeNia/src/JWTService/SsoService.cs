@@ -1,5 +1,4 @@
 using PelmeNia.APIDataTransfer;
-using PelmeNia.Interface;
 using PelmeNia.OtherMethods;
 
 namespace PelmeNia.JWTService

@@ -1,4 +1,3 @@
-using PelmeNia.Interface;
 using Microsoft.JSInterop;
 
 namespace PelmeNia.JWTService

@@ -1,4 +1,3 @@
-using LibBrModels.AppModuleSale.AppPermission;
 using PelmeNia.OtherMethods;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -226,7 +225,7 @@ namespace PelmeNia.ModelValidation
     {
         public string Format { get; }
 
-        public ListFieldDateFormatAttribute(string format)
+        public ListFieldDateFormatAttribute(string format = "dd-MMM-yyyy hh:mm tt")
         {
             Format = format;
         }

@@ -2,11 +2,9 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
-using PelmeNia.APIDataTransfer;
 using PelmeNia.ModelValidation;
 using System;
 using System.Collections.Generic;
-using LibBrModels.AppModuleSale.AppPermission;
 
 namespace PelmeNia.OtherMethods
 {

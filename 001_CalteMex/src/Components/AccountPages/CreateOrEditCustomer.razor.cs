@@ -1,7 +1,5 @@
 using CalteMex.Components.Base;
-using CalteMex.Request;
 using CalteMex.Services;
-using CalteMex.Utility;
 using PelmeNia.ModelValidation;
 using PelmeNia.OtherMethods;
 using Microsoft.AspNetCore.Components;
@@ -11,7 +9,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using System.Collections.Generic;
 using System.Reflection;
-using static CalteMex.Utility.FromDropDown;
 namespace CalteMex.Components.AccountPages
 {
     public partial class CreateOrEditCustomer : AutoCompleteBase<CsNewCustomerComp>

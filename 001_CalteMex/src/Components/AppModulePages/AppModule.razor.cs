@@ -3,6 +3,7 @@ using CalteMex.Components.Base;
 using CalteMex.Components.Layout;
 using CalteMex.Models;
 using PelmeNia.OtherMethods;
+using PelmeNia.Models.ViewCompany;
 using PelmeNia.ViewAuth;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -26,7 +27,7 @@ namespace CalteMex.Components.AppModulePages
         public string? AppColorTheme { get; set; }
         string? ErrorMessage;
         bool ShowApps = false;
-        List<CsAppModule?> AppModuleList = new List<CsAppModule?>();
+        List<CsProjectApp?> AppModuleList = new List<CsProjectApp?>();
         List<CsUserThemeAppModule?> csUserThemeAppModules = new List<CsUserThemeAppModule?>();
         string usercolorcode = "0deg";
 
@@ -203,7 +204,7 @@ namespace CalteMex.Components.AppModulePages
                 {
                     using (var responseStream = await response.Content.ReadAsStreamAsync())
                     {
-                        var json = await JsonSerializer.DeserializeAsync<CsAppModule>(
+                        var json = await JsonSerializer.DeserializeAsync<CsProjectApp>(
                         responseStream, new JsonSerializerOptions
                         {
                             DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,

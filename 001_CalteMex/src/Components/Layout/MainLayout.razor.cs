@@ -1,7 +1,6 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.Layout.OtherSideNavMenu;
 using CalteMex.Models;
-using PelmeNia.GeneralServices;
 using PelmeNia.JWTService;
 using PelmeNia.OtherMethods;
 using Microsoft.AspNetCore.Components;
@@ -16,7 +15,7 @@ namespace CalteMex.Components.Layout
     /// bar with the user menu, and on first render runs sign-on handoff, auth setup and module
     /// restore.
     /// </summary>
-    public class MainLayout : BaseLayout
+    public class MainLayout : BaseLayout, IDisposable
     {
         [Inject] private ISsoService SsoService { get; set; } = default!;
         [Inject] private JwtAuthStateProvider JwtAuthProvider { get; set; } = default!;

@@ -3,10 +3,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using CalteMex.Components.Base;
 using CalteMex.Services;
-using CalteMex.Services.SessionStorage;
-using Microsoft.ApplicationBuilder.APIResult;
-using Microsoft.ApplicationBuilder.ApplicationDbContext.Table;
-using Microsoft.ApplicationBuilder.BaseClass;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
 

@@ -22,9 +22,15 @@ public class PosSetupHome : BasePage
 
     private string ErrorMessage;
 
+    /// <summary>
+    /// The module whose side menu this home shows, and its title; the other module homes override both.
+    /// </summary>
+    protected virtual CsSideNavModule Module => CsSideNavModule.PosSetup;
+    protected virtual string Title => "Pos-Setup Area";
+
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
-        __builder.AddMarkupContent(0, "<div class=\"Hg PgLtRt10 Wh100p BrRs15\"><div class=\"CrWe HgCn\"><h1 class=\"FxGw1 FtSe20 Mm:FtSe25 Le:FtSe32\">Pos-Setup Area</h1></div></div>\r\n\r\n\r\n<div class=\"DyFx FxDnCn Pg10 BrRs10 MnTpBm10 CrBdWe91 BxSwCrBk\" style=\"min-height:90vh;\"></div>");
+        __builder.AddMarkupContent(0, "<div class=\"Hg PgLtRt10 Wh100p BrRs15\"><div class=\"CrWe HgCn\"><h1 class=\"FxGw1 FtSe20 Mm:FtSe25 Le:FtSe32\">" + Title + "</h1></div></div>\r\n\r\n\r\n<div class=\"DyFx FxDnCn Pg10 BrRs10 MnTpBm10 CrBdWe91 BxSwCrBk\" style=\"min-height:90vh;\"></div>");
     }
 
     /// <summary>
@@ -75,7 +81,7 @@ public class PosSetupHome : BasePage
         // ✅ Proceed with layout update
         if (!string.IsNullOrWhiteSpace(AppModuleId) && !string.IsNullOrWhiteSpace(AppModuleColorTheme))
         {
-            await LayoutState.SetModuleAsync(CsSideNavModule.PosSetup, AppModuleId, AppModuleColorTheme, usercolorcode);
+            await LayoutState.SetModuleAsync(Module, AppModuleId, AppModuleColorTheme, usercolorcode);
         }
       
     }
@@ -120,7 +126,7 @@ public class PosSetupHome : BasePage
                     var startIndex = AppModuleColorTheme.IndexOf("hsla(") + "hsla(".Length;
                     var endIndex = AppModuleColorTheme.IndexOf(",", startIndex);
                     usercolorcode = AppModuleColorTheme.Substring(startIndex, endIndex - startIndex).Trim() + "deg";
-                    await LayoutState.SetModuleAsync(CsSideNavModule.PosSetup, AppModuleId, AppModuleColorTheme, usercolorcode);
+                    await LayoutState.SetModuleAsync(Module, AppModuleId, AppModuleColorTheme, usercolorcode);
                 }
             }
         }

@@ -1,5 +1,3 @@
-using CalteMex.Models.ViewBr;
-using CalteMex.Models.ViewCP;
 using PelmeNia.ModelValidation;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

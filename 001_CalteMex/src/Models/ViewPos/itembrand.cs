@@ -1,5 +1,4 @@
 #nullable disable
-using PelmeNia.AppCore;
 using PelmeNia.ModelValidation;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

@@ -1,4 +1,3 @@
-using PelmeNia.AppCore;
 using PelmeNia.ModelValidation;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using PelmeNia.JWTService;
 using Microsoft.Extensions.Configuration;
 using CalteMex.Components.Layout;
-using CalteMex.Models.Global;
 using Microsoft.AspNetCore.WebUtilities;
 
 namespace CalteMex.Components.Layout.OtherSideNavMenu

@@ -1,0 +1,8 @@
+namespace PelmeNia.APIDataTransfer
+{
+    public interface IDeviceInfoProvider
+    {
+        string? GetClientIp();
+        Task<string?> GetUserAgentAsync();
+    }
+}

@@ -1,0 +1,8 @@
+namespace PelmeNia.JWTService
+{
+    public interface IAutoTokenRefreshService
+    {
+        Task StartAsync(string className);
+        Task StopAsync();
+    }
+}
