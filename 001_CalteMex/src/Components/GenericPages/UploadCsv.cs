@@ -1,11 +1,8 @@
 using CsvHelper;
 using CsvHelper.Configuration;
 using CalteMex.Components.Base;
-using PelmeNia.ApiEndpoints;
 using PelmeNia.CsvFileMethods;
 using PelmeNia.OtherMethods;
-using PelmeNia.ViewModelApi;
-using PelmeNia.ViewModels;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
