@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
+using Microsoft.Extensions.Configuration;
 
 namespace CalteMex.Services;
 
@@ -14,13 +15,17 @@ public class CodingAgentService
 {
     private readonly HttpClient _http;
     private const string Model = "claude-sonnet-4-6";
-    private const string ApiUrl = "https://api.anthropic.com/v1/messages";
+    private readonly string ApiUrl;
     private string _apiKey = "";
     private string _solutionRoot = @"D:\C# Project\Sample Solution";
     private string _agentSystemPrompt = "";
     private static readonly string[] AllowedExt = { ".razor",".cs",".json",".css",".js",".csproj",".html",".md" };
 
-    public CodingAgentService(IHttpClientFactory httpFactory) => _http = httpFactory.CreateClient();
+    public CodingAgentService(IHttpClientFactory httpFactory, IConfiguration config)
+    {
+        _http = httpFactory.CreateClient();
+        ApiUrl = config["AgentApiUrl"];
+    }
 
     public void Configure(string apiKey, string solutionRoot)
     {
@@ -95,10 +100,14 @@ public class CodingAgentService
         return combined;
     }
 
+    // Build output folders are skipped whichever separator the paths use.
+    private static bool InBuildOutput(string f) =>
+        f.Replace('\\', '/').Contains("/obj/") || f.Replace('\\', '/').Contains("/bin/");
+
     private string ListProjects()
     {
         var files = Directory.GetFiles(_solutionRoot, "*.csproj", SearchOption.AllDirectories)
-            .Where(f => !f.Contains("\\obj\\") && !f.Contains("\\bin\\"))
+            .Where(f => !InBuildOutput(f))
             .Select(f => f.Replace(_solutionRoot, "").TrimStart('\\','/'))
             .OrderBy(f => f);
         return string.Join("\n", files);
@@ -112,7 +121,7 @@ public class CodingAgentService
         if (!Directory.Exists(path)) return $"Folder not found: {folder}";
         var files = Directory.GetFiles(path, "*.*", SearchOption.AllDirectories)
             .Where(f => AllowedExt.Contains(Path.GetExtension(f).ToLower()))
-            .Where(f => !f.Contains("\\obj\\") && !f.Contains("\\bin\\"))
+            .Where(f => !InBuildOutput(f))
             .Select(f => f.Replace(_solutionRoot, "").TrimStart('\\','/')).Take(120).OrderBy(f => f);
         return string.Join("\n", files);
     }
@@ -151,7 +160,7 @@ public class CodingAgentService
         var results = new List<string>();
         foreach (var file in Directory.GetFiles(path, "*.*", SearchOption.AllDirectories)
             .Where(f => AllowedExt.Contains(Path.GetExtension(f).ToLower()))
-            .Where(f => !f.Contains("\\obj\\") && !f.Contains("\\bin\\")))
+            .Where(f => !InBuildOutput(f)))
         {
             // Files that cannot be read are skipped so that one locked file does not end the whole
             // search.

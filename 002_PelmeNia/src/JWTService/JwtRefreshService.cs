@@ -29,7 +29,7 @@ namespace PelmeNia.JWTService
                     return null; // no expiry info
                 }
 
-                var expiry = DateTimeOffset.FromUnixTimeSeconds(long.Parse(expiryStr));
+                var expiry = DateTimeOffset.Parse(expiryStr);
 
                 // 🔥 Still valid → skip refresh
                 if (expiry > DateTimeOffset.UtcNow.AddSeconds(10))
@@ -37,7 +37,9 @@ namespace PelmeNia.JWTService
                     return await _tokenStore.GetAsync("access_token");
                 }
 
-                var client = _httpFactory.CreateClient();
+                var client = _httpFactory.CreateClient("APIAuthor");
+                client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(
+                    "Bearer", await _tokenStore.GetAsync("access_token"));
 
                 var response = await client.GetAsync("Account/RefreshMeWe");
 
@@ -47,7 +49,7 @@ namespace PelmeNia.JWTService
                 }
 
                 var json = await response.Content.ReadAsStringAsync();
-                var data = JsonSerializer.Deserialize<CsLoginCookies>(json);
+                var data = JsonSerializer.Deserialize<CsLoginCookies>(json, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
 
                 if (string.IsNullOrWhiteSpace(data?.AccessToken))
                 {
@@ -57,10 +59,8 @@ namespace PelmeNia.JWTService
                 // Save new token
                 await _tokenStore.SetAsync("access_token", data.AccessToken);
 
-                // Save new expiry (1 min later)
-                await _tokenStore.SetAsync(
-                    "token_expiry",
-                    DateTimeOffset.UtcNow.AddMinutes(1).ToUnixTimeSeconds().ToString());
+                // Save new expiry, in the format SetTokenAsync stores
+                await _tokenStore.SetAsync("token_expiry", data.Expiration.ToString("O"));
 
                 return data.AccessToken;
             }

@@ -1,20 +1,19 @@
 using CalteMex.Components.Base;
-using PelmeNia.EncryptionDecryption;
 using PelmeNia.Pagination;
-using PelmeNia.CsTablePage;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
-using static CalteMex.Components.GenericComponent.GenericModelMetadataResolver;
 using PelmeNia.OtherMethods;
+using System.Net.Http.Json;
 using System.Reflection;
 using System.Text.Json;
 
 namespace CalteMex.Components.GenericPages
 {
     [Route("/index/{ClassName}/{CompId}")]
-    public partial class GenericIndex : BasePage
+    public partial class GenericIndex : BasePage, IDisposable
     {
         [Parameter]
         public string ClassName { get; set; }
@@ -51,17 +50,55 @@ namespace CalteMex.Components.GenericPages
         private bool IsDeletedList = false;
         private string _previousClassName;
 
+        private string _listClassName;
+
+        protected override void OnInitialized()
+        {
+            base.OnInitialized();
+            Nav.LocationChanged += OnLocationChanged;
+        }
+
+        /// <summary>
+        /// A link to this same list (Reset, the Deleted Data tag, the menu), also to the address
+        /// already shown, brings back the live list from page 1 without a search. A change of model
+        /// is left to OnParametersSetAsync and the new host.
+        /// </summary>
+        private void OnLocationChanged(object sender, LocationChangedEventArgs e)
+        {
+            if (IsDisposed)
+                return;
+            if (_indexHost != null && _listClassName == ClassName)
+                InvokeAsync(ReturnToList);
+            _listClassName = ClassName;
+        }
+
+        private async Task ReturnToList()
+        {
+            IsDeletedList = false;
+            PagedResult = null;
+            await ResetSearchFromIndex();
+        }
+
+        public new void Dispose()
+        {
+            Nav.LocationChanged -= OnLocationChanged;
+            base.Dispose();
+        }
+
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
             if (firstRender)
             {
+                _listClassName = ClassName;
                 _dataLoaded = true;
                 StateHasChanged();
                 return;
             }
 
 
-            if (_dataLoaded && _indexHost != null)
+            // Only once: a later render (after a date or filter search, or any click on the page)
+            // keeps the rows shown.
+            if (_dataLoaded && _indexHost != null && !_firstRenderCompleted)
             {
                 // Marks that the host exists and scripts have run once, so AddSearchInput and
                 // RemoveSearchInput only call CT.ItCr after the page is fully set up.
@@ -94,16 +131,18 @@ namespace CalteMex.Components.GenericPages
             if (_previousClassName != ClassName)
             {
                 _previousClassName = ClassName;
+                // Rows and search of the model shown before do not fit the new one.
+                PagedResult = null;
+                IsDeletedList = false;
+                PgNo = 1;
+                csIndexSearch = new CsIndexSearch();
+                SearchControls.Clear();
 
                 RefreshModelMetadata(ClassName);
 
-                // Picks the first type in any loaded assembly whose short name equals ClassName;
-                // two types with the same name in different namespaces resolve to whichever is
-                // enumerated first.
-                ModelType = AppDomain.CurrentDomain
-                    .GetAssemblies()
-                    .SelectMany(a => a.GetTypes())
-                    .FirstOrDefault(t => t.Name == ClassName);
+                // The type found by RefreshModelMetadata: the first in any loaded assembly whose
+                // short name equals ClassName, ignoring case.
+                ModelType = base.ModelType;
 
                 if (ModelType == null)
                     throw new Exception($"Model '{ClassName}' not found.");
@@ -147,7 +186,7 @@ namespace CalteMex.Components.GenericPages
             csIndexSearch.PageSelectedNum = PgSelected;
             csIndexSearch.IsDeletedList = IsDeletedList;
 
-            var api = await ApiFactory.CreateClient(GetApiName(ClassName), showLoader: false);
+            var api = await ApiFactory.CreateClient(GetApiName(ClassName), false);
             var response = await api.PostAsJsonAsync($"{ClassName}/DateSearch", csIndexSearch);
 
             if (response.IsSuccessStatusCode)
@@ -298,7 +337,7 @@ namespace CalteMex.Components.GenericPages
             csIndexSearch.PageSelectedNum = PgSelected;
             csIndexSearch.IsDeletedList = IsDeletedList;
 
-            var api = await ApiFactory.CreateClient(GetApiName(ClassName), showLoader: false);
+            var api = await ApiFactory.CreateClient(GetApiName(ClassName), false);
             var response = await api.PostAsJsonAsync($"{ClassName}/FilterSearch", csIndexSearch);
 
             if (response.IsSuccessStatusCode)

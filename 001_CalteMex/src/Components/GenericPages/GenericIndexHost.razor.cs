@@ -40,6 +40,7 @@ namespace CalteMex.Components.GenericPages
         private string? _previousClassName;
         private TableSearchArgs? _lastTableSearchArgs;
         private object? _lastPagedResult;
+        private object? _parentPagedResult;
         private readonly BuildPagingModelForBlazorHelper _pagingHelper = new BuildPagingModelForBlazorHelper();
 
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
@@ -83,10 +84,17 @@ namespace CalteMex.Components.GenericPages
                 return;
             }
 
-            if (PagedResult != null)
+            // The parent passes its own result (a date or filter search) on every render; it is
+            // taken only when it is a new one, otherwise the host keeps what it loaded itself.
+            if (PagedResult != _parentPagedResult)
             {
-                _lastPagedResult = PagedResult;
+                _parentPagedResult = PagedResult;
+                if (PagedResult != null)
+                {
+                    _lastPagedResult = PagedResult;
+                }
             }
+            PagedResult = _lastPagedResult;
         }
 
         private Dictionary<string, object?> BuildDynamicParams(object? data)
@@ -190,7 +198,7 @@ namespace CalteMex.Components.GenericPages
                         searchType = "DeletedDataList";
                     }
 
-                    PagedResult = await _pagingHelper.BuildPagingModelForBlazor(deserializedData, (PageSize, PgNo), comp.Id, searchType, ModelType);
+                    PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(deserializedData, (PageSize, PgNo), comp.Id, searchType, ModelType);
 
                     await JS.InvokeVoidAsync("HideLoader");
                     // The table is rendered before InitTable runs again, so the script sees the
@@ -235,7 +243,7 @@ namespace CalteMex.Components.GenericPages
                     new JsonSerializerOptions { PropertyNameCaseInsensitive = true }
                 );
 
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(deserializedData, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType);
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(deserializedData, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType);
 
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();

@@ -149,22 +149,11 @@ namespace CalteMex.Models.ViewPos
         [DisplayName("Estimate_Format")]
         [StringLength(450)]
         public string? EstimateFormat { get; set; }
-        /// <summary>
-        /// This flag shares its display name with RetailBillFormatA4 above, so both show the same
-        /// label on the form.
-        /// </summary>
-        [DisplayName("Retail_Bill_Format_A4")]
+        [DisplayName("A4_Retail_Bill_Format")]
         public bool A4RetailBillFormat { get; set; }
-        /// <summary>
-        /// Same display name as ManualBillFormatA4, so the two fields cannot be told apart by label
-        /// alone.
-        /// </summary>
-        [DisplayName("Manual_Bill_Format_A4")]
+        [DisplayName("A4_Manual_Bill_Format")]
         public bool A4ManualBillFormat { get; set; }
-        /// <summary>
-        /// Same display name as EstimateBillFormatA4.
-        /// </summary>
-        [DisplayName("Estimate_Bill_Format_A4")]
+        [DisplayName("A4_Estimate_Bill_Format")]
         public bool A4EstimateBillFormat { get; set; }
 
         [DisplayName("Show_Room_No")]

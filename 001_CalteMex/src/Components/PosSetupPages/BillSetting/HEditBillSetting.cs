@@ -1,7 +1,5 @@
 using CalteMex.Components.Base;
-using CalteMex.Components.Modal;
 using CalteMex.Models.ViewPos;
-using PelmeNia.CommonObj.ViewModels;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
 using Microsoft.AspNetCore.Components;

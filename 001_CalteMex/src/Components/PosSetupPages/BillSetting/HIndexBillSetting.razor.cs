@@ -48,8 +48,8 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
                 return;
             }
 
-            // second render: null host -> now real host
-            if (_dataLoaded && _indexHost != null)
+            // second render: null host -> now real host; later renders keep the shown list
+            if (_dataLoaded && _indexHost != null && !_firstRenderCompleted)
             {
                 // This flag lets AddSearchInput and RemoveSearchInput call JS only once the page's
                 // scripts have been set up.
@@ -364,7 +364,7 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
         }
         /// <summary>
         /// The pager reports which kind of search produced the page. Page number and size are saved
-        /// first so a later form submit uses them. Any other search type only updates PgNo and
+        /// first so a later form submit keeps the size. Any other search type only updates PgNo and
         /// PgSize. The search calls are not awaited.
         /// </summary>
         private async Task PaginationPgNo(CsPaging csPaging)
@@ -565,9 +565,8 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
             // Both EditForms share csIndexSearch. Replacing it in ResetSearchFromIndex resets
             // both.
             builder.AddComponentParameter(68, "Model", csIndexSearch);
-            // The search uses the saved page size and page number, so a new search starts from the
-            // page last chosen in the pager, not from page 1.
-            builder.AddComponentParameter(69, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            // A new search keeps the saved page size and starts from page 1.
+            builder.AddComponentParameter(69, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(70, "id", "DateSearchID");
             builder.AddAttribute(71, "ChildContent", (RenderFragment<EditContext>)(context => DateSearchFormContent));
             builder.CloseComponent();
@@ -648,7 +647,7 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
             builder.AddAttribute(159, "style", "height:35vh;");
             builder.OpenComponent<EditForm>(160);
             builder.AddComponentParameter(161, "Model", csIndexSearch);
-            builder.AddComponentParameter(162, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(162, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(163, "id", "FilterSearchID");
             builder.AddAttribute(164, "ChildContent", (RenderFragment<EditContext>)(context => FilterSearchFormContent));
             builder.CloseComponent();

@@ -1,9 +1,7 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.SearchData;
-using PelmeNia.Model.CommonFun;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
-using PelmeNia.UserSecurity;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using System.Net.Http.Json;

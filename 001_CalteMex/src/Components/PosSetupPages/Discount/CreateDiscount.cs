@@ -1,11 +1,7 @@
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using Dalridex.CalteMex.Shared;
-using CalteMex.Models;
-using CalteMex.Shared;
 using CalteMex.Components.Base;
-using CalteMex.Components;
 using PelmeNia.OtherMethods;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -146,7 +142,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
 
                 // The table data is loaded before InitTable and the tooltip setup run, so the
                 // script works on rows that are already rendered.
-                await _indexHost.LoadIndexData();
+                await _indexHost.LoadIndexData(1, 25, false);
                 await JS.InvokeVoidAsync("CT.ItTlTp");
                 await JS.InvokeVoidAsync("InitTable");
             }
@@ -260,7 +256,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
             // InitTable and the tooltip script see the new rows.
             await Task.Delay(50);
 
-            await _indexHost.LoadIndexData();
+            await _indexHost.LoadIndexData(1, 25, false);
 
             await Task.Delay(50);
 
@@ -296,7 +292,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
         {
             if (_indexHost != null)
             {
-                await _indexHost.ResetAndReload();
+                await _indexHost.ResetAndReload(1, 25, false);
             }
             StateHasChanged();
         }        

@@ -176,7 +176,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
                 // In the deleted list this chip leaves the deleted view by navigating to the index
                 // route, which reloads the page state rather than resetting through the parent
                 // callback.
-                builder.AddAttribute(34, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/indexmenuitemmap/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}")));
+                builder.AddAttribute(34, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/indexdiscount/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}")));
                 builder.AddMarkupContent(35, "Deleted Data &nbsp;<i class=\"CT-CrossCircelSolid PgTp2\"></i>");
                 builder.CloseElement();
             }
@@ -331,20 +331,20 @@ namespace CalteMex.Components.PosSetupPages.Discount
             // for later form submits.
             for (int f = 0; f < Model.Paging1.PageSizeSelectList.Count(); f++)
             {
-                if (Model.Paging1.PageRecordSize == Model.Paging1.PageSizeSelectList[f])
+                if (Model.Paging1.PageRecordSize == Model.Paging1.PageSizeSelectList.ElementAt(f))
                 {
-                    pagesize = Model.Paging1.PageSizeSelectList[f];
+                    pagesize = Model.Paging1.PageSizeSelectList.ElementAt(f);
                     builder.OpenElement(109, "option");
                     builder.AddAttribute(110, "selected", "selected");
-                    builder.AddAttribute(111, "value", Model.Paging1.PageSizeSelectList[f]);
-                    builder.AddContent(112, Model.Paging1.PageSizeSelectList[f]);
+                    builder.AddAttribute(111, "value", Model.Paging1.PageSizeSelectList.ElementAt(f));
+                    builder.AddContent(112, Model.Paging1.PageSizeSelectList.ElementAt(f));
                     builder.CloseElement();
                 }
                 else
                 {
                     builder.OpenElement(113, "option");
-                    builder.AddAttribute(114, "value", Model.Paging1.PageSizeSelectList[f]);
-                    builder.AddContent(115, Model.Paging1.PageSizeSelectList[f]);
+                    builder.AddAttribute(114, "value", Model.Paging1.PageSizeSelectList.ElementAt(f));
+                    builder.AddContent(115, Model.Paging1.PageSizeSelectList.ElementAt(f));
                     builder.CloseElement();
                 }
             }
@@ -486,7 +486,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
             // Reset navigates to the index route, which rebuilds the component. This clears
             // SearchValues and the paging fields, unlike the search-type chips, which go through
             // ResetSearch.
-            builder.AddAttribute(174, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/indexmenuitemmap/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}")));
+            builder.AddAttribute(174, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/indexdiscount/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}")));
             builder.AddMarkupContent(175, "<i class=\"CT-RefreshArrowLine\"></i>");
             builder.CloseElement();
             builder.CloseElement();

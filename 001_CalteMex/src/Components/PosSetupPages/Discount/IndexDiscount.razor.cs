@@ -2,8 +2,8 @@ using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
-using PelmeNia.DatabaseModels;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -12,13 +12,7 @@ using System.Text.Json;
 using Microsoft.JSInterop;
 using System.Collections.Generic;
 using System.Linq;
-using PelmeNia;
-using System.Data;
 using System.Reflection;
-using PelmeNia.DatabaseModels.Base;
-using CalteMex.Components.Base.Severity;
-using Microsoft.AspNetCore.Components.Routing;
-using CsvHelper;
 
 namespace CalteMex.Components.PosSetupPages.Discount
 {
@@ -27,7 +21,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
     /// required and checked in OnParametersSetAsync.
     /// </summary>
     [Route("/indexdiscount/{ClassName}/{CompId}")]
-    public class IndexDiscount : CalteMex.Components.Base.BasePage
+    public class IndexDiscount : CalteMex.Components.Base.BasePage, IDisposable
     {
         private IndexHostDiscount? _indexHost;
         private bool _firstRenderCompleted = false;
@@ -100,7 +94,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
             builder.AddAttribute(22, "id", "CreateBtn");
             builder.AddAttribute(23, "class", toolButtonCss);
             builder.AddAttribute(24, "ot", "{\"Tt\":\"Add Data\", \"Pn\":\"Auto\", \"Cr\":\"White\", \"CrBd\":\"Black\", \"An\":\"AnSeLt\",\"Fixed\":{}}");
-            builder.AddAttribute(25, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo("/createmenuitemmap/" + ClassName + "/" + comp.Id, false, false)));
+            builder.AddAttribute(25, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo("/creatediscount/" + ClassName + "/" + comp.Id, false, false)));
             builder.AddMarkupContent(26, "<i class=\"CT-AddFile\"></i>");
             builder.CloseElement();
             builder.AddMarkupContent(27, "\r\n\r\n            ");
@@ -540,6 +534,28 @@ namespace CalteMex.Components.PosSetupPages.Discount
             builder.CloseElement();
         }
 
+        protected override void OnInitialized()
+        {
+            base.OnInitialized();
+            Nav.LocationChanged += OnLocationChanged;
+        }
+
+        /// <summary>
+        /// A link to this same list (Reset, the Deleted Data tag, the menu) keeps this page and
+        /// only changes the address, so it brings back the live list from page 1 here.
+        /// </summary>
+        private void OnLocationChanged(object sender, LocationChangedEventArgs e)
+        {
+            if (!IsDisposed && _indexHost != null && Nav.ToBaseRelativePath(e.Location).StartsWith("indexdiscount/", StringComparison.OrdinalIgnoreCase))
+                InvokeAsync(() => { IsDeletedList = false; return ResetSearchFromIndex(); });
+        }
+
+        public new void Dispose()
+        {
+            Nav.LocationChanged -= OnLocationChanged;
+            base.Dispose();
+        }
+
         /// <summary>
         /// The host component only exists after a render with _dataLoaded set, and its reference is
         /// captured during that render. The first call therefore only flips the flag and requests a
@@ -642,12 +658,9 @@ namespace CalteMex.Components.PosSetupPages.Discount
 
                 // Step 2: Deserialize based on ModelType (runtime type)
                 // In Blazor WASM, runtime type must be created via reflection:
-                Type listType = typeof(List<>).MakeGenericType(ModelType);
-                // The date search response must be a JSON object with Item1 (an int) and Item2
-                // (the row list). Property names match case-insensitively.
-                Type tupleType = typeof(Tuple<,>).MakeGenericType(typeof(int), listType);
+                Type wrapperType = typeof(GenericPagedResult<>).MakeGenericType(ModelType);
 
-                var serializer = await System.Text.Json.JsonSerializer.DeserializeAsync(jsonStream, tupleType, new JsonSerializerOptions
+                var serializer = await System.Text.Json.JsonSerializer.DeserializeAsync(jsonStream, wrapperType, new JsonSerializerOptions
                                                                                 {
                                                                                     PropertyNameCaseInsensitive = true
                                                                                 });

@@ -3,10 +3,8 @@ using CalteMex.Components.SearchData;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 
@@ -43,6 +41,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
 
         // ← field untuk menyimpan PagedResult terakhir
         private object? _lastPagedResult;
+        private object? _parentPagedResult;
 
         // ──────────────────────────────────────────────
         // BuildRenderTree override manual
@@ -101,12 +100,17 @@ namespace CalteMex.Components.PosSetupPages.Discount
         // Method yang dipanggil saat parameter berubah
         protected override void OnParametersSet()
         {
-            if (PagedResult != null)
+            // The parent passes its own result (a date or filter search) on every render; it is
+            // taken only when it is a new one, otherwise the host keeps what it loaded itself.
+            if (PagedResult != _parentPagedResult)
             {
-                // Keeps the last non-null result for the fallback in BuildRenderTree; a null
-                // parameter never clears it, only ResetAndReload does.
-                _lastPagedResult = PagedResult;
+                _parentPagedResult = PagedResult;
+                if (PagedResult != null)
+                {
+                    _lastPagedResult = PagedResult;
+                }
             }
+            PagedResult = _lastPagedResult;
         }
         private Dictionary<string, object?> BuildDynamicParams(object data)
         {
@@ -215,7 +219,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
                 if (IsDeleted) currentSearchType = "DeletedDataList";
 
 
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(
                     deserialized!,
                     (PageSize, PgNo),
                     comp.Id,
@@ -267,7 +271,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
 
                 // The "TableList" tag sends later paging back through the saved search instead of
                 // the plain index load.
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(deserialized!,
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(deserialized!,
                     (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType!);
 
 

@@ -12,7 +12,6 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using static PelmeNia.OtherMethods.Enum;
 
 namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
 {

@@ -1,7 +1,5 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
-using CalteMex.Service;
-using PelmeNia.HrModels;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
 using Microsoft.AspNetCore.Components;
@@ -495,7 +493,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
                 return;
             }
 
-            if (_dataLoaded && _indexHost != null)
+            if (_dataLoaded && _indexHost != null && !_firstRenderCompleted)
             {
                 
                 _firstRenderCompleted = true;

@@ -15,6 +15,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
         private string _previousClassName;
         private TableSearchArgs _lastTableSearchArgs;
         private object _lastPagedResult;
+        private object _sentPagedResult;
 
 
         /// <summary>
@@ -75,11 +76,18 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
                 return;
             }
 
-            // Cache the last valid PagedResult passed by the parent
-            if (PagedResult != null)
+            // The parent re-sends its own last page (or null) on each of its renders. Only a page
+            // it has not sent before replaces the one shown here, so a later load or table search
+            // in this host is not undone by a parent render.
+            if (PagedResult != _sentPagedResult)
             {
-                _lastPagedResult = PagedResult;
+                _sentPagedResult = PagedResult;
+                if (PagedResult != null)
+                {
+                    _lastPagedResult = PagedResult;
+                }
             }
+            PagedResult = _lastPagedResult;
         }
 
         private Dictionary<string, object?> BuildDynamicParams(object? data)
@@ -187,7 +195,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
                     type1 = "DeletedDataList";
                 }
 
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(apiResult!, (PageSize, PgNo), comp.Id, type1, ModelType);
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(apiResult!, (PageSize, PgNo), comp.Id, type1, ModelType);
 
                 await JS.InvokeVoidAsync("HideLoader");
 
@@ -226,7 +234,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
 
                 // Tagged "TableList" so paging stays within the search results rather than the
                 // full list.
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(apiResult!, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType);
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(apiResult!, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType);
 
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();

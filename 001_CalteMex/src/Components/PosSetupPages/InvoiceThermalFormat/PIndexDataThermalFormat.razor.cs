@@ -118,15 +118,15 @@ public class PIndexDataThermalFormat<TModel> : BasePage
 		// Active search / list indicators
 		builder.OpenElement(28, "div");
 		builder.AddAttribute(29, "class", "DyIeBk");
-		// On the deleted list this button goes back to the live list by navigating to the plain
-		// index route.
+		// On the deleted list this button goes back to the live list by loading the plain index
+		// route afresh (the same route alone would keep this page and its deleted-list flag).
 		if (IsDeletedList)
 		{
 			builder.OpenElement(30, "button");
 			builder.AddAttribute(31, "type", "button");
 			builder.AddAttribute(32, "id", Model.Paging1.CurrentSearchType + "-BnID");
 			builder.AddAttribute(33, "class", searchButtonClass);
-			builder.AddAttribute(34, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/indexthermalformat/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}")));
+			builder.AddAttribute(34, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/indexthermalformat/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}", forceLoad: true)));
 			builder.AddMarkupContent(35, "Deleted Data &nbsp;<i class=\"CT-CrossCircelSolid PgTp2\"></i>");
 			builder.CloseElement();
 		}
@@ -365,7 +365,7 @@ public class PIndexDataThermalFormat<TModel> : BasePage
 			tableBuilder.AddAttribute(171, "id", "RefreshIndexBtn");
 			tableBuilder.AddAttribute(172, "class", actionButtonClass + " ToolTipButton PnRe HrTmSeo94 MnRt8 ");
 			tableBuilder.AddAttribute(173, "ot", Tooltip("Reset"));
-			tableBuilder.AddAttribute(174, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/indexthermalformat/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}")));
+			tableBuilder.AddAttribute(174, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/indexthermalformat/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}", forceLoad: true)));
 			tableBuilder.AddMarkupContent(175, "<i class=\"CT-RefreshArrowLine\"></i>");
 			tableBuilder.CloseElement();
 			tableBuilder.CloseElement();

@@ -1,10 +1,8 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
 using PelmeNia;
-using PelmeNia.Interface.A4Formats;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
-using PelmeNia.Repository.A4Formats;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -110,10 +108,9 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
                 return;
             }
 
-            // This runs after every later render, not just once. Each StateHasChanged after the
-            // first pass reloads the index with the current PgNo, PgSize and IsDeletedList, then
-            // re-runs the JS table setup.
-            if (_dataLoaded && _indexHost != null)
+            // This runs once, after the render that captured the host. It loads the index with
+            // the current PgNo, PgSize and IsDeletedList, then runs the JS table setup.
+            if (_dataLoaded && _indexHost != null && !_firstRenderCompleted)
             {
                 _firstRenderCompleted = true; // Track first actual render with data
                 await _indexHost.LoadIndexData(PgNo, PgSize, IsDeletedList);

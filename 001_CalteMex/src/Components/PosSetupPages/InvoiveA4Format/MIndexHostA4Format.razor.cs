@@ -1,6 +1,5 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.SearchData;
-using PelmeNia.GenericModels;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
 using Microsoft.AspNetCore.Components;
@@ -62,6 +61,7 @@ public class MIndexHostA4Format : CalteMex.Components.Base.BasePage
     private string? _previousClassName;
     private TableSearchArgs? _lastTableSearchArgs;
     private object? _lastPagedResult;
+    private object? _sentPagedResult;
 
     protected override void OnParametersSet()
     {
@@ -77,11 +77,20 @@ public class MIndexHostA4Format : CalteMex.Components.Base.BasePage
             PgNo = 1;
             PgSize = 25;
         }
-        else if (PagedResult is not null)
+        else
         {
-            // Keep a non-null copy so DynamicComponent always has something to render with
-            _lastPagedResult = PagedResult;
-
+            // The parent re-sends its own last page (or null) on each of its renders. Only a page
+            // it has not sent before replaces the one shown here, so a later load or table search
+            // in this host is not undone by a parent render.
+            if (PagedResult != _sentPagedResult)
+            {
+                _sentPagedResult = PagedResult;
+                if (PagedResult is not null)
+                {
+                    _lastPagedResult = PagedResult;
+                }
+            }
+            PagedResult = _lastPagedResult!;
         }
     }
 
@@ -167,7 +176,7 @@ public class MIndexHostA4Format : CalteMex.Components.Base.BasePage
             {
                 CurrentSearchType = "DeletedDataList";
             }
-            PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
+            PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(
                 result,
                 (PageSize, PgNo),
                 comp.Id,
@@ -208,7 +217,7 @@ public class MIndexHostA4Format : CalteMex.Components.Base.BasePage
 
             object result = (await JsonSerializer.DeserializeAsync(open, sType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true }))!;
 
-            PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
+            PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(
                 result,
                 (args.PageRecordSize, args.PageNumberSelected),
                 comp.Id,

@@ -1,5 +1,4 @@
 using CalteMex.Components.Base;
-using CalteMex.Services.ModelValidation;
 using PelmeNia.ModelValidation;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -146,7 +145,6 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             AddInputField(builder, 58, "EmailFtSe", "number", Model.EmailFtSe, value => Model.EmailFtSe = value, () => Model.EmailFtSe, invariant, true);
             AddInputField(builder, 59, "PhoneFtSe", "number", Model.PhoneFtSe, value => Model.PhoneFtSe = value, () => Model.PhoneFtSe, invariant, true);
             AddInputField(builder, 60, "GSTFtSe", "number", Model.GSTFtSe, value => Model.GSTFtSe = value, () => Model.GSTFtSe, invariant, true);
-            AddInputField(builder, 61, "GSTFtSe", "number", Model.GSTFtSe, value => Model.GSTFtSe = value, () => Model.GSTFtSe, invariant, true);
             AddInputField(builder, 62, "PanFtSe", "number", Model.PanFtSe, value => Model.PanFtSe = value, () => Model.PanFtSe, invariant, true);
             AddInputField(builder, 63, "BilledToFtSe", "number", Model.BilledToFtSe, value => Model.BilledToFtSe = value, () => Model.BilledToFtSe, invariant, true);
             AddInputField(builder, 64, "StateFtSe", "number", Model.StateFtSe, value => Model.StateFtSe = value, () => Model.StateFtSe, invariant, true);

@@ -573,12 +573,12 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
         }
 
         /// <summary>
-        /// Reloads the plain (non-deleted) index for this model and company, which drops every
-        /// search and paging state.
+        /// Loads the plain (non-deleted) index for this model and company afresh, which drops every
+        /// search and paging state; the same route alone would keep the page and its deleted-list flag.
         /// </summary>
         private void NavigateToIndex()
         {
-            Nav.NavigateTo($"/indexa4format/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
+            Nav.NavigateTo($"/indexa4format/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}", forceLoad: true);
         }
 
         /// <summary>

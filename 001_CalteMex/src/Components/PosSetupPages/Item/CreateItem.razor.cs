@@ -203,7 +203,7 @@ public class CreateItem : BasePage
         builder.AddAttribute(69, "class", "FxGw1 DyFx FxJyCtFxEd");
         builder.OpenElement(70, "button");
         builder.AddAttribute(71, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
-            () => Nav.NavigateTo("/createitem/item/" + comp.Id)));
+            () => Nav.NavigateTo("/createitem/item/" + comp.Id, true)));
         builder.AddAttribute(72, "type", "button");
         builder.AddAttribute(73, "class", "Bn Pg5 Br2 CrBrBe CrBdBe80Lt CrBe30Lt HrTmSeo94 MnRt5");
         builder.AddMarkupContent(74, "<i class=\"CT-AddFile\"></i>&nbsp;New Entry");

@@ -1,14 +1,5 @@
 using CalteMex.Components.Base;
-using CalteMex.Services.ClientHelper;
-using CalteMex.Services.JsConfigureHelper;
-using CalteMex.Services.PosService.PosSetup;
-using CalteMex.Services.PosService.CompAppHandler;
-using CalteMex.Models.ViewModel;
-using CalteMex.Services.PosService.ClientService;
-using CalteMex.Services.PosService.AuthenticateHandler;
-using PelmeNia.Models.ViewPos;
 using CalteMex.Models.ViewPos;
-using CalteMex.Services.PosService.AppState;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -17,7 +8,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using System.Linq.Expressions;
 using System.Net.Http;
-using GardaZaCommon.Models.ViewModel;
 using Microsoft.AspNetCore.Authorization;
 
 namespace CalteMex.Components.PosSetupPages.Item
@@ -154,7 +144,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             builder.AddAttribute(33, "class", "FxGw1 DyFx FxJyCtFxEd");
             builder.OpenElement(34, "button");
             builder.AddAttribute(35, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
-                Nav.NavigateTo($"/index/item/{comp.Id}?module={LayoutState.ActiveModule}", false, false)));
+                Nav.NavigateTo($"/indexitem/item/{comp.Id}?module={LayoutState.ActiveModule}", false, false)));
             builder.AddAttribute(36, "type", "button");
             builder.AddAttribute(37, "class", "Bn Pg5 Br2 CrBrRd CrBdRd80Lt CrRd30Lt HrTmSeo94");
             builder.AddMarkupContent(38, "<i class=\"CT-CancelCircleLine\"></i>&nbsp;Cancel");

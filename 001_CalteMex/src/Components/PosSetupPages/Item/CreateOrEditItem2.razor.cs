@@ -305,12 +305,12 @@ namespace CalteMex.Components.PosSetupPages.Item
 
                     case 3:
                         tl.TaxAmount = (Item.CPBeforeTax - Item.AmountDiscountPurchase) * ((_100 - (Item.CashDiscountPurchase + Item.SchemePurchase)) / _100)
-                                       * (_1 + taxRate1 + taxRate2 / _100) * tl.TaxRate / _100;
+                                       * (_1 + (taxRate1 + taxRate2) / _100) * tl.TaxRate / _100;
                         break;
 
                     case 4:
                         tl.TaxAmount = (Item.CPBeforeTax - Item.AmountDiscountPurchase) * ((_100 - (Item.CashDiscountPurchase + Item.SchemePurchase)) / _100)
-                                       * (_1 + taxRate1 + taxRate2 + taxRate3 / _100) * tl.TaxRate / _100;
+                                       * (_1 + (taxRate1 + taxRate2 + taxRate3) / _100) * tl.TaxRate / _100;
                         break;
                 }
             }
@@ -482,13 +482,13 @@ namespace CalteMex.Components.PosSetupPages.Item
                     case 3:
                         tl.TaxAmount = (Item.SRPBeforeTax - Item.SellingAmountDiscount - Item.ItemDiscountAmt)
                                        * ((_100 - (Item.SPCashDisc + Item.SellingTradeDiscount + Item.ItemDiscountPer)) / _100)
-                                       * (_1 + taxRate1 + taxRate2 / _100) * tl.TaxRate / _100;
+                                       * (_1 + (taxRate1 + taxRate2) / _100) * tl.TaxRate / _100;
                         break;
 
                     case 4:
                         tl.TaxAmount = (Item.SRPBeforeTax - Item.SellingAmountDiscount - Item.ItemDiscountAmt)
                                        * ((_100 - (Item.SPCashDisc + Item.SellingTradeDiscount + Item.ItemDiscountPer)) / _100)
-                                       * (_1 + taxRate1 + taxRate2 + taxRate3 / _100) * tl.TaxRate / _100;
+                                       * (_1 + (taxRate1 + taxRate2 + taxRate3) / _100) * tl.TaxRate / _100;
                         break;
                 }
             }

@@ -1,5 +1,4 @@
 using CalteMex;
-using CalteMex.Components.PosSetupPages.PurchaseVoucher;
 using CalteMex.Models.ViewPos;
 using PelmeNia.ModelValidation;
 using Microsoft.AspNetCore.Components;
@@ -579,17 +578,22 @@ namespace CalteMex.Components.PosSetupPages.Item
             // Hide UI
             SetTaxVisibility(id, false);
 
-            // Clear fk_ItemTax_NameX
-            SetPurchaseTaxValues(index, null, null, 0);
-
-            // Sales values are cleared here only when purchase and sales taxes are linked.
-            if (ItemModel.SamePurchaseSaleTax == true)
+            // Clear fk_ItemTax_NameX: a sales row clears its own slot; a purchase row clears the
+            // purchase slot, and the sales slot too when purchase and sales taxes are linked.
+            if (id.StartsWith("STax"))
             {
                 SetSaleTaxValues(index, null, null, 0);
             }
-            // Recalculate taxes
+            else
+            {
+                SetPurchaseTaxValues(index, null, null, 0);
+                if (ItemModel.SamePurchaseSaleTax == true)
+                {
+                    SetSaleTaxValues(index, null, null, 0);
+                }
+            }
+            // Recalculate the selling price (the cost price is worked out in form 2).
             _ = SPCal();
-            _ = CPCal();
         }
 
         private void SetTaxVisibility(string id, bool visible)
@@ -725,8 +729,9 @@ namespace CalteMex.Components.PosSetupPages.Item
         {
             Console.WriteLine("Hello" + TaxRateID.ToString()); 
 
-            UpdateTaxRate(Dropdown, TaxRateID, $"TaxRate1{TaxRateID}", STaxID);
-            PTaxOrder($"STax{TaxRateID}Or");
+            SetSalesTaxValue(STaxID, Dropdown.Value?.ToString());
+            UpdateTaxRate(Dropdown, TaxRateID, $"TaxRate2{TaxRateID}", STaxID);
+            SetSalesTaxOrder(TaxRateID, 1);
             await DebouncedCalc(async () => { await SPCal(); });
 
         }

@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using System.Reflection;
 using System.Text.Json;
-using static CalteMex.Services.StaticServices;
 
 namespace CalteMex.Components.PosSetupPages.Item;
 
@@ -170,7 +169,7 @@ public class CreateOrEditItem4 : BasePage
         builder.AddAttribute(49, "class", "FxGw1 DyFx FxJyCtFxEd");
         builder.OpenElement(50, "button");
         builder.AddAttribute(51, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
-            () => Nav.NavigateTo($"/index/item/{comp.Id}?module={LayoutState.ActiveModule}")));
+            () => Nav.NavigateTo($"/indexitem/item/{comp.Id}?module={LayoutState.ActiveModule}")));
         builder.AddAttribute(52, "type", "button");
         builder.AddAttribute(53, "class", "Bn Pg5 Br2 CrBrRd CrBdRd80Lt CrRd30Lt HrTmSeo94");
         builder.AddMarkupContent(54, "<i class=\"CT-CancelCircleLine\"></i>&nbsp;Cancel");

@@ -12,7 +12,6 @@ using Microsoft.JSInterop;
 using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
 using CalteMex.Models.ViewPos;
-using PelmeNia.ExtMethods;
 using PelmeNia.ImagesMethods;
 using PelmeNia.OtherMethods;
 
@@ -109,7 +108,7 @@ public class EditItem : BasePage
             // there too.
             if (_indexHost != null)
             {
-                await _indexHost.LoadIndexData(currentPage: 1, pageSize: 25);
+                await _indexHost.LoadIndexData(1, 25, false);
             }
 
             // Sets up both tab sets after the data loads. Later calls in this class pass only Id
@@ -599,7 +598,7 @@ public class EditItem : BasePage
     {
         if (_indexHost != null)
         {
-            await _indexHost.ResetAndReload(currentPage: 1, pageSize: 25);
+            await _indexHost.ResetAndReload(1, 25, false);
         }
             
         StateHasChanged();

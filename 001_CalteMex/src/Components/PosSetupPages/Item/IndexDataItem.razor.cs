@@ -883,7 +883,7 @@ namespace CalteMex.Components.PosSetupPages.Item
 
         private void NavigateToIndex()
         {
-            Nav.NavigateTo($"/indexa4format/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
+            Nav.NavigateTo($"/indexitem/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
         }
 
         /// <summary>
@@ -1089,7 +1089,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             builder.SetUpdatesAttributeName("value");
             for (int f = 0; f < Model.Paging1.PageSizeSelectList.Count(); f++)
             {
-                var size = Model.Paging1.PageSizeSelectList[f];
+                var size = Model.Paging1.PageSizeSelectList.ElementAt(f);
                 if (Model.Paging1.PageRecordSize == size)
                 {
                     // When the option matching PageRecordSize is rendered, the pagesize field is

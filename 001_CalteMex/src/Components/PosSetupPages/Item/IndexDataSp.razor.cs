@@ -230,7 +230,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             builder.SetUpdatesAttributeName("value");
             for (int f = 0; f < Model.Paging1.PageSizeSelectList.Count(); f++)
             {
-                int size = Model.Paging1.PageSizeSelectList[f];
+                int size = Model.Paging1.PageSizeSelectList.ElementAt(f);
                 builder.OpenElement(58, "option");
                 if (Model.Paging1.PageRecordSize == size)
                 {
@@ -606,11 +606,10 @@ namespace CalteMex.Components.PosSetupPages.Item
             return PaginationPageNo(Model.Paging1.PaginationDvId, Model.Paging1.NetRecords, Model.Paging1.DataDvId, Model.Paging1.PageRecordSize, pageNo, Model.Paging1.CurrentSearchFormId, Model.Paging1.CurrentSearchType);
         }
 
-        private void ReloadIndex()
+        private Task ReloadIndex()
         {
-            // Reset reloads the route for this model and company, which drops all component state,
-            // including the typed search values.
-            Nav.NavigateTo($"/indexa4format/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
+            // Reset reloads this item's price list from page 1 without a search.
+            return OnResetClicked();
         }
 
         private async Task OnResetClicked()

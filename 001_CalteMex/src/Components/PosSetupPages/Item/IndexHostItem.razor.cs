@@ -1,16 +1,7 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.SearchData;
-using PelmeNia.BrLicence;
-using PelmeNia.BrPermission;
-using PelmeNia.CompanyProfile;
-using PelmeNia.CompanySetup;
-using PelmeNia.DatabaseTableColumn;
-using PelmeNia.IpAccessControl;
-using PelmeNia.Menu;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
-using PelmeNia.UtilityTools;
-using PelmeNia.VisibleColumn;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;

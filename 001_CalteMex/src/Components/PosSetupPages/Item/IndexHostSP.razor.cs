@@ -3,7 +3,6 @@ using System.Text.Json;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using CalteMex.Components.Base;
-using PelmeNia.Master;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
 using CalteMex.Components.SearchData;

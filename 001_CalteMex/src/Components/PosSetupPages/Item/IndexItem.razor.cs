@@ -1,11 +1,7 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
-using CalteMex.HttpServices;
-using PelmeNia.AccountModels.GstModels;
-using PelmeNia.Attributes;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
-using PelmeNia.StaticColDynamicSql.Company;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -78,7 +74,7 @@ namespace CalteMex.Components.PosSetupPages.Item
         bool _dataLoaded;
 
         /// <summary>
-        /// LoadDeleted sets this to true, and nothing in this class sets it back.
+        /// LoadDeleted sets this to true; a link back to this list (OnLocationChanged) sets it back.
         /// ResetSearchFromIndex and the upload callback reload with the current value, so the
         /// deleted view survives a reset.
         /// </summary>
@@ -164,7 +160,10 @@ namespace CalteMex.Components.PosSetupPages.Item
                 builder.AddComponentParameter(51, "ModelType", ModelType);
                 builder.AddComponentParameter(52, "ClassName", ClassName);
                 builder.AddComponentParameter(53, "IsDeletedList", IsDeletedList);
-                builder.AddComponentParameter(54, "PagedResult", PagedResult);
+                // Only a search result of this page is handed down; without one the host keeps the
+                // rows it loaded itself.
+                if (PagedResult != null)
+                    builder.AddComponentParameter(54, "PagedResult", PagedResult);
                 builder.AddComponentParameter(55, "Pagination", EventCallback.Factory.Create<CsPaging>(this, PaginationPgNo));
                 builder.AddComponentParameter(56, "ResetSearchFromIndex", EventCallback.Factory.Create(this, ResetSearchFromIndex));
                 // The key is ClassName, so switching to another record type disposes the host and
@@ -573,9 +572,10 @@ namespace CalteMex.Components.PosSetupPages.Item
                 return;
             }
 
-            // Every later render, once the host reference exists, reloads the current page. It
-            // then re-runs the CT.ItCr, CT.ItTlTp and InitTable scripts on the new DOM.
-            if (_dataLoaded && _indexHost != null)
+            // Once the host reference exists, the current page is loaded once; later renders (after
+            // a date or filter search, or any click) keep the rows shown. It then runs the CT.ItCr,
+            // CT.ItTlTp and InitTable scripts on the new DOM.
+            if (_dataLoaded && _indexHost != null && !_firstRenderCompleted)
             {
                 _firstRenderCompleted = true;
 
@@ -588,6 +588,29 @@ namespace CalteMex.Components.PosSetupPages.Item
         }
 
         string _previousClassName;
+
+        protected override void OnInitialized()
+        {
+            base.OnInitialized();
+            Nav.LocationChanged += OnLocationChanged;
+        }
+
+        /// <summary>
+        /// A link to this same list (Reset, the Deleted Data tag), also to the address already
+        /// shown, brings back the live list from page 1 without a search.
+        /// </summary>
+        private void OnLocationChanged(object sender, Microsoft.AspNetCore.Components.Routing.LocationChangedEventArgs e)
+        {
+            if (IsDisposed || _indexHost == null)
+                return;
+            if (!new Uri(e.Location).AbsolutePath.StartsWith($"/indexitem/{ClassName}/", StringComparison.OrdinalIgnoreCase))
+                return;
+            _ = InvokeAsync(async () =>
+            {
+                IsDeletedList = false;
+                await ResetSearchFromIndex();
+            });
+        }
 
         protected override async Task OnParametersSetAsync()
         {
@@ -943,6 +966,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             PgSize = 25;
 
             csIndexSearch = new CsIndexSearch();  // Reset model
+            PagedResult = null;
 
             // The shown filter rows and the dropdown choice are cleared together with the model,
             // so the next field search starts empty.
@@ -963,6 +987,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             if (_indexHost == null) return;
 
             IsDeletedList = true;
+            PagedResult = null;
             // The listed page and size are kept when switching to deleted records.
             await _indexHost.ResetAndReload(PgNo, PgSize, true);
         }

@@ -1,12 +1,10 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
-using PelmeNia.Security;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using System;
 using System.Threading.Tasks;
 using CalteMex.Models;
-using PelmeNia.ProjectData;
 using CalteMex.Models.ViewPos;
 
 namespace CalteMex.Components.PosSetupPages.Item
@@ -27,8 +25,8 @@ namespace CalteMex.Components.PosSetupPages.Item
             if (_dataLoaded)
             {
                 __builder.OpenComponent<IndexHostSP>(0);
-                __builder.AddComponentParameter(1, "ModelType", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Type>(typeof(itemcostprice)));
-                __builder.AddComponentParameter(2, "ClassName", (object)"itemcostprice");
+                __builder.AddComponentParameter(1, "ModelType", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Type>(typeof(itemsellingprice)));
+                __builder.AddComponentParameter(2, "ClassName", (object)"itemsellingprice");
                 __builder.AddComponentParameter(3, "IsDeletedList", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
                 __builder.AddComponentParameter(4, "ItemId", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(ItemId));
                 __builder.AddComponentParameter(5, "LoadEditSPData", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<string>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>((object)this, this.LoadEditSPData)));

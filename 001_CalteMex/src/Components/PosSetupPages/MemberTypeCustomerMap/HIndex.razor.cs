@@ -1,9 +1,9 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
-using PelmeNia.Inventory;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 using System;
@@ -19,7 +19,7 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
 {
 
     [Route("/indexcustomer/{ClassName}/{CompId}")]
-    public partial class HIndexMrCrMap : BasePage
+    public partial class HIndexMrCrMap : BasePage, IDisposable
     {
         private PIndexHostMrCrMap _indexHost;
         [Parameter]
@@ -36,6 +36,29 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
         private int PgSize = 25;
         private bool IsDeletedList = false;
         private string _previousClassName;
+
+        protected override void OnInitialized()
+        {
+            base.OnInitialized();
+            Nav.LocationChanged += OnLocationChanged;
+        }
+
+        /// <summary>
+        /// A link to this same list (Reset, the Deleted Data tag, the menu) keeps this page and
+        /// only changes the address, so it brings back the live list from page 1 here.
+        /// </summary>
+        private void OnLocationChanged(object sender, LocationChangedEventArgs e)
+        {
+            if (!IsDisposed && _indexHost != null && Nav.ToBaseRelativePath(e.Location).StartsWith("indexcustomer/", StringComparison.OrdinalIgnoreCase))
+                InvokeAsync(() => { IsDeletedList = false; return ResetSearchFromIndex(); });
+        }
+
+        public new void Dispose()
+        {
+            Nav.LocationChanged -= OnLocationChanged;
+            base.Dispose();
+        }
+
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
             if (firstRender)
@@ -46,7 +69,7 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
                 StateHasChanged();   // render placeholder first
                 return;
             }
-            if (_dataLoaded && _indexHost != null)
+            if (_dataLoaded && _indexHost != null && !_firstRenderCompleted)
             {
                 // Set before any JS init so AddSearchInput and RemoveSearchInput only call CT.ItCr
                 // once the DOM scripts can run.
@@ -128,7 +151,7 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
             #endregion
 
             var searchClient = await ApiFactory.CreateClient(
-                GetApiName(ClassName), requiresAuth: false);
+                GetApiName(ClassName), false, true);
             var response = await searchClient.PostAsJsonAsync(ClassName + "/DateSearch", csIndexSearch);
 
             if (response.IsSuccessStatusCode)
@@ -306,7 +329,7 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
             csIndexSearch.IsDeletedList = IsDeletedList;
             #endregion
             var searchClient = await ApiFactory.CreateClient(
-                GetApiName(ClassName), requiresAuth: false);
+                GetApiName(ClassName), false, true);
             var response = await searchClient.PostAsJsonAsync(ClassName + "/FilterSearch", csIndexSearch);
 
             if (response.IsSuccessStatusCode)

@@ -1,15 +1,10 @@
 using CalteMex.Components.Base;
-using CalteMex.Components.UI;
-using CalteMex.Models.PosSetup.MembershipType;
 using CalteMex.Models.ViewPos;
 using CalteMex.Services;
-using CalteMex.Services.Messaging.Interface;
-using CalteMex.Utils;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.Extensions.Primitives;
 using Microsoft.JSInterop;
 using System.Globalization;
 using System.Linq.Expressions;

@@ -1,4 +1,3 @@
-using CalteMex.Components.Auth;
 using CalteMex.Components.Base;
 using CalteMex.Components.SearchData;
 using PelmeNia.OtherMethods;
@@ -28,6 +27,7 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
         private string? _previousClassName;
         private TableSearchArgs? _lastTableSearchArgs;
         private object? _lastPagedResult;
+        private object? _parentPagedResult;
 
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
         {
@@ -78,13 +78,17 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
                 return;
             }
 
-            // If the incoming PagedResult is non-null, remember it
-            if (PagedResult != null)
+            // The parent passes its own result (a date or filter search) on every render; it is
+            // taken only when it is a new one, otherwise the host keeps what it loaded itself.
+            if (PagedResult != _parentPagedResult)
             {
-                // Only non-null results are stored, so a parent that passes null later still
-                // renders the last page.
-                _lastPagedResult = PagedResult;
+                _parentPagedResult = PagedResult;
+                if (PagedResult != null)
+                {
+                    _lastPagedResult = PagedResult;
+                }
             }
+            PagedResult = _lastPagedResult;
         }
 
         // Helper method for clarity:
@@ -188,7 +192,7 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
                         PropertyNameCaseInsensitive = true
                     });
 
-                    PagedResult = await this._pagingHelper.BuildPagingModelForBlazor(
+                    PagedResult = _lastPagedResult = await this._pagingHelper.BuildPagingModelForBlazor(
                     wrapper,
                     (PageSize, PgNo),
                     comp.Id,
@@ -240,7 +244,7 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
 
                 // "TableList" marks the result, so its pagination goes back through
                 // SearchTableWiseData and not through the plain index load.
-                PagedResult = await this._pagingHelper.BuildPagingModelForBlazor(
+                PagedResult = _lastPagedResult = await this._pagingHelper.BuildPagingModelForBlazor(
                 wrapper,
                 (args.PageRecordSize, args.PageNumberSelected),
                 comp.Id,

@@ -1,6 +1,4 @@
 using CalteMex.Components.Base;
-using CalteMex.JSInterop.Navigation;
-using CalteMex.Models.Product;
 using CalteMex.Models.ViewPos;
 using PelmeNia.OtherMethods;
 using Microsoft.AspNetCore.Components;

@@ -261,7 +261,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             form.OpenElement(155, "div");
             form.AddAttribute(156, "class", "MnLt5 PgBm10 CrRd60Lt FtWt500");
             form.OpenComponent<ValidationMessage<string>>(157);
-            form.AddComponentParameter(158, nameof(ValidationMessage<string>.For), (Expression<Func<string>>)(() => Model.SearchItem));
+            form.AddComponentParameter(158, nameof(ValidationMessage<string>.For), (Expression<Func<string>>)(() => Model.Fk_Item_Name));
             form.CloseComponent();
             form.CloseElement();
             form.CloseElement();

@@ -65,14 +65,22 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
         }
         protected override void OnParametersSet()
         {
-            if (PagedResult != null)
+            // The parent passes its own result (a date or filter search) on every render; it is
+            // taken only when it is a new one, otherwise the host keeps what it loaded itself.
+            if (PagedResult != _parentPagedResult)
             {
-                _lastPagedResult = PagedResult;
+                _parentPagedResult = PagedResult;
+                if (PagedResult != null)
+                {
+                    _lastPagedResult = PagedResult;
+                }
             }
+            PagedResult = _lastPagedResult;
         }
 
 
         private object? _lastPagedResult;
+        private object? _parentPagedResult;
 
 
 
@@ -181,7 +189,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
                     DataKey = "DeletedDataList";
                 }
 
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(resultData!, (PageSize, PgNo), comp.Id, DataKey, ModelType);
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(resultData!, (PageSize, PgNo), comp.Id, DataKey, ModelType);
 
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();
@@ -228,7 +236,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
 
                 // "TableList" marks the result so that paging through it re-runs this search
                 // instead of the plain index load.
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(resultData!, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType);
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(resultData!, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType);
 
 
                 await JS.InvokeVoidAsync("HideLoader");

@@ -1,9 +1,9 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
-using CalteMex.JsonRpcConnection;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -20,7 +20,7 @@ using System.Threading.Tasks;
 namespace CalteMex.Components.PosSetupPages.MenuItemMap
 {
     [Route("/indexmenuitemmap/{ClassName}/{CompId}")]
-    public class IndexMenuItemMap : BasePage
+    public class IndexMenuItemMap : BasePage, IDisposable
     {
         [Parameter] public string ClassName { get; set; } = default!;
         public Type ModelType { get; set; }
@@ -492,6 +492,28 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             }
         }
 
+        protected override void OnInitialized()
+        {
+            base.OnInitialized();
+            Nav.LocationChanged += OnLocationChanged;
+        }
+
+        /// <summary>
+        /// A link to this same list (Reset, the Deleted Data tag, the menu) keeps this page and
+        /// only changes the address, so it brings back the live list from page 1 here.
+        /// </summary>
+        private void OnLocationChanged(object sender, LocationChangedEventArgs e)
+        {
+            if (!IsDisposed && _indexHost != null && Nav.ToBaseRelativePath(e.Location).StartsWith("indexmenuitemmap/", StringComparison.OrdinalIgnoreCase))
+                InvokeAsync(() => { IsDeletedList = false; return ResetSearchFromIndex(); });
+        }
+
+        public new void Dispose()
+        {
+            Nav.LocationChanged -= OnLocationChanged;
+            base.Dispose();
+        }
+
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
             if (firstRender)
@@ -558,9 +580,8 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
 
                 var stream = await response.Content.ReadAsStreamAsync();
 
-                var pagedResultType = typeof(List<>).MakeGenericType(ModelType);
-                var tupleType = typeof(Tuple<,>).MakeGenericType(typeof(int), pagedResultType);
-                var rawResult = await JsonSerializer.DeserializeAsync(stream, tupleType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                var pagedResultType = typeof(GenericPagedResult<>).MakeGenericType(ModelType);
+                var rawResult = await JsonSerializer.DeserializeAsync(stream, pagedResultType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
                 this.PagedResult = await _pagingHelper.BuildPagingModelForBlazor(rawResult, (PgSize, PgSelected), comp.Id, "DateList", ModelType);
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();

@@ -348,7 +348,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
             if (_indexHost != null)
             {
                 // Reset index state
-                await _indexHost.ResetAndReload(1, 25);
+                await _indexHost.ResetAndReload(1, 25, false);
             }
 
             StateHasChanged();

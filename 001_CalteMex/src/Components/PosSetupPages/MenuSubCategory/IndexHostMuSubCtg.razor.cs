@@ -55,6 +55,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
         private string? _previousClassName;
         private TableSearchArgs? _lastTableSearchArgs;
         private object? _lastPagedResult;
+        private object? _parentPagedResult;
 
         protected override void OnParametersSet()
         {
@@ -73,10 +74,17 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
                 PgSize = 25;
             }
             // Keep last known result alive so dynamic component doesn't blink empty during refresh
-            if (PagedResult != null)
+            // The parent passes its own result (a date or filter search) on every render; it is
+            // taken only when it is a new one, otherwise the host keeps what it loaded itself.
+            if (PagedResult != _parentPagedResult)
             {
-                _lastPagedResult = PagedResult;
+                _parentPagedResult = PagedResult;
+                if (PagedResult != null)
+                {
+                    _lastPagedResult = PagedResult;
+                }
             }
+            PagedResult = _lastPagedResult;
         }
         /// <summary>
         /// Copies the shared parameters and then overwrites Model with the data actually being
@@ -204,7 +212,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
                     clientType = "DeletedDataList";
                 }
                 // The tuple is (size, page), the reverse of this method's parameter order.
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(jsonResult, (PageSize, PgNo), comp.Id, clientType, ModelType!);
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(jsonResult, (PageSize, PgNo), comp.Id, clientType, ModelType!);
 
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();
@@ -246,7 +254,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
                     new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
 
                 // The "TableList" tag makes paging return here instead of to the plain index.
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(jsonResult, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType!);
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(jsonResult, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType!);
 
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();

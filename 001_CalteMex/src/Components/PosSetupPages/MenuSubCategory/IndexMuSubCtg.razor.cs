@@ -1,7 +1,5 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
-using CalteMex.ThemeEnums;
-using PelmeNia.ClsEntityHelpers;
 using PelmeNia.OtherMethods;
 using System.Linq.Expressions;
 using System.Net.Http.Json;
@@ -9,14 +7,14 @@ using System.Reflection;
 using System.Text.Json;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.JSInterop;
-using CalteMex.Components.BrClient;
 using PelmeNia.Pagination;
 
 namespace CalteMex.Components.PosSetupPages.MenuSubCategory
 {
     [Route("/indexmusubctg/{ClassName}/{CompId}")]
-    public partial class IndexMuSubCtg : BasePage
+    public partial class IndexMuSubCtg : BasePage, IDisposable
     {
         /// <summary>
         /// One search model backs both the date form and the field form. It also carries the paging
@@ -611,6 +609,28 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
         private List<CsIndexSearch> SearchControls = new List<CsIndexSearch>(); //this for auto porpulate search feild garbage bin and +
 
 
+        protected override void OnInitialized()
+        {
+            base.OnInitialized();
+            Nav.LocationChanged += OnLocationChanged;
+        }
+
+        /// <summary>
+        /// A link to this same list (Reset, the Deleted Data tag, the menu) keeps this page and
+        /// only changes the address, so it brings back the live list from page 1 here.
+        /// </summary>
+        private void OnLocationChanged(object sender, LocationChangedEventArgs e)
+        {
+            if (!IsDisposed && _indexHost != null && Nav.ToBaseRelativePath(e.Location).StartsWith("indexmusubctg/", StringComparison.OrdinalIgnoreCase))
+                InvokeAsync(() => { IsDeletedList = false; return ResetSearchFromIndex(); });
+        }
+
+        public new void Dispose()
+        {
+            Nav.LocationChanged -= OnLocationChanged;
+            base.Dispose();
+        }
+
         /// <summary>
         /// Two passes. The first render only flips _dataLoaded and asks for another render. The
         /// later pass runs after the host exists in the DOM; it loads the data and then starts the
@@ -628,7 +648,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
             }
 
             // After actual DOM elements are present
-            if (_dataLoaded && _indexHost is not null)
+            if (_dataLoaded && _indexHost is not null && !_firstRenderCompleted)
             {
                 _firstRenderCompleted=true; 
                 // The data must load before the scripts below, because they set up the tooltips
@@ -748,7 +768,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
                 await JS.InvokeVoidAsync("InitTable");
                 // The popup is closed only after the results are in place, so a failed search
                 // keeps the user's input open.
-                await JS.InvokeVoidAsync("CT.CePpById", new ae<string>("DataSearchPopUpDv"));
+                await JS.InvokeVoidAsync("CT.CePpById", new { id = "DataSearchPopUpDv" });
             }
             else
             {
@@ -882,7 +902,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
                 StateHasChanged();
                 await JS.InvokeVoidAsync("CT.ItTlTp");
                 await JS.InvokeVoidAsync("InitTable");
-                await JS.InvokeVoidAsync("CT.CePpById", new ae<string>("DataSearchPopUpDv"));
+                await JS.InvokeVoidAsync("CT.CePpById", new { id = "DataSearchPopUpDv" });
             }
             else
             {
@@ -904,8 +924,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
 
             // The popup is opened by element id. The class string gives it a responsive width, a
             // capped height and centred margins.
-            ac<string, int, ad<string>> hg = new ac<string, int, ad<string>>
-           ("DataSearchPopUpDv", 0, new ad<string>("ModalCT CrBdWe Pg10 BrRs20 Wh95vw Sl:Wh70vw Mm:Wh60vw Sl:Wh40vw HtMx95vh PnRe MnLtAo MnRtAo MnTp65"));
+            var hg = new { id = "DataSearchPopUpDv", mode = 0, attr = new { css = "ModalCT CrBdWe Pg10 BrRs20 Wh95vw Sl:Wh70vw Mm:Wh60vw Sl:Wh40vw HtMx95vh PnRe MnLtAo MnRtAo MnTp65" } };
             await JS.InvokeVoidAsync("CT.CePp", hg);
 
             await JS.InvokeVoidAsync("HideLoader");

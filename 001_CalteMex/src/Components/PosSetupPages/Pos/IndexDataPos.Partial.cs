@@ -6,7 +6,6 @@ using PelmeNia.ImagesMethods;
 using PelmeNia.ModelValidation;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
-using PelmeNia.PosData;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Routing;
@@ -177,7 +176,7 @@ public partial class IndexDataPos<TModel> : BasePage
         {
             await JS.InvokeVoidAsync("ShowLoader");
 
-            var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), includeToken: false, isHostedApi: true);
+            var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
             // ResponseHeadersRead returns as soon as the headers arrive. The body is then read as
             // a stream for either branch.
@@ -446,7 +445,7 @@ public partial class IndexDataPos<TModel> : BasePage
             url = $"UserClip/UnMarkStar";
         }
         // ---------------------- API CALL ----------------------
-        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), includeToken: false, isHostedApi: true);
+        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
         var response = await _httpClient.PostAsJsonAsync(url, model1);
 
@@ -491,7 +490,7 @@ public partial class IndexDataPos<TModel> : BasePage
 
 
         // ---------------------- API CALL ----------------------
-        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), includeToken: false, isHostedApi: true);
+        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
         var response = await _httpClient.PostAsJsonAsync(
             $"{ClassName}/{actionname}?compId={compId}&ActionType={ActionType}",
@@ -522,7 +521,7 @@ public partial class IndexDataPos<TModel> : BasePage
         var selectedIdList = ids.Split(',').ToList();
 
         // ---------------------- API CALL ----------------------
-        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), includeToken: false, isHostedApi: true);
+        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
         var response = await _httpClient.PostAsJsonAsync(
             $"{ClassName}/DeleteSelectedTemp?compId={compId}",
@@ -593,7 +592,7 @@ public partial class IndexDataPos<TModel> : BasePage
 
 
         // 3. HTTP Call api
-        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), includeToken: false, isHostedApi: true);
+        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
         // Page number and page size are sent as 0 and 0 for this export, and the trailing false
         // keeps it to the live, not deleted, list.
@@ -681,7 +680,7 @@ public partial class IndexDataPos<TModel> : BasePage
         var selectedIdList = ids.Split(',').ToList();
 
         // ---------------------- API CALL ----------------------
-        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), includeToken: false, isHostedApi: true);
+        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
         var response = await _httpClient.PostAsJsonAsync(
             $"{ClassName}/DeleteSelected?compId={compId}",
@@ -747,7 +746,7 @@ public partial class IndexDataPos<TModel> : BasePage
         var selectedIdList = ids.Split(',').ToList();
 
         // ---------------------- API CALL ----------------------
-        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), includeToken: false, isHostedApi: true);
+        var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
         var response = await _httpClient.PostAsJsonAsync(
             $"{ClassName}/RevertSelected?compId={compId}",
@@ -801,7 +800,7 @@ public partial class IndexDataPos<TModel> : BasePage
 
             if (!confirmrr) return;
 
-            var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), includeToken: false, isHostedApi: true);
+            var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
             var response = await _httpClient.GetAsync(
                 $"{ClassName}/DeleteSingle/{Id}/{compId}"
@@ -864,7 +863,7 @@ public partial class IndexDataPos<TModel> : BasePage
 
             if (!confirmrr) return;
 
-            var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), includeToken: false, isHostedApi: true);
+            var _httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
             var response = await _httpClient.GetAsync(
                 $"{ClassName}/RevertSingle/{Id}/{compId}"

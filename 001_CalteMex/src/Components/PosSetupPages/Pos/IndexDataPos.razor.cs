@@ -6,7 +6,6 @@ using PelmeNia.ImagesMethods;
 using PelmeNia.ModelValidation;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
-using PelmeNia.PosData;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Forms;
@@ -54,8 +53,12 @@ public partial class IndexDataPos<TModel> : BasePage
     private EventCallback<MouseEventArgs> Click(Action handler) =>
         EventCallback.Factory.Create<MouseEventArgs>(this, handler);
 
+    /// <summary>
+    /// Loads the plain index afresh; the same route alone would keep the page and its deleted-list
+    /// flag.
+    /// </summary>
     private void NavigateToIndex() =>
-        Nav.NavigateTo($"/indexpos/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
+        Nav.NavigateTo($"/indexpos/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}", forceLoad: true);
 
     private Task GoToPage(int pageNo) =>
         PaginationPageNo(Model.Paging1.PaginationDvId, Model.Paging1.NetRecords, Model.Paging1.DataDvId, Model.Paging1.PageRecordSize, pageNo, Model.Paging1.CurrentSearchFormId, Model.Paging1.CurrentSearchType);

@@ -1,19 +1,11 @@
 using CalteMex.Components.Base;
-using CalteMex.Components.Cmn;
 using CalteMex.Components.SearchData;
-using CalteMex.Services.Client;
 using PelmeNia;
-using PelmeNia.FileModels;
 using PelmeNia.Pagination;
-using PelmeNia.PopUpPageModels;
-using PelmeNia.SeriesNos;
-using PelmeNia.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using static PelmeNia.StaticData.FinalValues;
-using static PelmeNia.OtherMethods.CsStaticMethods;
 using PelmeNia.OtherMethods;
 using System;
 using System.Collections.Generic;
@@ -22,7 +14,6 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
-using PelmeNia.StaticData;
 using static CalteMex.ClientEnums.ClFixedEnums;
 
 namespace CalteMex.Components.PosSetupPages.Pos
@@ -72,20 +63,27 @@ namespace CalteMex.Components.PosSetupPages.Pos
         }
 
         private object _lastPagedResult;
+        private object _sentPagedResult;
 
 
         [Parameter] public object PagedResult { get; set; }               // Wrapper object from API
 
         /// <summary>
-        /// Keeps the last non-null page so a render with a null PagedResult shows the old list
-        /// instead of dropping back to the loading placeholder.
+        /// The parent re-sends its own last page (or null) on each of its renders. Only a page it
+        /// has not sent before replaces the one shown here, so a later load or table search in
+        /// this host is not undone by a parent render.
         /// </summary>
         protected override void OnParametersSet()
         {
-            if (PagedResult != null)
+            if (PagedResult != _sentPagedResult)
             {
-                _lastPagedResult = PagedResult;
+                _sentPagedResult = PagedResult;
+                if (PagedResult != null)
+                {
+                    _lastPagedResult = PagedResult;
+                }
             }
+            PagedResult = _lastPagedResult;
         }
 
         private Dictionary<string, object> BuildDynamicParams(object data)
@@ -176,7 +174,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
 
 
                 string apiName = GetApiName(ClassName);
-                var client = await ApiFactory.CreateClient(apiName, needsStaticAuth: false, needsTokenAuth: true);
+                var client = await ApiFactory.CreateClient(apiName, false, true);
                 // Route order is page size before page number, e.g.
                 // ".../Index/{compId}/25/1/False" for the first page of 25 active records.
                 var response = await client.GetAsync($"{ClassName}/Index/{comp.Id}/{PageSize}/{PgNo}/{IsDeleted}");
@@ -203,7 +201,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
                 if (IsDeleted)
                     searchType = nameof(ReportCurrentSearchType.DeletedDataList);
 
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(
                    deserialized,
                    (PageSize, PgNo),
                    comp.Id,
@@ -232,7 +230,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
             // number.
             _lastTableSearchArgs = args;
             string apiName = GetApiName(ClassName);
-            var client = await ApiFactory.CreateClient(apiName, needsStaticAuth: false, needsTokenAuth: true);
+            var client = await ApiFactory.CreateClient(apiName, false, true);
             // Query order is page number before page size, the reverse of the Index route.
             var response = await client.PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}", args.Model);
 
@@ -246,7 +244,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
                     modelType,
                     new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
 
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
+                PagedResult = _lastPagedResult = await _pagingHelper.BuildPagingModelForBlazor(
                     deserialized,
                     (args.PageRecordSize, args.PageNumberSelected),
                     comp.Id,

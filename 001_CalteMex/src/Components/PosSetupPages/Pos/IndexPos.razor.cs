@@ -634,12 +634,10 @@ namespace CalteMex.Components.PosSetupPages.Pos
             {
                 var stream = await response.Content.ReadAsStreamAsync();
 
-                // The date endpoint answers with a Tuple of an int and a List of the model type.
-                // The tuple type is built at runtime because the model type is known only from the
-                // route.
-                var listType = typeof(List<>).MakeGenericType(ModelType);
-                var tupleType = typeof(Tuple<,>).MakeGenericType(typeof(int), listType);
-                var result = await JsonSerializer.DeserializeAsync(stream, tupleType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                // The date endpoint answers with a GenericPagedResult of the model type, built at
+                // runtime because the model type is known only from the route.
+                var listType = typeof(GenericPagedResult<>).MakeGenericType(ModelType);
+                var result = await JsonSerializer.DeserializeAsync(stream, listType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
                 // The "DateList" tag is passed back in CsPaging.CurrentSearchType, so that paging
                 // reruns this search and not the filter search.
                 PagedResult = await _pagingHelper.BuildPagingModelForBlazor(result, (PgSize, PgSelected), comp.Id, "DateList", ModelType);
@@ -810,8 +808,8 @@ namespace CalteMex.Components.PosSetupPages.Pos
         #endregion
 
         /// <summary>
-        /// The filter endpoint answers with a GenericPagedResult of the model type, which is a
-        /// different shape from the date search response.
+        /// The filter endpoint answers with a GenericPagedResult of the model type, as the date
+        /// search does.
         /// </summary>
         public async Task SearchFilterWiseData(int PgSize, int PgSelected)
         {

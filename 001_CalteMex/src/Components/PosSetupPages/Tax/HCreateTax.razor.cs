@@ -1,9 +1,7 @@
 using System;
-using CalteMex.Common;
 using CalteMex.Components.Base;
 using CalteMex.Components.PosSetupPages.Tax;
 using CalteMex.Models;
-using CalteMex.Models.Room;
 using CalteMex.Models.ViewPos;
 using PelmeNia.OtherMethods;
 using Microsoft.AspNetCore.Components;
@@ -146,7 +144,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
             {
                 _firstRenderCompleted = true;
 
-                await _indexHost.LoadIndexData(PageNumber: 1, PageSize: 25);
+                await _indexHost.LoadIndexData(1, 25, false);
                 await JS.InvokeVoidAsync("CT.ItTlTp");
                 await JS.InvokeVoidAsync("InitTable");
             }
@@ -241,7 +239,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
                 return;
 
             await Task.Delay(50);
-            await _indexHost.LoadIndexData(PageNumber: 1, PageSize: 25);
+            await _indexHost.LoadIndexData(1, 25, false);
             await Task.Delay(50);
 
             await JS.InvokeVoidAsync("InitTable");
@@ -286,7 +284,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
         private async Task ResetSearchFromIndex()
         {
             if (_indexHost != null)
-                await _indexHost.ResetAndReload();
+                await _indexHost.ResetAndReload(1, 25, false);
 
             StateHasChanged();
         }

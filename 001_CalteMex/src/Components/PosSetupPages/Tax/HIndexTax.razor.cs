@@ -15,7 +15,6 @@ using System.Net.Http.Json;
 using System.Reflection;
 using System.Text.Json;
 using System.Threading.Tasks;
-using static CalteMex.Components.Base.CsMethods;
 
 namespace CalteMex.Components.PosSetupPages.Tax
 {
@@ -134,7 +133,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
             builder.AddAttribute(63, "class", "Wh100p Pg14");
             builder.OpenComponent<EditForm>(64);
             builder.AddComponentParameter(65, "Model", csIndexSearch);
-            builder.AddComponentParameter(66, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(66, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(67, "id", "DateSearchID");
             builder.AddComponentParameter(68, "ChildContent", (RenderFragment<EditContext>)(context => form =>
             {
@@ -219,7 +218,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
             builder.AddAttribute(111, "style", "height:35vh;");
             builder.OpenComponent<EditForm>(112);
             builder.AddComponentParameter(113, "Model", csIndexSearch);
-            builder.AddComponentParameter(114, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(114, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(115, "id", "FilterSearchID");
             builder.AddComponentParameter(116, "ChildContent", (RenderFragment<EditContext>)(context => form =>
             {
@@ -519,14 +518,11 @@ namespace CalteMex.Components.PosSetupPages.Tax
 
                 var contentStream = await response.Content.ReadAsStreamAsync();
 
-                var tupleType = typeof(Tuple<,>).MakeGenericType(
-                    typeof(int),
-                    typeof(List<>).MakeGenericType(ModelType)
-                );
+                var resultType = typeof(GenericPagedResult<>).MakeGenericType(ModelType);
 
                 var deserializedObj = await JsonSerializer.DeserializeAsync(
                      contentStream,
-                     tupleType,
+                     resultType,
                      new JsonSerializerOptions
                      {
                          PropertyNameCaseInsensitive = true

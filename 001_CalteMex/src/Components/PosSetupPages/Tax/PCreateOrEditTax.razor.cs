@@ -66,15 +66,13 @@ namespace CalteMex.Components.PosSetupPages.Tax
 
         private void OnApplyGstChanged()
         {
-            // Runs after the bound checkbox value is written, so true means the split was just
-            // switched on; both components start empty at zero.
-            if(Model.ApplyGstBreakStatus == true)
-            {
-                Model.Tax1 = "";
-                Model.Tax1Percentage = 0;
-                Model.Tax2 = "";
-                Model.Tax2Percentage = 0;
-            }
+            // Runs after the bound checkbox value is written, whichever way the split was
+            // switched: switched on, both components start empty at zero; switched off, no
+            // earlier component stays on the record.
+            Model.Tax1 = "";
+            Model.Tax1Percentage = 0;
+            Model.Tax2 = "";
+            Model.Tax2Percentage = 0;
         }
 
         private async Task Submit()

@@ -3,7 +3,6 @@ using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
 using CalteMex.Components.SearchData;
 using CalteMex.Services;
-using PelmeNia.DataMapModels;
 using PelmeNia.ModelValidation;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
@@ -692,8 +691,15 @@ namespace CalteMex.Components.PosSetupPages.Tax
         /// </summary>
         private void NavigateToIndex()
         {
-            Nav.NavigateTo($"/indextax/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
+            Nav.NavigateTo($"/{IndexPage}/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
         }
+
+        /// <summary>
+        /// Route names of the list and edit pages; a list of another kind with the same grid names
+        /// its own pages here.
+        /// </summary>
+        protected virtual string IndexPage => "indextax";
+        protected virtual string EditPage => "edittax";
 
         /// <summary>
         /// All page changes go through here, with the current paging values and a new page number.
@@ -1123,7 +1129,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
                 // status, from a missing property, hides it.
                 if (verified == false && active == false && global == false)
                 {
-                    RenderActionLink(builder, "EditBtn-item.Id", false, RowWideLinkClass, "Edit Data", Click(() => Nav.NavigateTo($"/edittax/{ClassName}/{comp.Id}/{idValue}?module={LayoutState.ActiveModule}")), "CT-EditFileLine FtWt800");
+                    RenderActionLink(builder, "EditBtn-item.Id", false, RowWideLinkClass, "Edit Data", Click(() => Nav.NavigateTo($"/{EditPage}/{ClassName}/{comp.Id}/{idValue}?module={LayoutState.ActiveModule}")), "CT-EditFileLine FtWt800");
                 }
             }
             builder.CloseElement();

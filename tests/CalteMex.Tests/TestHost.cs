@@ -1,0 +1,96 @@
+using Bunit;
+using CalteMex.Components;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Http;
+
+namespace CalteMex.Tests;
+
+/// <summary>
+/// The API and sign-in stand-in, run in process once for all tests.
+/// </summary>
+public sealed class StandIn : WebApplicationFactory<ApiServer.Program>
+{
+    /// <summary>
+    /// Signs in on the stand-in's page as a user would and returns the single sign-on token it hands back.
+    /// </summary>
+    public async Task<string> SignInAsync(string user = "owner@calte.mex", string password = "Owner@123")
+    {
+        var client = CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+        var response = await client.PostAsync("/signin", new FormUrlEncodedContent(new Dictionary<string, string>
+        {
+            ["userName"] = user, ["password"] = password, ["returnUrl"] = "http://localhost/"
+        }));
+        var location = response.Headers.Location?.ToString() ?? "";
+        return location.Contains("sso=") ? location[(location.IndexOf("sso=") + 4)..] : null;
+    }
+}
+
+[CollectionDefinition("app")]
+public sealed class AppCollection : ICollectionFixture<StandIn> { }
+
+/// <summary>
+/// A bunit context with the host's own service registrations, its settings, and every API client's
+/// requests going to the in-process stand-in. The browser's storage is emulated; other script calls are
+/// loose.
+/// </summary>
+[Collection("app")]
+public abstract class AppTest : BunitContext
+{
+    protected readonly StandIn Api;
+    protected readonly Dictionary<string, string> Storage = new();
+
+    protected AppTest(StandIn api)
+    {
+        Api = api;
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        JSInterop.AddInvocationHandler(new StorageGet(Storage));
+        JSInterop.SetupVoid(i => i.Identifier.EndsWith("Storage.setItem") && Remember(i)).SetVoidResult();
+        JSInterop.SetupVoid(i => i.Identifier.EndsWith("Storage.removeItem") && Storage.Remove((string)i.Arguments[0]) | true).SetVoidResult();
+
+        var config = new ConfigurationBuilder().AddJsonFile(Path.Combine(AppContext.BaseDirectory, "host.appsettings.json")).Build();
+        Services.AddSingleton<IConfiguration>(config);
+        CalteMex.Host.Program.AddAppServices(Services, config);
+        Services.ConfigureAll<HttpClientFactoryOptions>(o =>
+            o.HttpMessageHandlerBuilderActions.Add(b => b.PrimaryHandler = api.Server.CreateHandler()));
+    }
+
+    private bool Remember(JSRuntimeInvocation i)
+    {
+        Storage[(string)i.Arguments[0]] = (string)i.Arguments[1];
+        return true;
+    }
+
+    /// <summary>
+    /// Opens the app at a URL the way the browser does: the router picks the page, inside MainLayout.
+    /// </summary>
+    protected IRenderedComponent<Routes> Open(string relativeUrl)
+    {
+        Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo(relativeUrl);
+        return Render<Routes>();
+    }
+
+    /// <summary>
+    /// Signs in on the stand-in and opens the app with the single sign-on token, as the sign-in page does.
+    /// </summary>
+    protected async Task<IRenderedComponent<Routes>> SignInAndOpen(string page = "appsview/C1001")
+    {
+        var sso = await Api.SignInAsync();
+        Assert.NotNull(sso);
+        var cut = Open($"/{page}?sso={sso}");
+        cut.WaitForAssertion(() => Assert.True(Storage.ContainsKey("access_token")), TimeSpan.FromSeconds(10));
+        return cut;
+    }
+
+    private sealed class StorageGet : JSRuntimeInvocationHandlerBase<string>
+    {
+        private readonly Dictionary<string, string> _storage;
+
+        public StorageGet(Dictionary<string, string> storage) : base(i => i.Identifier.EndsWith("Storage.getItem"), false)
+            => _storage = storage;
+
+        protected override Task<string> HandleAsync(JSRuntimeInvocation invocation)
+            => Task.FromResult(_storage.GetValueOrDefault((string)invocation.Arguments[0]));
+    }
+}
