@@ -18,6 +18,8 @@ namespace CalteMex.Host
         public static void Main(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
+            // Serves the libraries' and the framework's static files from the build output in every environment.
+            builder.WebHost.UseStaticWebAssets();
             builder.Services.AddRazorComponents().AddInteractiveServerComponents();
             AddAppServices(builder.Services, builder.Configuration);
 
