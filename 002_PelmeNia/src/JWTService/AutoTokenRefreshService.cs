@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components;
 using PelmeNia.APIDataTransfer;
 using PelmeNia.OtherMethods;
-using Microsoft.Maui.ApplicationModel;
 using System.Text.Json;
 
 namespace PelmeNia.JWTService;
@@ -114,10 +113,8 @@ public sealed class AutoTokenRefreshService
         await StopAsync();
         await _authProvider.LogoutAsync();
 
-        // Redirect to login
-        MainThread.BeginInvokeOnMainThread(() => {
-             _navigation.NavigateTo("/login", forceLoad: true);
-        });
+        // Redirect to login through the circuit's navigation
+        _navigation.NavigateTo("/login", forceLoad: true);
     }
 
     public void Dispose()

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.Reflection;
 namespace CalteMex.Components.AccountPages
 {
-    public partial class CreateOrEditCustomer : AutoCompleteBase<CsNewCustomerComp>
+    public partial class CreateOrEditCustomer : AutoCompleteBase<CsNewCustomerComp>, IDisposable
     {
         #region Parameters
 
@@ -1061,7 +1061,7 @@ namespace CalteMex.Components.AccountPages
         async void CountryNameAutoCompleteClear()
         {
 
-            if (string.IsNullOrWhiteSpace(Model.StateName))
+            if (string.IsNullOrWhiteSpace(Model.CountryName))
             {
                 ClearFieldsCascade("Country");
                 await JS.InvokeVoidAsync("CountryAutoCompleteClear");
@@ -1231,11 +1231,13 @@ namespace CalteMex.Components.AccountPages
         }
 
         /// <summary>
-        /// Releases the reference that was handed to JS in the four registrations.
+        /// Releases the reference that was handed to JS in the four registrations. The class
+        /// re-declares IDisposable, so the renderer calls this one, which also runs the base's.
         /// </summary>
-        public void Dispose()
+        public new void Dispose()
         {
             _dotNetRef?.Dispose();
+            base.Dispose();
         }
         #endregion
     }

@@ -22,6 +22,7 @@ namespace CalteMex.Components.Layout
         [Inject] private AuthenticationStateProvider AuthProvider { get; set; } = default!;
         [Inject] private SearchEventService SearchEvents { get; set; } = default!;
         [Inject] private AuthContextService AuthContext { get; set; } = default!;
+        [Inject] private IAutoTokenRefreshService AutoTokenRefresh { get; set; } = default!;
         bool _hotInitCalled;
         bool _authReady;
         private bool _sideNavRestored;
@@ -184,6 +185,8 @@ namespace CalteMex.Components.Layout
                     {
 
                         await JwtAuthProvider.SetTokenAsync(tokens);
+                        // Signed in here: the token is renewed before it expires from now on.
+                        await AutoTokenRefresh.StartAsync("APIAuthor");
                     }
 
                     // Replaces the history entry with the same path minus the query, so the token
