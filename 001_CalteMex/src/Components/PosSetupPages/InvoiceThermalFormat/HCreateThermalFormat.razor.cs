@@ -115,8 +115,11 @@ tfoot { display: table-footer-group }
         }
         private void InitializeItem()
         {
-            // Always replaces Model with a fresh one tied to the current company and group,
-            // whatever TryCreateModel did.
+            // Replaces the blank start-up Model with a fresh one tied to the current company and
+            // group. A later auth-ready signal (the sign-in hand-off, a token refresh) finds the
+            // company set and keeps what the user has entered.
+            if (Model?.CompId != null)
+                return;
             Model = new invoicethermalformat { CompId = comp.Id, CompGroupId = CompanyGroupId };
             StateHasChanged();
         }

@@ -14,8 +14,9 @@ using System.Text.Json.Serialization;
 namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
 {
     /// <summary>
-    /// Host of PCreateOrEditThermalFormat for a stored point of sale: loads {ClassName}/Edit/{RecordId}/{CompId}
-    /// and posts the form's model back to {ClassName}/Edit.
+    /// Host of PCreateOrEditThermalFormat for a stored thermal format: loads
+    /// {ClassName}/Edit/{RecordId}/{CompId}, posts the form's model back to {ClassName}/Edit and then
+    /// uploads a newly chosen logo, as HCreateThermalFormat does after Create.
     /// </summary>
     [Route("/editthermalformat/{ClassName}/{CompId}/{RecordId}")]
     public class HEditThermalFormat : BasePage

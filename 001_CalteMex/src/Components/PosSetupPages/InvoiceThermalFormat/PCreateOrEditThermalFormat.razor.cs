@@ -28,6 +28,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
         private EditContext _editContext;
         private ValidationMessageStore _messageStore;
         private invoicethermalformat _lastModel;
+        private invoicethermalformat _dropdownModel;
         [Parameter]
         public EventCallback<CsUploadImages> OnFilesSelect { get; set; }
 
@@ -54,6 +55,12 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
             // entries.
             if (compIdProp?.GetValue(Model) == null)
                 return;
+
+            // Options are loaded once per model. Each preview change re-renders the parent, which
+            // sends the same model again; reloading then would empty the POS list on every key.
+            if (_dropdownModel == Model)
+                return;
+            _dropdownModel = Model;
 
             // Emptied before refilling so options from a previous model do not stay.
             _dropdownCache.Clear();

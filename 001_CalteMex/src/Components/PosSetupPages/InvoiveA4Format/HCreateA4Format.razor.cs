@@ -84,6 +84,10 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
         private FormResetService FormReset { get; set; }
         private void InitializeItem()
         {
+            // A later auth-ready signal (the sign-in hand-off, a token refresh) finds the company
+            // set and keeps what the user has entered.
+            if (Model?.CompId != null)
+                return;
             Model = new invoicea4format
             {
                 CompId = comp.Id,
@@ -730,8 +734,8 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
                 builder.OpenElement(296, "span");
                 builder.AddAttribute(297, "id", "BBankDetailFtSe");
                 builder.AddAttribute(298, "style", FontSize(Model.BankDetailFtSe));
-                // Shows the bank-detail sample text whenever GSTText is blank.
-                builder.AddContent(299, string.IsNullOrWhiteSpace(Model.GSTText) ? "Bank Detail: State Bank of India IFSC-0000000000 A/C No. 000000000" : "Bank Detail: " + Model.Pan);
+                // Shows the bank-detail sample text whenever BankDetailText is blank.
+                builder.AddContent(299, string.IsNullOrWhiteSpace(Model.BankDetailText) ? "Bank Detail: State Bank of India IFSC-0000000000 A/C No. 000000000" : "Bank Detail: " + Model.BankDetailText);
                 builder.CloseElement();
                 builder.CloseElement();
                 builder.CloseElement();

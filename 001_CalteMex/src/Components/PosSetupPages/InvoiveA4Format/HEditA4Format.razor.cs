@@ -12,7 +12,7 @@ using System.Text.Json.Serialization;
 namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
 {
     /// <summary>
-    /// Host of PCreateOrEditA4Format for a stored point of sale: loads {ClassName}/Edit/{RecordId}/{CompId}
+    /// Host of PCreateOrEditA4Format for a stored A4 format: loads {ClassName}/Edit/{RecordId}/{CompId}
     /// and posts the form's model back to {ClassName}/Edit.
     /// </summary>
     [Route("/edita4format/{ClassName}/{CompId}/{RecordId}")]

@@ -335,6 +335,8 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             builder.CloseRegion();
         }
 
+        private object _dropdownModel;
+
         protected override async Task OnParametersSetAsync()
         {
             // The EditContext and its message store are set before the first await. Blazor renders
@@ -354,6 +356,12 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             var prop = Model.GetType().GetProperty("CompId");
             if (prop?.GetValue(Model) == null)
                 return;
+
+            // Options are loaded once per model. Each preview change re-renders the parent, which
+            // sends the same model again; reloading then would empty the POS list on every key.
+            if (_dropdownModel == Model)
+                return;
+            _dropdownModel = Model;
 
             // Clearing first drops options loaded for an earlier model or company before the
             // refill.

@@ -349,6 +349,8 @@ namespace CalteMex.Components.PosSetupPages.Pos
             // Recording the selected text lets the blur handler tell a real selection from later
             // hand edits.
             _lastSelectedStateName = item.Text;
+            // A call from the script does not re-render by itself, so the filled fields are shown here.
+            StateHasChanged();
             // 🔴 Hide loader here
             await JS.InvokeVoidAsync("HideLoader");
         }
@@ -360,6 +362,8 @@ namespace CalteMex.Components.PosSetupPages.Pos
             Model.Fk_Ln_Country_Country = item.Id;
 
             _lastSelectedCountryName = item.Text;
+            // A call from the script does not re-render by itself, so the filled fields are shown here.
+            StateHasChanged();
             // 🔴 Hide loader here
             await JS.InvokeVoidAsync("HideLoader");
         }
@@ -376,6 +380,8 @@ namespace CalteMex.Components.PosSetupPages.Pos
             Model.PinNo = item.Text3;
 
             _lastSelectedCityName = item.Text;
+            // A call from the script does not re-render by itself, so the filled fields are shown here.
+            StateHasChanged();
             // 🔴 Hide loader here
             await JS.InvokeVoidAsync("HideLoader");
         }
@@ -391,6 +397,8 @@ namespace CalteMex.Components.PosSetupPages.Pos
             Model.CityName = item.Text3;
 
             _lastSelectedPinNo = item.Text;
+            // A call from the script does not re-render by itself, so the filled fields are shown here.
+            StateHasChanged();
             // 🔴 Hide loader here
             await JS.InvokeVoidAsync("HideLoader");
         }

@@ -32,14 +32,16 @@ namespace CalteMex.Components.PosSetupPages.Pos
 
         /// <summary>
         /// The blank model carries the company group of the signed-in user, so it is made once auth
-        /// is ready. This may be raised off the renderer, hence InvokeAsync.
+        /// is ready; a later signal (a token refresh) keeps what the user has entered. This may be
+        /// raised off the renderer, hence InvokeAsync.
         /// </summary>
         protected override void OnAuthReady()
         {
             base.OnAuthReady();
             InvokeAsync(() =>
             {
-                ResetForm();
+                if (Model == null)
+                    ResetForm();
                 StateHasChanged();
             });
         }
