@@ -96,15 +96,13 @@ namespace CalteMex.Components.GenericPages
             }
 
 
-            // Only once: a later render (after a date or filter search, or any click on the page)
-            // keeps the rows shown.
+            // The host loads the list itself once sign-in is ready; nothing is reloaded here, so
+            // a later render (after a date or filter search, or any click) keeps the rows shown.
             if (_dataLoaded && _indexHost != null && !_firstRenderCompleted)
             {
                 // Marks that the host exists and scripts have run once, so AddSearchInput and
                 // RemoveSearchInput only call CT.ItCr after the page is fully set up.
                 _firstRenderCompleted = true;
-
-                await _indexHost.LoadIndexData(PgNo, PgSize, IsDeletedList);
 
                 await JS.InvokeVoidAsync("CT.ItCr");
                 await JS.InvokeVoidAsync("CT.ItTlTp");

@@ -20,7 +20,7 @@ namespace CalteMex.Components.GenericPages
         public string AppModuleId { get; set; }
         public ChartDataViewModel Model { get; set; }
 
-        private string _previousClassName;
+        private string _previousRoute;
         private bool _pendingLoad;
 
         protected override void BuildRenderTree(RenderTreeBuilder __builder)
@@ -49,10 +49,10 @@ namespace CalteMex.Components.GenericPages
         protected override void OnParametersSet()
         {
             base.OnParametersSet();
-            if (_previousClassName == ClassName)
+            if (_previousRoute == $"{ClassName}/{AppModuleId}")
                 return;
 
-            _previousClassName = ClassName;
+            _previousRoute = $"{ClassName}/{AppModuleId}";
             Model = null;
             RefreshModelMetadata(ClassName);
             _pendingLoad = true;
