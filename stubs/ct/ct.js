@@ -81,6 +81,8 @@
         el.classList.add('CtPpOpen');
         zTop += 2;
         el.style.zIndex = String(zTop);
+        // A popup opened inside an open one: its parent is its stacking layer, so the parent goes above the backdrop.
+        openPops.forEach(function (p) { if (p !== el && p.contains(el)) { p.style.zIndex = String(zTop); } });
         var i = openPops.indexOf(el);
         if (i >= 0) { openPops.splice(i, 1); }
         openPops.push(el);
