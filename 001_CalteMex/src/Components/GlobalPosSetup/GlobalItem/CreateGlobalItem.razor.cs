@@ -85,6 +85,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 await _indexHost.LoadIndexData(1, 25, false);
                 await JS.InvokeVoidAsync("CT.ItTlTp");
                 await JS.InvokeVoidAsync("InitTable");
+                // Renders again so the forms get IsJsReady and load their lists and accept saves.
+                StateHasChanged();
             }
         }
 
@@ -407,8 +409,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             var client = await ApiFactory.CreateClient(GetApiName(ClassName));
             string adminSeesAll = "No";
             // The list is fetched by ItemModel.Id, so it is empty or fails until step 1 has saved.
-            // "No" is sent as the adminSeesAll path segment.
-            var response = await client.GetAsync($"ItemImage/ImageList/{comp.Id}/{adminSeesAll}/{ItemModel.Id}", HttpCompletionOption.ResponseHeadersRead);
+            // "No" asks only for images that are not in the trash.
+            var response = await client.GetAsync($"ItemImage/ImageList/{comp.Id}/{ItemModel.Id}/{adminSeesAll}", HttpCompletionOption.ResponseHeadersRead);
             var stream = await response.Content.ReadAsStreamAsync();
             if (response.IsSuccessStatusCode)
             {

@@ -1,10 +1,7 @@
 using CalteMex;
 using CalteMex.Components.Base;
 using CalteMex.Components.GlobalPosSetup;
-using CalteMex.Models.Shared;
-using CalteMex.Models.View;
 using CalteMex.Models.ViewPos;
-using PelmeNia.Services.Db;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -229,7 +226,7 @@ public class CreateOrEditGlobalItem1 : BasePage
         builder.OpenElement(111, "button");
         // Cancel leaves without saving and discards unsaved edits. It uses comp.Id and the active
         // module to return to the matching item list.
-        builder.AddAttribute(112, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/index/glitem/{comp.Id}?module={LayoutState.ActiveModule}")));
+        builder.AddAttribute(112, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/indexglitem/glitem/{comp.Id}?module={LayoutState.ActiveModule}")));
         builder.AddAttribute(113, "type", "button");
         builder.AddAttribute(114, "class", "Bn Pg5 Br2 CrBrRd CrBdRd80Lt CrRd30Lt HrTmSeo94");
         builder.AddMarkupContent(115, "<i class=\"CT-CancelCircleLine\"></i>&nbsp;Cancel");

@@ -313,7 +313,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 __builder2.AddAttribute(160, "style", "height: 35px;");
                 // Not bound with a binder. The selection reaches the model only through
                 // STaxChange, and the rendered value comes from Fk_ItemTax_Name21.
-                __builder2.AddAttribute(161, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(this, (Microsoft.AspNetCore.Components.ChangeEventArgs e) => STaxChange(e, 1, "TaxRate21")));
+                __builder2.AddAttribute(161, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(this, (Microsoft.AspNetCore.Components.ChangeEventArgs e) => STaxChange(e, 1, "STax1In")));
                 __builder2.OpenElement(162, "option");
                 __builder2.AddAttribute(163, "value");
                 __builder2.AddContent(164, "Select Tax");
@@ -423,7 +423,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 __builder2.AddAttribute(236, "class", "TxBxCnAe Br0 ReFs");
                 __builder2.AddAttribute(237, "style", "height: 35px;");
                 __builder2.AddAttribute(238, "id", "STax2In");
-                __builder2.AddAttribute(239, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(this, (Microsoft.AspNetCore.Components.ChangeEventArgs e) => STaxChange(e, 2, "TaxRate22")));
+                __builder2.AddAttribute(239, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(this, (Microsoft.AspNetCore.Components.ChangeEventArgs e) => STaxChange(e, 2, "STax2In")));
                 __builder2.OpenElement(240, "option");
                 __builder2.AddAttribute(241, "value");
                 __builder2.AddContent(242, "Select Tax");
@@ -443,8 +443,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 __builder2.AddMarkupContent(247, "<div class=\"PgRt5 CrurPr DyFx FxJyCtCr FxAnIsCr\" onclick=\"OtherFieldsData(\'ItemTaxName\',\'SRefreshTax22\');\"><i class=\"CT-PlusLine ToolTipButton PnRe\" id=\"AddNewTax7Btn\" ot=\'{&quot;Tt&quot;:&quot;Add New Tax&quot;, &quot;Pn&quot;:&quot;Auto&quot;, &quot;Cr&quot;:&quot;White&quot;, &quot;CrBd&quot;:&quot;Black&quot;, &quot;An&quot;:&quot;AnSeLt&quot;,&quot;Fixed&quot;:{}}\'></i></div>\r\n\r\n                            ");
                 __builder2.OpenElement(248, "div");
                 __builder2.AddAttribute(249, "class", "PgRt5 CrurPr DyFx FxJyCtCr FxAnIsCr");
-                // Removing a row hides it and resets purchase slot 2. The sale slot is also reset
-                // when SamePurchaseSaleTax is set. The row id supplies the slot number.
+                // Removing a row hides it and resets sale slot 2. The row id supplies the slot
+                // number.
                 __builder2.AddAttribute(250, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => RemoveTax("STax2", "STax2")));
                 __builder2.AddMarkupContent(251, "<i class=\"CT-DeletePageSolid\"></i>");
                 __builder2.CloseElement();
@@ -527,10 +527,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 __builder2.AddAttribute(311, "style", "height: 35px;");
                 __builder2.AddAttribute(312, "id", "STax3In");
                 __builder2.AddAttribute(313, "value", Microsoft.AspNetCore.Components.BindConverter.FormatValue(ItemModel.Fk_ItemTax_Name23));
-                // Rows 3 and 4 bind the tax name directly. Picking a tax here does not look up a
-                // rate; TaxRate23/24 change only through other paths.
-                __builder2.AddAttribute(314, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.CreateBinder(this, __value => ItemModel.Fk_ItemTax_Name23 = __value, ItemModel.Fk_ItemTax_Name23));
-                __builder2.SetUpdatesAttributeName("value");
+                // Like rows 1 and 2, the pick goes through STaxChange, which also sets the rate.
+                __builder2.AddAttribute(314, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(this, (Microsoft.AspNetCore.Components.ChangeEventArgs e) => STaxChange(e, 3, "STax3In")));
                 __builder2.OpenElement(315, "option");
                 __builder2.AddAttribute(316, "value");
                 __builder2.AddContent(317, "Select Tax");
@@ -630,8 +628,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 __builder2.AddAttribute(386, "style", "height: 35px;");
                 __builder2.AddAttribute(387, "id", "STax4In");
                 __builder2.AddAttribute(388, "value", Microsoft.AspNetCore.Components.BindConverter.FormatValue(ItemModel.Fk_ItemTax_Name24));
-                __builder2.AddAttribute(389, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.CreateBinder(this, __value => ItemModel.Fk_ItemTax_Name24 = __value, ItemModel.Fk_ItemTax_Name24));
-                __builder2.SetUpdatesAttributeName("value");
+                __builder2.AddAttribute(389, "onchange", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(this, (Microsoft.AspNetCore.Components.ChangeEventArgs e) => STaxChange(e, 4, "STax4In")));
                 __builder2.OpenElement(390, "option");
                 __builder2.AddAttribute(391, "value");
                 __builder2.AddContent(392, "Select Tax");
@@ -886,7 +883,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 __builder2.OpenElement(574, "button");
                 // Cancel navigates away without saving; unsaved edits on ItemModel stay in the
                 // instance the parent holds.
-                __builder2.AddAttribute(575, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => Nav.NavigateTo($"/index/glitem/{comp.Id}?module={this.LayoutState.ActiveModule}", false, false)));
+                __builder2.AddAttribute(575, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => Nav.NavigateTo($"/indexglitem/glitem/{comp.Id}?module={this.LayoutState.ActiveModule}", false, false)));
                 __builder2.AddAttribute(576, "type", "button");
                 __builder2.AddAttribute(577, "class", "Bn Pg5 Br2 CrBrRd CrBdRd80Lt CrRd30Lt HrTmSeo94");
                 __builder2.AddMarkupContent(578, "<i class=\"CT-CancelCircleLine\"></i>&nbsp;Cancel");
@@ -1379,23 +1376,31 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
         }
         /// <summary>
-        /// Hides the row and clears its purchase slot, plus the matching sale slot when taxes are
-        /// linked. Then it recalculates. The slot number is the digits in the id, so "PTax3" gives
-        /// 3. An id without digits makes int.Parse throw FormatException. SPCal and CPCal are
-        /// started without awaiting, so their effects can land after this method returns.
+        /// Hides the row; a sale row ("STaxn") clears its sale slot, a purchase row ("PTaxn") its
+        /// purchase slot, plus the matching sale slot when taxes are linked. Then it recalculates
+        /// the selling price (the cost price is worked out in form 2). The slot number is the
+        /// digits in the id, so "PTax3" gives 3. An id without digits makes int.Parse throw
+        /// FormatException. SPCal is started without awaiting, so its effects can land after this
+        /// method returns.
         /// </summary>
         private void RemoveTax(string id, string STax)
         {
             // Extract the numeric part from the ID
             int taxNo = int.Parse(new string(id.Where(char.IsDigit).ToArray()));
             SetTaxVisibility(id, false);
-            SetPurchaseTaxValues(taxNo, null, null, 0);
-            if (ItemModel.SamePurchaseSaleTax == true)
+            if (id.StartsWith("STax"))
             {
                 SetSaleTaxValues(taxNo, null, null, 0);
             }
+            else
+            {
+                SetPurchaseTaxValues(taxNo, null, null, 0);
+                if (ItemModel.SamePurchaseSaleTax == true)
+                {
+                    SetSaleTaxValues(taxNo, null, null, 0);
+                }
+            }
             SPCal();
-            CPCal();
         }
         private void SetTaxVisibility(string id, bool visible)
         {
@@ -1519,14 +1524,15 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
         }
         /// <summary>
-        /// The rate is written through the TaxRate1n id, and the "STaxnOr" id matches no case in
-        /// PTaxOrder. The sale tax name itself is not set here.
+        /// Handler for a sale tax pick ("STaxnIn"): stores the name in sale slot n, looks up its
+        /// rate into TaxRate2n, defaults that slot's apply order to 1 and recalculates the selling
+        /// price.
         /// </summary>
         private async Task STaxChange(ChangeEventArgs Dropdown, int TaxRateID, string STaxID)
         {
-            Console.WriteLine("Hello" + TaxRateID.ToString());
-            UpdateTaxRate(Dropdown, TaxRateID, $"TaxRate1{TaxRateID}", STaxID);
-            PTaxOrder($"STax{TaxRateID}Or");
+            SetSalesTaxValue(STaxID, Dropdown.Value?.ToString());
+            UpdateTaxRate(Dropdown, TaxRateID, $"TaxRate2{TaxRateID}", STaxID);
+            SetSalesTaxOrder(TaxRateID, 1);
             await DebouncedCalc(async () => await SPCal());
         }
         /// <summary>

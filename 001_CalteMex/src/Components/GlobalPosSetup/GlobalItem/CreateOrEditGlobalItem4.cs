@@ -1,6 +1,5 @@
 using CalteMex.Models.ViewPos;
 using PelmeNia.ModelValidation;
-using CalteMex.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -166,7 +165,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             b.AddAttribute(434, "class", "FxGw1 DyFx FxJyCtFxEd");
             b.OpenElement(435, "button");
             b.AddAttribute(436, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
-                () => Nav.NavigateTo($"/index/glitem/{comp.Id}?module={LayoutState.ActiveModule}")));
+                () => Nav.NavigateTo($"/indexglitem/glitem/{comp.Id}?module={LayoutState.ActiveModule}")));
             b.AddAttribute(437, "type", "button");
             b.AddAttribute(438, "class", "Bn Pg5 Br2 CrBrRd CrBdRd80Lt CrRd30Lt HrTmSeo94");
             b.AddMarkupContent(439, "<i class=\"CT-CancelCircleLine\"></i>&nbsp;Cancel");

@@ -1,5 +1,4 @@
 using CalteMex.Components.Base;
-using CalteMex.Models.Security;
 using CalteMex.Models.ViewPos;
 using PelmeNia.ImagesMethods;
 using PelmeNia.APIDataTransfer;
@@ -174,7 +173,7 @@ public class GlobalItemImageUpload : BasePage
 
         private void NewEntry() 
         {
-            Nav.NavigateTo("/createitem/glitem/"+comp.Id, forceLoad: true);
+            Nav.NavigateTo("/createglitem/glitem/"+comp.Id, forceLoad: true);
         }
 
    }

@@ -75,13 +75,10 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             AuthContext.IsInRole("DataExtract") || AuthContext.IsInRole("Owner") || AuthContext.IsInRole("Administrator");
 
         /// <summary>
-        /// Returns to the normal index for this class and company and keeps the active module in
-        /// the query. It serves both the "Deleted Data" badge and the Reset button.
+        /// Returns to the plain list of this item's prices in place, on the global item page that
+        /// holds it. It serves both the "Deleted Data" badge and the Reset button.
         /// </summary>
-        private void GoToIndex()
-        {
-            Nav.NavigateTo($"/indexa4format/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}", false, false);
-        }
+        private Task GoToIndex() => OnResetClicked();
 
         /// <summary>
         /// Page size, search form and search type all come from the current paging state, so only
@@ -243,7 +240,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             builder.SetUpdatesAttributeName("value");
             for (int f = 0; f < paging.PageSizeSelectList.Count(); f++)
             {
-                var size = paging.PageSizeSelectList[f];
+                var size = paging.PageSizeSelectList.ElementAt(f);
                 builder.OpenElement(65, "option");
                 // The pagesize field is set here from the option that matches PageRecordSize. The
                 // Search button and form submit read this field, so a search uses the size

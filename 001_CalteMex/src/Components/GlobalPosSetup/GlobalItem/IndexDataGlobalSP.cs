@@ -3,7 +3,6 @@ using CalteMex.Components.GenericPages;
 using CalteMex.Components.SearchData;
 using CalteMex.Services;
 using PelmeNia.APIDataTransfer;
-using PelmeNia.DateTimeData;
 using PelmeNia.ImagesMethods;
 using PelmeNia.ModelValidation;
 using PelmeNia.OtherMethods;
@@ -558,14 +557,10 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             PaginationPageNo(Model.Paging1.PaginationDvId, Model.Paging1.NetRecords, Model.Paging1.DataDvId, Model.Paging1.PageRecordSize, pageNo, Model.Paging1.CurrentSearchFormId, Model.Paging1.CurrentSearchType);
 
         /// <summary>
-        /// This navigation drops the deleted-list view, any search and the paging, and reloads the
-        /// plain index for the same company and module.
+        /// Drops the deleted-list view, any search and the paging, and reloads the plain list of
+        /// this item's prices in place, on the global item page that holds it.
         /// </summary>
-        private Task OpenIndexPage()
-        {
-            Nav.NavigateTo($"/indexa4format/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
-            return Task.CompletedTask;
-        }
+        private Task OpenIndexPage() => OnResetClicked();
 
         /// <summary>
         /// CurrentSearchType is set to "AllList" before the parent is notified, so a parent reading

@@ -35,10 +35,10 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             if (firstRender)
             {
 
-                // Setting the flag in the first-render pass makes the host appear;
-                // OnAfterRenderAsync does not re-render by itself, so the host shows up on the
-                // next render.
+                // Setting the flag in the first-render pass and rendering again makes the host
+                // appear.
                 _dataLoaded = true;
+                StateHasChanged();
 
 
 

@@ -138,7 +138,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             builder.AddAttribute(32, "class", ToolbarButtonClass);
             builder.AddAttribute(33, "ot", "{\"Tt\":\"Add Data\", \"Pn\":\"Auto\", \"Cr\":\"White\", \"CrBd\":\"Black\", \"An\":\"AnSeLt\",\"Fixed\":{}}");
             builder.AddAttribute(34, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
-                () => Nav.NavigateTo($"/createitem/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}")));
+                () => Nav.NavigateTo($"/createglitem/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}")));
             builder.AddMarkupContent(35, "<i class=\"CT-AddFile\"></i>");
             builder.CloseElement();
             builder.AddMarkupContent(36, "\r\n\r\n            ");
@@ -574,12 +574,13 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 return;
             }
 
-            // This branch runs after every later render while the host exists, so LoadIndexData
-            // and the JS table setup repeat on each re-render, not once.
-            if (_dataLoaded && _indexHost != null)
+            // Runs once, on the first render that finds the host; later renders keep the page or
+            // search result shown.
+            if (_dataLoaded && _indexHost != null && !_firstRenderCompleted)
             {
-                // Set before the awaits so AddSearchInput and RemoveSearchInput only call CT.ItCr
-                // once the page's JS has been set up at least once.
+                // Set before the awaits so a render during the load does not start it again, and
+                // AddSearchInput and RemoveSearchInput only call CT.ItCr once the page's JS has
+                // been set up.
                 _firstRenderCompleted = true;
 
                 await _indexHost.LoadIndexData(PgNo, PgSize, IsDeletedList);

@@ -35,10 +35,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             if (_dataLoaded)
             {
                 builder.OpenComponent<IndexHostGlobalSP>(0);
-                // Model type and class name are passed as itemcostprice, while the Model parameter
-                // above is itemsellingprice.
-                builder.AddComponentParameter(1, "ModelType", typeof(itemcostprice));
-                builder.AddComponentParameter(2, "ClassName", "itemcostprice");
+                builder.AddComponentParameter(1, "ModelType", typeof(itemsellingprice));
+                builder.AddComponentParameter(2, "ClassName", "itemsellingprice");
                 builder.AddComponentParameter(3, "IsDeletedList", false);
                 builder.AddComponentParameter(4, "ItemId", ItemId);
                 builder.AddComponentParameter(5, "LoadEditSPData", EventCallback.Factory.Create<string>(this, LoadEditSPData));
@@ -54,9 +52,9 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
         {
             if (firstRender)
             {
-                // This only sets the flag; the component does not call StateHasChanged here, so
-                // the child appears at the next render this component receives.
+                // Renders again so the child appears now.
                 _dataLoaded = true; // UI update
+                StateHasChanged();
             }
         }
         private async Task ResetSearchFromIndex()

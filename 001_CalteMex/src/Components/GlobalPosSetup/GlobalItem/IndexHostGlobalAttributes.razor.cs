@@ -76,8 +76,11 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 return;
             }
 
-            if (PagedResult != null)
-                _lastPagedResult = PagedResult;
+            // The parent passes its own search page (or null) on every render: only a new one
+            // replaces the page shown, otherwise the page last loaded here stays.
+            if (PagedResult != null && !ReferenceEquals(PagedResult, _parentPagedResult))
+                _parentPagedResult = _lastPagedResult = PagedResult;
+            PagedResult = _lastPagedResult;
         }
 
         /// <summary>
@@ -90,6 +93,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
         // Search args & lastTableSearchArgs logic waise hi rakho...
         private TableSearchArgs? _lastTableSearchArgs;
         private object? _lastPagedResult;
+        private object? _parentPagedResult;
         public async Task ResetAndReload(int pageNo, int pageSize, bool isDeleted)
         {
             _lastTableSearchArgs = null;
@@ -161,7 +165,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                     );
 
                     // Sahi reference assign karo:
-                    PagedResult = pagedResult;
+                    _lastPagedResult = PagedResult = pagedResult;
 
                     // On failure the loader is never hidden; only the error popup is shown.
                     await JS.InvokeVoidAsync("HideLoader");
@@ -200,7 +204,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                     dynResult, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType
                 );
 
-                PagedResult = pagedResult;
+                _lastPagedResult = PagedResult = pagedResult;
 
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();

@@ -179,11 +179,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                     await JS.InvokeVoidAsync("CT.ItCr");
                     await JS.InvokeVoidAsync("InitTable");
 
-                    // The path always sends page size 25, page 1 and false for deleted, whatever
-                    // PgNo, PageSize and IsDeleted are; those values only reach the paging model
-                    // below.
                     var response = await (await ApiFactory.CreateClient(GetApiName(ClassName), false, true)).GetAsync(
-                       $"ItemSellingPrice/SPList/{comp.Id}/{25}/{1}/{false}/{ItemId}",
+                       $"ItemSellingPrice/SPList/{comp.Id}/{PageSize}/{PgNo}/{IsDeleted}/{ItemId}",
                        HttpCompletionOption.ResponseHeadersRead); // IMPORTANT
 
                     if (!response.IsSuccessStatusCode)

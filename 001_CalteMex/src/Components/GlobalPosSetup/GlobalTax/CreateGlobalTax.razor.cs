@@ -1,7 +1,4 @@
-using CalteMex.FormMetadata;
-using CalteMex.Handler;
 using CalteMex.Models.ViewPos;
-using CalteMex.Utility;
 using PelmeNia.OtherMethods;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

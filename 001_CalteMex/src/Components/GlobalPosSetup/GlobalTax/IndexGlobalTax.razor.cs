@@ -103,7 +103,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             builder.AddAttribute(21, "class", ToolButtonClass);
             builder.AddAttribute(22, "ot", "{\"Tt\":\"Add Data\", \"Pn\":\"Auto\", \"Cr\":\"White\", \"CrBd\":\"Black\", \"An\":\"AnSeLt\",\"Fixed\":{}}");
             builder.AddAttribute(23, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
-                Nav.NavigateTo($"/createtax/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}")));
+                Nav.NavigateTo($"/createglobaltax/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}")));
             builder.AddMarkupContent(24, "<i class=\"CT-AddFile\"></i>");
             builder.CloseElement();
 
@@ -633,14 +633,9 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             {
                 var stream = await response.Content.ReadAsStreamAsync();
 
-                // Create List<ModelType>
-                var listType = typeof(List<>).MakeGenericType(ModelType);
-                // 2. Build Tuple<int, List<T>>
-                var tupleType = typeof(Tuple<,>).MakeGenericType(typeof(int), listType);
-                // The date search response must deserialize as Tuple<int, List<ModelType>>, which
-                // means an object with Item1 and Item2. System.Text.Json fills these through the
-                // tuple's constructor, and property names match in any case.
-                var indexResult = await JsonSerializer.DeserializeAsync(stream, tupleType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                // Create GenericPagedResult<ModelType>, the shape of every list reply
+                var resultType = typeof(GenericPagedResult<>).MakeGenericType(ModelType);
+                var indexResult = await JsonSerializer.DeserializeAsync(stream, resultType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
 
                 // "DateList" comes back from the child as CsPaging.CurrentSearchType. The text
                 // must match the case label in PaginationPgNo, or page changes stop re-running

@@ -33,6 +33,7 @@ public class IndexHostGlobalTax : BasePage
     public object PagedResult { get; set; } = default!;
 
     object _lastPagedResult = null!;
+    object _parentPagedResult = null!;
 
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {
@@ -64,10 +65,12 @@ public class IndexHostGlobalTax : BasePage
 
     protected override void OnParametersSet()
     {
-        // Keeps the last page the parent supplied so a later null parameter does not blank the
-        // grid.
-        if (PagedResult != null)
-            _lastPagedResult = PagedResult;
+        // The parent passes its own search page (or null) on every render: only a new one
+        // replaces the page shown, otherwise the page last loaded here stays, so a parent
+        // re-render does not blank the grid or bring back an old search.
+        if (PagedResult != null && !ReferenceEquals(PagedResult, _parentPagedResult))
+            _parentPagedResult = _lastPagedResult = PagedResult;
+        PagedResult = _lastPagedResult;
     }
 
     private Dictionary<string, object?> BuildDynamicParams(object data) => new(DynamicParams) { ["Model"] = data };
@@ -146,7 +149,7 @@ public class IndexHostGlobalTax : BasePage
             // search.
             string currentSearch = "AllList";
             if (IsDeleted) currentSearch = "DeletedDataList";
-            PagedResult = await _pagingHelper.BuildPagingModelForBlazor(deserializedResult, (PageSize, PgNo), comp.Id, currentSearch, ModelType);
+            _lastPagedResult = PagedResult = await _pagingHelper.BuildPagingModelForBlazor(deserializedResult, (PageSize, PgNo), comp.Id, currentSearch, ModelType);
             await JS.InvokeVoidAsync("HideLoader");
             StateHasChanged();
             await JS.InvokeVoidAsync("InitTable");
@@ -180,7 +183,7 @@ public class IndexHostGlobalTax : BasePage
                 {
                     PropertyNameCaseInsensitive = true,
                 });
-            PagedResult = await _pagingHelper.BuildPagingModelForBlazor(deserializedResult, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType);
+            _lastPagedResult = PagedResult = await _pagingHelper.BuildPagingModelForBlazor(deserializedResult, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType);
             await JS.InvokeVoidAsync("HideLoader");
             StateHasChanged();
             await JS.InvokeVoidAsync("CT.ItTlTp");
