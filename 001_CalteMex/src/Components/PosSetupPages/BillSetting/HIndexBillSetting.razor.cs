@@ -389,6 +389,8 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
         {
             PgNo = 1;
             PgSize = 25;
+            // The search result is dropped too, or the next render would hand it back to the host.
+            PagedResult = null;
             // A new object is assigned so both EditForms get a new model on the next render.
             csIndexSearch = new CsIndexSearch();
             SearchControls.Clear();

@@ -199,6 +199,8 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
 
                 PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
                     genericResult, (PageSize, PgNo), comp.Id, currentType, ModelType);
+                // Kept as the fallback too, so a parent render that passes no result keeps this list.
+                _lastPagedResult = PagedResult;
 
                 // The loader is hidden and a render is requested before the table scripts run
                 // again, so they work on the refreshed rows.

@@ -51,6 +51,8 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
             _lastModel = Model;
             _editContext = new EditContext(Model);
             _messageStore = new ValidationMessageStore(_editContext);
+            // A server refusal holds only until the next save, which the server checks again.
+            _editContext.OnValidationRequested += (_, _) => _messageStore.Clear();
 
             // The format lists depend on CompId and PosId; the service returns none while either
             // is empty.

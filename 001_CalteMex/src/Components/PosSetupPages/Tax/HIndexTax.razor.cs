@@ -733,6 +733,8 @@ namespace CalteMex.Components.PosSetupPages.Tax
         {
             PgNo = 1;
             PgSize = 25;
+            // The search result is dropped too, or the next render would hand it back to the host.
+            PagedResult = null;
             csIndexSearch = new CsIndexSearch();
             SearchControls.Clear();
             SelectedFieldName = string.Empty;

@@ -135,6 +135,8 @@ public partial class MIndexHostTax : BasePage
             // 2 is (25, 2).
             PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
                 data, (PageSize, PgNo), comp.Id, CsSearchType, ModelType);
+            // Kept as the fallback too, so a parent render that passes no result keeps this list.
+            _lastPagedResult = PagedResult;
 
             // The loader is hidden only on success; both error paths leave it to PopUpError.
             await JS.InvokeVoidAsync("HideLoader");

@@ -33,6 +33,9 @@ namespace CalteMex.Components.PosSetupPages.Tax
 
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
+                // A server refusal (e.g. a duplicate name) holds only until the next save, which
+                // the server checks again; kept, it would block every later save.
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear();
             }
 
             var CompId = Model.GetType().GetProperty("CompId")?.GetValue(Model);
