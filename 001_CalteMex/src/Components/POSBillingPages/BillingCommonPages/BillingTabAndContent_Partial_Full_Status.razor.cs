@@ -96,6 +96,9 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
                 __builder2.AddAttribute(33, "class", "TxBxCnAe FtSe14 CrBrTe");
                 __builder2.AddAttribute(34, "placeholder", GetDisplayName(typeof(billing), "CashPayment"));
                 __builder2.AddAttribute(35, "autocomplete", "off");
+                __builder2.AddAttribute(150, "value", BindConverter.FormatValue(Model.CashPayment));
+                __builder2.AddAttribute(151, "onchange", EventCallback.Factory.CreateBinder(this, __value => Model.CashPayment = __value, Model.CashPayment));
+                __builder2.SetUpdatesAttributeName("value");
                 __builder2.CloseElement();
                 __builder2.AddMarkupContent(36, "\r\n\r\n                            ");
                 __builder2.OpenElement(37, "label");
@@ -177,6 +180,9 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
                 __builder2.AddAttribute(80, "class", "TxBxCnAe FtSe14 CrBrTe");
                 __builder2.AddAttribute(81, "placeholder", GetDisplayName(typeof(billing), "BankPayment"));
                 __builder2.AddAttribute(82, "autocomplete", "off");
+                __builder2.AddAttribute(152, "value", BindConverter.FormatValue(Model.BankPayment));
+                __builder2.AddAttribute(153, "onchange", EventCallback.Factory.CreateBinder(this, __value => Model.BankPayment = __value, Model.BankPayment));
+                __builder2.SetUpdatesAttributeName("value");
                 __builder2.CloseElement();
                 __builder2.AddMarkupContent(83, "\r\n\r\n                            ");
                 __builder2.OpenElement(84, "label");
@@ -252,6 +258,9 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
                 __builder2.AddAttribute(127, "class", "TxBxCnAe FtSe14 CrBrTe");
                 __builder2.AddAttribute(128, "placeholder", GetDisplayName(typeof(billing), "WalletPayment"));
                 __builder2.AddAttribute(129, "autocomplete", "off");
+                __builder2.AddAttribute(154, "value", BindConverter.FormatValue(Model.WalletPayment));
+                __builder2.AddAttribute(155, "onchange", EventCallback.Factory.CreateBinder(this, __value => Model.WalletPayment = __value, Model.WalletPayment));
+                __builder2.SetUpdatesAttributeName("value");
                 __builder2.CloseElement();
                 __builder2.AddMarkupContent(130, "\r\n\r\n                        ");
                 __builder2.OpenElement(131, "label");
@@ -283,7 +292,7 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
             __builder.AddMarkupContent(143, "\r\n\r\n\r\n");
             // The success modal is static markup, hidden by default and opened by id from
             // PartialPaymentSucess.
-            __builder.AddMarkupContent(144, "<div id=\"PartialPaymentSucessPpUp\" class=\"ModalCT DyNe\" style=\"z-index:2000000000;\"><span class=\"CloseBtn FtSe25 FtWt800 CrurPr PnAe CrBdWe CrBrBk BrRs50p BxSwCrGy HrCrBdTe AnCr HrTmRe360Se1o5\" style=\"right:10px; top:10px; height:30px;width:30px;\" onclick=\"CT.CePpById({ id: 'PartialPaymentSucessPpUp',});\"> &times;</span>\r\n    \r\n    <div class=\"PgTp100 PgBm20\" id=\"SuccessShowDv\"><div class=\"Wh100p DyFx FxJyCtCr FxAnImCr Pg10\"><i class=\"CT-SmileyThumbUp\" style=\"font-size:4rem;\"></i></div>\r\n        <h2 class=\"Wh100p TtAnCr\">Password Changed Successfully! </h2>\r\n\r\n        <h3 class=\"Wh100p TtAnCr\">Now Login with the New Password. </h3>\r\n\r\n        <h3 class=\"Wh100p TtAnCr\">Hurry Up! To Discover Great Apps By MeltaVia. </h3></div>\r\n\r\n    \r\n    <div class=\"DyFx FxJyCtFxEd PgTp20 PgBm20\"></div></div>");
+            __builder.AddMarkupContent(144, "<div id=\"PartialPaymentSucessPpUp\" class=\"ModalCT DyNe\" style=\"z-index:2000000000;\"><span class=\"CloseBtn FtSe25 FtWt800 CrurPr PnAe CrBdWe CrBrBk BrRs50p BxSwCrGy HrCrBdTe AnCr HrTmRe360Se1o5\" style=\"right:10px; top:10px; height:30px;width:30px;\" onclick=\"CT.CePpById({ id: 'PartialPaymentSucessPpUp',});\"> &times;</span>\r\n    \r\n    <div class=\"PgTp100 PgBm20\" id=\"SuccessShowDv\"><div class=\"Wh100p DyFx FxJyCtCr FxAnImCr Pg10\"><i class=\"CT-SmileyThumbUp\" style=\"font-size:4rem;\"></i></div>\r\n        <h2 class=\"Wh100p TtAnCr\">Payment Added Successfully! </h2>\r\n\r\n        <h3 class=\"Wh100p TtAnCr\">The rest is paid on completing the bill. </h3>\r\n\r\n        <h3 class=\"Wh100p TtAnCr\">Hurry Up! To Discover Great Apps By MeltaVia. </h3></div>\r\n\r\n    \r\n    <div class=\"DyFx FxJyCtFxEd PgTp20 PgBm20\"></div></div>");
         }
 
         /// <summary>
@@ -351,7 +360,7 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
             else
             {
                 var errorMsg = await response.Content.ReadAsStringAsync();
-                await JS.InvokeVoidAsync("PopUpError", "Error", "Failed to change password. " + errorMsg, "error");
+                await JS.InvokeVoidAsync("PopUpError", "Error", "Failed to add the payment. " + errorMsg, "error");
             }
         }
 

@@ -779,9 +779,9 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
             builder.AddMarkupContent(1031, "\r\n                    ₹");
             builder.OpenElement(1032, "span");
             builder.AddAttribute(1033, "id", "BlAtNr");
-            // Sum over nullable values skips nulls and returns 0 for an empty list. The figure
-            // shown is the total rounded half-to-even, so 1234.5 prints as 1234.
-            builder.AddContent(1034, Math.Round(Convert.ToDecimal(items.Sum(x => x.SPAfterTaxNetQty))));
+            // Sum over nullable values skips nulls and returns 0 for an empty list; the total is
+            // shown to the paisa, as on the bill tab and the thermal bill.
+            builder.AddContent(1034, Math.Round(Convert.ToDecimal(items.Sum(x => x.SPAfterTaxNetQty)), 2));
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();
@@ -805,9 +805,8 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
             builder.AddMarkupContent(1050, "\r\n                    INR ");
             builder.OpenElement(1051, "span");
             builder.AddAttribute(1052, "id", "BlAtWd");
-            // Sum over nullable values always has a value here, so .Value does not throw on an
-            // empty bill. This receives the unrounded sum, unlike the figure above it.
-            builder.AddContent(1053, NumberToWordsHelper.ConvertAmountToWords(items.Sum(x => x.SPAfterTaxNetQty).Value));
+            // The words of the same figure as above.
+            builder.AddContent(1053, NumberToWordsHelper.ConvertAmountToWords(Math.Round(Convert.ToDecimal(items.Sum(x => x.SPAfterTaxNetQty)), 2)));
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();
@@ -943,7 +942,7 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
                     builder.AddAttribute(1176, "align", "center");
                     // These five values map in order to Item, Existing, Supplied, Returned and
                     // Balance. Keep the order in step with the headings above.
-                    foreach (var value in new object[] { item.ItemName, item.ReceiveGiveOpeningQty, item.ItemQty, item.ItemQtyFree, item.ReceivedQty })
+                    foreach (var value in new object[] { item.ItemName, item.ReceiveGiveOpeningQty, item.ItemQty, item.ReceivedQty, (item.ReceiveGiveOpeningQty ?? 0) + (item.ItemQty ?? 0) - (item.ReceivedQty ?? 0) })
                     {
                         builder.OpenElement(1177, "td");
                         builder.AddAttribute(1178, "style", summaryCellStyle);
@@ -1095,9 +1094,9 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
             builder.OpenElement(29, "td");
             builder.AddAttribute(30, "class", "BItemTableDataFtSe");
             builder.AddAttribute(31, "style", cellStyle);
-            // The per-unit discount is rounded first, then multiplied by quantity and rounded
-            // again. For 2.5 × 4 this gives 2 × 4 = 8, not 10.
-            decimal discount = Math.Round(Convert.ToDecimal(item.DiscBillAmt));
+            // The per-unit discount (all five parts, as on the bill tab) is rounded first, then
+            // multiplied by quantity and rounded again. For 2.5 × 4 this gives 2 × 4 = 8, not 10.
+            decimal discount = Math.Round(Convert.ToDecimal(item.DiscSPAmountPerQty + item.DiscSPCashAmtPerQty + item.DiscSPTradeAmtPerQty + item.DiscItemAmt + item.DiscBillAmt));
             decimal totalDiscount = Math.Round(Convert.ToDecimal(discount * item.ItemQty));
             // ShowItemTotalDis picks the quantity-multiplied figure. The same flag also decides
             // this for the Total Tax column below.

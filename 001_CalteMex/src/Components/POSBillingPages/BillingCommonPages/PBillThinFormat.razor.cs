@@ -396,7 +396,7 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
                         // that subcategory, so empty subcategories leave no stray heading.
                         if (items.FirstOrDefault(x => x.Fk_ItemCategorySub_Name == subCategory.Id) != null)
                         {
-                            GroupRow(builder, 96, "7", ".." + subCategory.Name);
+                            GroupRow(builder, 96, groupColspan, ".." + subCategory.Name);
                             ItemRows(builder, 97, items.Where(x => x.Fk_ItemCategorySub_Name == subCategory.Id));
                         }
                     }
@@ -447,9 +447,8 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
                 builder.AddAttribute(120, "id", "BTotalAmtFtSe");
                 builder.AddAttribute(121, "style", "font-size:" + format.TotalAmtFtSe);
                 builder.AddContent(122, "Total Amt: Rs.  ");
-                // This adds SPBeforeTax across every item row and rounds half to even. Rows of
-                // 10.005 and 2 give 12.005, which shows as 12.00.
-                builder.AddContent(123, Math.Round(Convert.ToDecimal(items.Sum(x => x.SPBeforeTax)), 2));
+                // The line totals after discounts and taxes, as on the bill tab and the A4 bill.
+                builder.AddContent(123, Math.Round(Convert.ToDecimal(items.Sum(x => x.SPAfterTaxNetQty)), 2));
                 builder.CloseElement();
                 builder.CloseElement();
             }
@@ -475,7 +474,6 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
                 NoteTable(builder, 130, "center", "BAdditionalFooter", "BAdditionalFooterText", format.AdditionalFooterFtSe, format.AdditionalFooterText);
 
             builder.AddMarkupContent(131, ReprintSection);
-            builder.AddMarkupContent(132, ReprintSection);
 
             // This summary is independent of the grouping flags and lists flagged items in their
             // original order.
@@ -508,7 +506,7 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
                     builder.OpenElement(143, "tr");
                     builder.AddAttribute(144, "align", "center");
                     // The order of these values must match the five headings above.
-                    var values = new object[] { item.ItemName, item.ReceiveGiveOpeningQty, item.ItemQty, item.ItemQtyFree, item.ReceivedQty };
+                    var values = new object[] { item.ItemName, item.ReceiveGiveOpeningQty, item.ItemQty, item.ReceivedQty, (item.ReceiveGiveOpeningQty ?? 0) + (item.ItemQty ?? 0) - (item.ReceivedQty ?? 0) };
                     foreach (object value in values)
                     {
                         builder.OpenElement(145, "td");

@@ -31,7 +31,8 @@ public partial class PBillingLayout : BasePage
 
     /// <summary>
     /// Sends a quantity change for one item on the current bill. The razor passes +1 or -1, so
-    /// ItemQty is a delta the server applies, not the new quantity. Discounts are sent as zero.
+    /// ItemQty is a delta the server applies, not the new quantity. Discounts are sent as zero,
+    /// and the bill's row version as last read.
     /// </summary>
     private async Task AddSubItem(string CrInfoId, string ItemId, decimal? ItemQty, string ItemCode, string BillNo, string Customer, string SalesPerson, string compid, string CompGid, string PosId, string PriceType, string StoreId)
     {
@@ -40,7 +41,7 @@ public partial class PBillingLayout : BasePage
             Fk_BillCustomerInfo_Id = CrInfoId,
             Fk_Item_Name = ItemId,
             ItemQty = ItemQty,
-            ItemDiscAmount = 0,
+            ItemDiscountAmt = 0,
             ItemCode = ItemCode,
             BillNo = BillNo,
             Fk_SalesPerson_UserName = SalesPerson,
@@ -50,7 +51,8 @@ public partial class PBillingLayout : BasePage
             CompId = compid,
             PosId = PosId,
             Fk_ItemPriceType_Name = PriceType,
-            PosStoreId = StoreId
+            PosStoreId = StoreId,
+            RowVersion = Model.TblBillCustomerInfo.RowVersion
         };
         // The loader is hidden only on success; every error branch leaves it showing.
         await JS.InvokeVoidAsync("ShowLoader");

@@ -13,10 +13,6 @@ using PelmeNia.ModelValidation;
 using System.Reflection;
 using System.Net.Http;
 using System.Net.Http.Json;
-using CalteMex.Constants;
-using CalteMex.Jwt;
-using System.Data;
-using CsvHelper;
 using CalteMex.Services;
 using CalteMex.Models.ViewPos;
 
@@ -170,6 +166,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             // Map selection back to the model
             Model.Fk_Item_Name = item.Id;
             Model.ItemName = item.Text;
+            _pickedItem = item.Text;
 
             // The stream is opened before the status is checked. On failure it is left unread and
             // an error popup is shown instead.
@@ -243,6 +240,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 {
                     Model.Fk_Item_Name = item[0].Id;
                     Model.ItemName = item[0].Name;
+                    Model.ItemCode = item[0].ItemCode;
                     Model.StockStatusMaintain = item[0].StockStatusMaintain;
                     Model.IsAddBillItemToGiveReceive = item[0].IsAddBillItemToGiveReceive;
                     Model.IsAddBillItemGiveWeightActive = item[0].IsAddBillItemGiveWeightActive;
@@ -284,6 +282,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             // Map selection back to the model
             Model.Fk_Lr_Customer_Name = item.Id;
             Model.SearchCustomer = item.Text;
+            _pickedCustomer = item.Text;
 
             var apiCus = await ApiFactory.CreateClient("APIPos", false, true);
             // A second client is used so the price-type request does not share the customer-item
@@ -303,7 +302,6 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 //Set Price Tpe for Cutomer wise
 
                 var ResultPT = await apiCPT.GetAsync($"ItemPriceType/CustomerPriceDropDown/{item.Id}/{comp.Id}", HttpCompletionOption.ResponseHeadersRead);
-                var streamPT = await ResultPT.Content.ReadAsStreamAsync();
                 if (ResultPT.IsSuccessStatusCode)
                 {
                     string priceType = await ResultPT.Content.ReadAsStringAsync();
@@ -329,8 +327,16 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             await JS.InvokeVoidAsync("HideLoader");
         }
 
+        /// <summary>
+        /// The texts of the last picked item and customer: the browser reports a change when the
+        /// picked text has replaced what was typed, and that change keeps the pick.
+        /// </summary>
+        private string _pickedItem;
+        private string _pickedCustomer;
+
         private async Task ClearItemSelection(ChangeEventArgs e)
         {
+            if (e.Value?.ToString() == _pickedItem) return;
             Model.Fk_Item_Name = null;
             Model.ItemName = null;
             // Clearing the text also clears the code, so the code input never points at an item
@@ -346,6 +352,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
         /// </summary>
         private async Task ClearCustomerSelection(ChangeEventArgs e)
         {
+            if (e.Value?.ToString() == _pickedCustomer) return;
             Model.Fk_Lr_Customer_Name = null;
             Model.SearchCustomer = null;
             _isPriceTypeLocked = false; // unlock dropdown

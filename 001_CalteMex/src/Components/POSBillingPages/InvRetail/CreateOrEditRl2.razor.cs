@@ -1,12 +1,6 @@
 using CalteMex.Components.Base;
-using CalteMex.Components.OtherComponents;
-using CalteMex.Components.Report;
 using CalteMex.Models.OtherClass;
-using CalteMex.Models.Response;
 using CalteMex.Models.ViewPos;
-using CalteMex.Models.ViewSetup;
-using CalteMex.Models.ViewSetup.View;
-using CalteMex.Services.Report;
 using PelmeNia.ModelValidation;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

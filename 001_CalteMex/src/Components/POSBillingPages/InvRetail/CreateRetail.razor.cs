@@ -11,6 +11,7 @@ using Microsoft.AspNetCore.Components.Forms;
 namespace CalteMex.Components.POSBillingPages.InvRetail
 {
     [Route($"/createretail/{{{nameof(ClassName)}}}/{{{nameof(CompId)}}}/{{{nameof(PosId)}}}/{{{nameof(DefPriceTypeId)}}}/{{{nameof(PosStoreId)}}}/{{{nameof(AppModuleId)}}}")]
+    [Route($"/editretail/{{{nameof(ClassName)}}}/{{{nameof(CompId)}}}/{{{nameof(PosId)}}}/{{{nameof(DefPriceTypeId)}}}/{{{nameof(PosStoreId)}}}/{{{nameof(Id)}}}/{{{nameof(AppModuleId)}}}")]
     public partial class CreateRetail : BasePage
     {
         [Inject] private FormResetService FormReset { get; set; }
@@ -30,6 +31,11 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
         public string PosStoreId { get; set; }
         [Parameter]
         public string AppModuleId { get; set; }
+        /// <summary>
+        /// The bill opened again from the bills list (the edit route); empty for a new bill.
+        /// </summary>
+        [Parameter]
+        public string Id { get; set; }
 
         public billing Model { get; set; } = new billing();
         private billing _partialPaymentFolio = new billing();
@@ -94,7 +100,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 _indexLoaded = true;
                 // Page 1 with 25 rows is the same paging that ReloadIndexAfterSave and
                 // ResetSearchFromIndex use.
-                await _indexHost.LoadIndexData(PageNo: 1, PageSize: 25);
+                await _indexHost.LoadIndexData(1, 25, false);
                 // The table and tooltip scripts run after the rows are loaded so that they bind to
                 // the rendered rows.
                 await JS.InvokeVoidAsync("CT.ItTlTp");
@@ -131,6 +137,9 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
         }
         private Task HandlePartialPaymentData(billing data)
         {
+            // The bill tab holds the bill as last changed (also by +1/-1 and delete there).
+            if (BillingInfo != null && BillingInfo.TblBillCustomerInfo.Id == data.Fk_BillCustomerInfo_Id)
+                data.BillAmount = BillingInfo.TblBillCustomerInfo.BillAmount;
             _partialPaymentFolio = data;
             StateHasChanged();
             return Task.CompletedTask;
@@ -176,7 +185,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             // OnAfterRenderAsync before that point.
             if (_firstRenderCompleted)
                 await JS.InvokeVoidAsync("ShowLoader");
-            CreateHttpClientWrapper client = await ApiFactory.CreateClient(GetApiName(ClassName), useAuth: false, showErrorPopUp: true);
+            var client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             var response = await client.GetAsync($"InvRetail/Create/{PosId}/{comp.Id}");
             var stream = await response.Content.ReadAsStreamAsync();
             if (response.IsSuccessStatusCode)
@@ -195,6 +204,8 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 Model.PosId = PosId;
                 Model.Fk_ItemPriceType_Name = DefPriceTypeId;
                 Model.PosStoreId = PosStoreId;
+                if (!string.IsNullOrEmpty(Id))
+                    await LoadBillForEdit();
                 if (_firstRenderCompleted)
                     await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();
@@ -253,7 +264,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 return;
             }
 
-            CreateHttpClientWrapper client = await ApiFactory.CreateClient(GetApiName(ClassName), useAuth: false, showErrorPopUp: true);
+            var client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             var response = await client.GetAsync($"InvRetail/ChangeBillFormat/{billId}/{billingType}");
             var stream = await response.Content.ReadAsStreamAsync();
 
@@ -310,7 +321,10 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
         private async Task SaveForm1Record(billing model)
         {
             await JS.InvokeVoidAsync("ShowLoader");
-            CreateHttpClientWrapper client = await ApiFactory.CreateClient(GetApiName(ClassName), useAuth: false, showErrorPopUp: true);
+            // +1/-1 and delete on the bill tab change the bill, so its latest row version is sent.
+            if (BillingInfo != null && BillingInfo.TblBillCustomerInfo.Id == model.Fk_BillCustomerInfo_Id)
+                model.RowVersion = BillingInfo.TblBillCustomerInfo.RowVersion;
+            var client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             var response = await client.PostAsJsonAsync("InvRetail/Create", model);
             var stream = await response.Content.ReadAsStreamAsync();
             if (response.IsSuccessStatusCode)
@@ -372,7 +386,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
         private async Task CompleteBillAsync(billcustomerinfo billCrInfo)
         {
             await JS.InvokeVoidAsync("ShowLoader");
-            CreateHttpClientWrapper client = await ApiFactory.CreateClient("APIPos", useAuth: false, showErrorPopUp: true);
+            var client = await ApiFactory.CreateClient("APIPos", false, true);
             var response = await client.GetAsync($"InvRetail/CompleteBill/{billCrInfo.Id}/{comp.Id}/{PosId}/{PosStoreId}");
             var stream = await response.Content.ReadAsStreamAsync();
             if (response.IsSuccessStatusCode)
@@ -391,8 +405,8 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 ShowDetailBC = true;
                 if (billCrInfo.Remarks == "Yes")//Print right away
                 {
-                    // Printing runs right after the state is assigned but before a re-render, so
-                    // the PrintInv element may still hold the earlier content.
+                    // Rendered first, so the PrintInv element holds this bill when it prints.
+                    StateHasChanged();
                     await JS.InvokeVoidAsync("printDiv", "PrintInv");
                 }
 
@@ -433,7 +447,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 return;
             }
             await JS.InvokeVoidAsync("ShowLoader");
-            CreateHttpClientWrapper client = await ApiFactory.CreateClient("APIPos", useAuth: false, showErrorPopUp: true);
+            var client = await ApiFactory.CreateClient("APIPos", false, true);
             var response = await client.GetAsync($"InvRetail/HoldNCancelBill/{CrInfoId}/{billstatus}/{PosId}/{comp.Id}");
             var stream = await response.Content.ReadAsStreamAsync();
             if (response.IsSuccessStatusCode)
@@ -480,6 +494,34 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             StateHasChanged();
         }
         /// <summary>
+        /// Opens a saved bill (the edit route) on the bill tab, so items can be added to it again.
+        /// </summary>
+        private async Task LoadBillForEdit()
+        {
+            var client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
+            var response = await client.GetAsync($"InvRetail/Details/{Id}/{comp.Id}");
+            if (!response.IsSuccessStatusCode)
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+                return;
+            }
+            var billingdata = await JsonSerializer.DeserializeAsync<billing>(await response.Content.ReadAsStreamAsync(), new JsonSerializerOptions
+            {
+                PropertyNameCaseInsensitive = true
+            });
+            var info = billingdata.TblBillCustomerInfo;
+            Model.Fk_BillCustomerInfo_Id = info.Id;
+            Model.RowVersion = info.RowVersion;
+            Model.BillNo = info.BillNo;
+            Model.Fk_Lr_Customer_Name = info.Fk_Lr_Customer_Name;
+            Model.SearchCustomer = info.CustomerName;
+            Model.Fk_SalesPerson_UserName = info.Fk_SalesPerson_UserName;
+            BillingInfo = billingdata;
+            ShowDetail = true;
+            await JS.InvokeVoidAsync("CT.TbCt", new Dictionary<string, object> { { "Id", "TabItemIndex" }, { "Active", 1 }, });
+        }
+
+        /// <summary>
         /// The short delays give the list component time to render before and after loading, so the
         /// table scripts then run against the new rows.
         /// </summary>
@@ -488,7 +530,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             if (_indexHost is null) return;
 
             await Task.Delay(50);
-            await _indexHost.LoadIndexData(PageNo: 1, PageSize: 25);
+            await _indexHost.LoadIndexData(1, 25, false);
             await Task.Delay(50);
 
             await JS.InvokeVoidAsync("InitTable");
@@ -508,7 +550,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
         private async Task ResetSearchFromIndex()
         {
             if (_indexHost != null)
-                await _indexHost.ResetAndReload(1, 25);
+                await _indexHost.ResetAndReload(1, 25, false);
             StateHasChanged();
         }
     }

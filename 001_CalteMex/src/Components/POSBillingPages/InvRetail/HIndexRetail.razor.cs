@@ -122,7 +122,8 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/tablereport/{ClassName}/{comp.Id}/{AppModuleId}?module={LayoutState.ActiveModule}")),
                 "CT-ReportChart FtWt500");
             AddToolButton(28, "CreateBtn", "Add Data",
-                EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/createretail/billing/{comp.Id}/{AppModuleId}?module={LayoutState.ActiveModule}")),
+                // A new bill needs a POS, which the billing home offers.
+                EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo($"/billinghome/{comp.Id}/{AppModuleId}?module={LayoutState.ActiveModule}")),
                 "CT-AddFile");
             AddToolButton(36, "SerachDataBtn", "Search Data",
                 EventCallback.Factory.Create<MouseEventArgs>(this, DataSearchPopUp), "CT-SearchSolid");
@@ -148,6 +149,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 builder.AddComponentParameter(54, "Pagination", EventCallback.Factory.Create<CsPaging>(this, PaginationPgNo));
                 builder.AddComponentParameter(55, "ResetSearchFromIndex", EventCallback.Factory.Create(this, ResetSearchFromIndex));
                 builder.AddComponentParameter(56, "AppModuleId", AppModuleId);
+                builder.AddComponentParameter(59, "LoadBillDetail1", EventCallback.Factory.Create<CalteMex.Models.OtherClass.billing>(this, ShowBillDetail));
                 // _indexHost stays null until this component has rendered at least once. Every
                 // handler that uses it checks for null first.
                 builder.AddComponentReferenceCapture(57, reference => _indexHost = (PIndexHostRetail)reference);
@@ -480,6 +482,37 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             builder.CloseElement();
             builder.AddMarkupContent(308, "<div class=\"DyFx AnCr PgTp20 PgBm20\"><h3>Thank You!</h3></div>");
             builder.CloseElement();
+
+            // Bill detail popup: the bill as it prints
+            builder.OpenElement(309, "div");
+            builder.AddAttribute(310, "id", "BillDetailPopUpDv");
+            builder.AddAttribute(311, "class", "ModalCT DyNe");
+            builder.AddMarkupContent(312, $"<span class=\"{closeButtonClass}\" style=\"right:10px; top:10px; height:30px;width:30px;\" onclick=\"CT.CePpById({{ id: 'BillDetailPopUpDv',}});\">&times;</span>");
+            if (_billDetail?.CsBillFormat?.Remarks == "A4Format")
+            {
+                builder.OpenComponent<BillingCommonPages.PBillA4Format>(313);
+                builder.AddComponentParameter(314, "Model", _billDetail);
+                builder.CloseComponent();
+            }
+            else if (_billDetail?.CsBillFormat != null)
+            {
+                builder.OpenComponent<BillingCommonPages.PBillThinFormat>(315);
+                builder.AddComponentParameter(316, "Model", _billDetail);
+                builder.CloseComponent();
+            }
+            builder.CloseElement();
+        }
+
+        private CalteMex.Models.OtherClass.billing _billDetail;
+
+        /// <summary>
+        /// The list's Detail button fetched this bill; it shows in a popup as it prints.
+        /// </summary>
+        private async Task ShowBillDetail(CalteMex.Models.OtherClass.billing bill)
+        {
+            _billDetail = bill;
+            StateHasChanged();
+            await JS.InvokeVoidAsync("CT.CePp", new { id = "BillDetailPopUpDv", option = 0, classnames = new { classname = "ModalCT CrBdWe Pg10 BrRs20 Wh95vw Sl:Wh70vw Mm:Wh60vw HtMx95vh PnRe MnLtAo MnRtAo MnTp20" } });
         }
 
         /// <summary>
@@ -583,7 +616,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
 
             // Send csIndexSearch object as body
             var Client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
-            var response = await Client.PostAsJsonAsync($"{ClassName}/DateSearch", csIndexSearch);
+            var response = await Client.PostAsJsonAsync("InvRetail/DateSearch", csIndexSearch);
 
             if (response.IsSuccessStatusCode)
             {
@@ -613,7 +646,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 await JS.InvokeVoidAsync("InitTable");
                 // The search popup is closed only after a successful search. After an error
                 // response it stays open with the user's input still in place.
-                await JS.InvokeVoidAsync("CT.CePpById", new ae<string>("DataSearchPopUpDv"));
+                await JS.InvokeVoidAsync("CT.CePpById", new { id = "DataSearchPopUpDv" });
             }
             else
             {
@@ -738,7 +771,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             csIndexSearch.IsDeletedList = IsDeletedList;
             // Post csIndexSearch object to API
             var PostClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
-            var response = await PostClient.PostAsJsonAsync($"{ClassName}/FilterSearch", csIndexSearch);
+            var response = await PostClient.PostAsJsonAsync("InvRetail/FilterSearch", csIndexSearch);
 
 
             if (response.IsSuccessStatusCode)
@@ -760,7 +793,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 StateHasChanged();
                 await JS.InvokeVoidAsync("CT.ItTlTp");
                 await JS.InvokeVoidAsync("InitTable");
-                await JS.InvokeVoidAsync("CT.CePpById", new ae<string>("DataSearchPopUpDv"));
+                await JS.InvokeVoidAsync("CT.CePpById", new { id = "DataSearchPopUpDv" });
             }
             else
             {
@@ -785,8 +818,12 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
         private async Task DataSearchPopUp()
         {
             await JS.InvokeVoidAsync("ShowLoader");
-            var listc = new ac<string, int, ad<string>>
-            ("DataSearchPopUpDv", 0, new("ModalCT CrBdWe Pg10 BrRs20 Wh95vw Sl:Wh70vw Mm:Wh60vw Sl:Wh40vw HtMx95vh PnRe MnLtAo MnRtAo MnTp65"));
+            var listc = new
+            {
+                id = "DataSearchPopUpDv",
+                option = 0,
+                classnames = new { classname = "ModalCT CrBdWe Pg10 BrRs20 Wh95vw Sl:Wh70vw Mm:Wh60vw Sl:Wh40vw HtMx95vh PnRe MnLtAo MnRtAo MnTp65" }
+            };
             await JS.InvokeVoidAsync("CT.CePp", listc);
             await JS.InvokeVoidAsync("HideLoader");
             if (LayoutState.Layout != null)

@@ -1,5 +1,4 @@
 using System.Text.Json;
-using CsvHelper;
 using CalteMex.Services;
 using PelmeNia.APIDataTransfer;
 using PelmeNia.ImagesMethods;
@@ -24,9 +23,6 @@ using CalteMex.Components.Base;
 using CalteMex.Components.GenericPages;
 using CalteMex.Components.SearchData;
 using CalteMex.Models.OtherClass;
-using CalteMex.Services.ApiService;
-using static System.Net.Mime.MediaTypeNames;
-using System.Data;
 
 namespace CalteMex.Components.POSBillingPages.InvRetail
 {
@@ -97,7 +93,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
 
         private void NavigateToIndex()
         {
-            Nav.NavigateTo($"/indexretail/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
+            Nav.NavigateTo($"/indexretail/{ClassName}/{comp.Id}/{AppModuleId}?module={LayoutState.ActiveModule}");
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

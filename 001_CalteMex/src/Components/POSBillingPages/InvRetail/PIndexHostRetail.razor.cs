@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Configuration;
 using System.Net.Http.Json;
 using System.Text.Json;
-using static CalteMex.Components.SearchData.SearchConditionBuilder;
 using Billing = CalteMex.Models.OtherClass.billing;
 
 namespace CalteMex.Components.POSBillingPages.InvRetail
@@ -241,7 +240,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 await JS.InvokeVoidAsync("ShowLoader");
                 await JS.InvokeVoidAsync("CT.ItCr");
                 await JS.InvokeVoidAsync("InitTable");
-                var api_client = await ApiFactory.CreateClient(GetApiName(ClassName), AuthNeeded: false, UsedTransParams: true);
+                var api_client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
                 var response = await api_client.GetAsync($"InvRetail/Index/{comp.Id}/{PageSize}/{PgNo}/{IsDeleted}");
                 if (!response.IsSuccessStatusCode)
@@ -272,6 +271,9 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                     comp.Id,
                     searchType,
                     ModelType!);
+                // Kept, so a re-render of the parent page (which passes its own PagedResult, null
+                // unless it searched) does not drop the list.
+                _lastPagedResult = PagedResult;
 
                 await JS.InvokeVoidAsync("HideLoader");
                 // The component renders before InitTable and the tooltip setup run again, so the
@@ -300,7 +302,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             _lastTableSearchArgs = args;
 
 
-            var response = await (await ApiFactory.CreateClient(GetApiName(ClassName), AuthNeeded: false, UsedTransParams: true))
+            var response = await (await ApiFactory.CreateClient(GetApiName(ClassName), false, true))
      .PostAsJsonAsync($"InvRetail/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={this.IsDeletedList}", args.Model); //Model is a Serach Condition Model which is build with Index Search Model  or with forgien relation with something
 
             if (response.IsSuccessStatusCode)
@@ -313,6 +315,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 // search rather than the full index.
                 PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
                     typedResult!, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType!);
+                _lastPagedResult = PagedResult;
 
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();
