@@ -153,8 +153,7 @@ public class CreateOrEditSkTn : BasePage
                 __builder2.AddComponentParameter(68, "id", "Fk_Store_Name_To");
                 __builder2.AddComponentParameter(69, "class", "TxBxCnAe Br0 ReFs");
                 __builder2.AddComponentParameter(70, "style", "height: 35px;");
-                // Always disabled, so the destination store can be shown but not chosen here.
-                __builder2.AddComponentParameter(71, "disabled", true);
+                __builder2.AddComponentParameter(71, "ValueChanged", EventCallback.Factory.Create<string>(this, (string __value) => Model.Fk_Store_Name_To = __value));
                 __builder2.AddComponentParameter(72, "ChildContent", (RenderFragment)((__builder3) => {
                     __builder3.AddMarkupContent(73, "<option value>Select Store</option>");
 
@@ -343,12 +342,11 @@ public class CreateOrEditSkTn : BasePage
                 __builder2.AddComponentParameter(201, "id", "Fk_StoreStockTranTypeReason_Name");
                 __builder2.AddComponentParameter(202, "class", "TxBxCnAe Br0 ReFs");
                 __builder2.AddComponentParameter(203, "style", "height: 35px;");
-                __builder2.AddComponentParameter(204, "disabled", true);
                 __builder2.AddComponentParameter(205, "Value", Model.Fk_StoreStockTranTypeReason_Name);
                 __builder2.AddComponentParameter(206, "ValueChanged", EventCallback.Factory.Create<string>(this, (string __value) => Model.Fk_StoreStockTranTypeReason_Name = __value));
                 __builder2.AddComponentParameter(207, "ValueExpression", (Expression<Func<string>>)(() => Model.Fk_StoreStockTranTypeReason_Name));
                 __builder2.AddComponentParameter(208, "ChildContent", (RenderFragment)((__builder3) => {
-                    __builder3.AddMarkupContent(209, "<option value>Select Store</option>");
+                    __builder3.AddMarkupContent(209, "<option value>Select Reason</option>");
 
                         if(_dropdownCache.TryGetValue("Fk_StoreStockTranTypeReason_Name", out var lookup))
                         {
@@ -665,7 +663,7 @@ public class CreateOrEditSkTn : BasePage
             __builder2.AddAttribute(410, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => {
                 // Cancel returns to the transaction list for this company, transaction type and
                 // module, without saving.
-                Nav.NavigateTo($"/indexstocktran/storestocktran/{comp.Id}/{Model.Fk_StoreStockTranType_Name}/{TranTypeName}?module={this.LayoutState.ActiveModule}", forceLoad: false);
+                Nav.NavigateTo($"/indexstocktran/storestocktran/{comp.Id}/{TranTypeData.Id}/{TranTypeName}?module={this.LayoutState.ActiveModule}", forceLoad: false);
             }));
             __builder2.AddAttribute(411, "type", "button");
             __builder2.AddAttribute(412, "class", "Bn Pg5 Br2 CrBrRd CrBdRd80Lt CrRd30Lt HrTmSeo94");

@@ -20,11 +20,12 @@ using System.Reflection;
 using Microsoft.AspNetCore.Components.Web;
 using CalteMex.Components.GenericPages;
 using System.Text.Json.Serialization;
+using Microsoft.AspNetCore.Components.Routing;
 
 namespace CalteMex.Components.InventoryPages.StoreStockTransaction
 {
     [Route("/indexstocktran/{ClassName}/{CompId}/{TranTypeId}/{TranTypeName}")]
-    public class IndexStockTran : BasePage {
+    public class IndexStockTran : BasePage, IDisposable {
 
         private const string ToolbarButtonClass = "CrBdWe CrBrTe BrRs18 PgTpBm3 PgLtRt5 FtSe19 PgTpBm1 BxSwCrGy HrTmSeo94 MnRt3 ToolTipButton PnRe";
         private const string InputBoxClass = "DyFx PnRe Wh100p CrBrTe Br1 BrRs5 TtBxPtDv";
@@ -64,8 +65,8 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
         private bool _firstRenderCompleted = false;
         private bool _dataLoaded = false;
         /// <summary>
-        /// Nothing in this class changes this value, so it stays false. It is still forwarded to
-        /// the host and to every search request.
+        /// Set by LoadDeleted; opening the list's address again sets it back. It is forwarded to the
+        /// host and to every search request.
         /// </summary>
         private bool IsDeletedList = false;
 
@@ -113,6 +114,17 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
                 Nav.NavigateTo($"/tablereport/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}", false, false)));
             builder.AddMarkupContent(18, "<i class=\"CT-ReportChart FtWt500\"></i>");
             builder.CloseElement();
+
+            builder.OpenRegion(19);
+            builder.OpenElement(0, "button");
+            builder.AddAttribute(1, "type", "button");
+            builder.AddAttribute(2, "id", "DeletePBtn");
+            builder.AddAttribute(3, "class", ToolbarButtonClass);
+            builder.AddAttribute(4, "ot", "{\"Tt\":\"Contains the Data that you have Deleted\", \"Pn\":\"Auto\", \"Cr\":\"White\", \"CrBd\":\"Black\", \"An\":\"AnSeLt\",\"Fixed\":{}}");
+            builder.AddAttribute(5, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, LoadDeleted));
+            builder.AddMarkupContent(6, "<i class=\"CT-DeletePageSolid FtWt500\"></i>");
+            builder.CloseElement();
+            builder.CloseRegion();
 
             builder.OpenElement(20, "button");
             builder.AddAttribute(21, "type", "button");
@@ -636,14 +648,11 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
             {
                 var stream = await response.Content.ReadAsStreamAsync();
 
-                // The date search response is expected to be a JSON Tuple<int, List<Model>>. This
-                // shape differs from the filter search, which returns GenericPagedResult<Model>.
-                // Both results go through the same paging helper.
-                var listType = typeof(List<>).MakeGenericType(ModelType);
-                var tupleType = typeof(Tuple<,>).MakeGenericType(typeof(int), listType);
+                // The date search response is a GenericPagedResult<Model>, like the filter search.
+                var resultType = typeof(GenericPagedResult<>).MakeGenericType(ModelType);
 
                 var resultObj = await JsonSerializer.DeserializeAsync(
-                    stream, tupleType,
+                    stream, resultType,
                     new JsonSerializerOptions { PropertyNameCaseInsensitive = true }
                 );
 
@@ -663,7 +672,7 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
                 await JS.InvokeVoidAsync("InitTable"); // Initialize Table
                 // The search popup closes only after a successful search. On failure it stays open
                 // with the error shown.
-                await JS.InvokeVoidAsync("CT.CePpById", new ae<string>(("DataSearchPopUpDv")));
+                await JS.InvokeVoidAsync("CT.CePpById", new { id = "DataSearchPopUpDv" });
 
             }
             else
@@ -831,7 +840,7 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
 
                 await JS.InvokeVoidAsync("CT.ItTlTp"); // Initialize Tooltip
                 await JS.InvokeVoidAsync("InitTable"); // Initialize Table
-                await JS.InvokeVoidAsync("CT.CePpById", new ae<string>(("DataSearchPopUpDv")));
+                await JS.InvokeVoidAsync("CT.CePpById", new { id = "DataSearchPopUpDv" });
 
             }
             else
@@ -855,11 +864,12 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
         {
             await JS.InvokeVoidAsync("ShowLoader");
 
-            ac<string, int, ad<string>> s = new ac<string, int, ad<string>>(
-                ("DataSearchPopUpDv"),
-                 0,
-                new ad<string>(("ModalCT CrBdWe Pg10 BrRs20 Wh95vw Sl:Wh70vw Mm:Wh60vw Sl:Wh40vw HtMx95vh PnRe MnLtAo MnRtAo MnTp65"))
-            );
+            var s = new
+            {
+                id = "DataSearchPopUpDv",
+                option = 0,
+                classnames = new { classname = "ModalCT CrBdWe Pg10 BrRs20 Wh95vw Sl:Wh70vw Mm:Wh60vw Sl:Wh40vw HtMx95vh PnRe MnLtAo MnRtAo MnTp65" }
+            };
             await JS.InvokeVoidAsync("CT.CePp", s);
             await JS.InvokeVoidAsync("HideLoader");
 
@@ -914,6 +924,8 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
         {
             PgNo = 1;
             PgSize = 25;
+            // The search result is dropped too, or the next render would hand it back to the host.
+            PagedResult = null;
             csIndexSearch = new CsIndexSearch();
             SearchControls.Clear();
             SelectedFieldName = string.Empty;
@@ -923,6 +935,46 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
                 await _indexHost.ResetAndReload(PgNo,PgSize, IsDeletedList, TranTypeId);
             }
             StateHasChanged();
+        }
+
+        /// <summary>
+        /// Shows the deleted entries of this type from the current page and size.
+        /// </summary>
+        private async Task LoadDeleted()
+        {
+            if (_indexHost == null)
+                return;
+            IsDeletedList = true;
+            PagedResult = null;
+            await _indexHost.ResetAndReload(PgNo, PgSize, IsDeletedList, TranTypeId);
+        }
+
+        protected override void OnInitialized()
+        {
+            base.OnInitialized();
+            Nav.LocationChanged += OnLocationChanged;
+        }
+
+        /// <summary>
+        /// Opening a stock transaction list again (Reset, the Deleted Data tag, the menu's link of
+        /// this or another type) brings back the live list of the type in the address, from page 1
+        /// without a search. The router has set the new route values by then.
+        /// </summary>
+        private void OnLocationChanged(object sender, LocationChangedEventArgs e)
+        {
+            if (IsDisposed || _indexHost == null)
+                return;
+            InvokeAsync(async () =>
+            {
+                IsDeletedList = false;
+                await ResetSearchFromIndex();
+            });
+        }
+
+        public new void Dispose()
+        {
+            Nav.LocationChanged -= OnLocationChanged;
+            base.Dispose();
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using PelmeNia.Pagination;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
+using System.Net.Http.Json;
 using System.Text.Json;
 
 namespace CalteMex.Components.InventoryPages.StoreStockTransaction
@@ -116,6 +117,7 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
                ["PaginationPgNo"] = EventCallback.Factory.Create<CsPaging>(this, PaginationPgNo),
                ["OnBtnInIndexData"] = EventCallback.Factory.Create(this, Refresh),
                ["OnBtnInDetail"] = EventCallback.Factory.Create(this, OnBtnInDetail),
+               ["TranTypeId"] = TranTypeId,
            };
 
         /// <summary>
@@ -167,6 +169,8 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
                 // --- BUILD PAGING MODEL (NON-GENERIC) ---
                 PagedResult = await _pagingHelper
                                        .BuildPagingModelForBlazor(rawData, (PageSize, PgNo), comp.Id, JsonT, ModelType!);
+                // Kept as the fallback too, so a parent render that passes no result keeps this list.
+                _lastPagedResult = PagedResult;
 
 
 
@@ -222,6 +226,7 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
                     "TableList",
                     ModelType
                 );
+                _lastPagedResult = PagedResult;
 
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();

@@ -18,18 +18,10 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
     using CalteMex.Components;
     using CalteMex.Components.Base;
     using CalteMex.Components.Layout;
-    using CalteMex.Components.Pages.Loader;
-    using CalteMex.Components.Pages.NavigationMenu;
-    using CalteMex.Components.Pages.Popup;
     using CalteMex.Helpers;
-    using CalteMex.Json;
-    using CalteMex.Models.InputModel;
     using CalteMex.Models.OtherClass;
-    using CalteMex.Models.UI;
     using CalteMex.Models.ViewPos;
     using CalteMex.Services;
-    using CalteMex.Services.DropdownService;
-    using CalteMex.Services.MasterPage;
 
     public class CreateOrEditSeTnGe : BasePage
     {
@@ -146,10 +138,10 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             builder.OpenElement(903, "div");
             builder.AddAttribute(904, "class", "FxGw1 DyFx FxJyCtFxEd");
             builder.OpenElement(905, "button");
-            // Cancel returns to the store transaction list for the current company and keeps the
-            // active module in the query string. The page is not force-reloaded.
+            // Cancel returns to the give list for the current company and keeps the active module
+            // in the query string. The page is not force-reloaded.
             builder.AddAttribute(906, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () =>
-                Nav.NavigateTo($"/storeindex/storetran/{comp.Id}/tranreceive?module={LayoutState.ActiveModule}", false, false)));
+                Nav.NavigateTo($"/storeindex/storetran/{comp.Id}/trangive?module={LayoutState.ActiveModule}", false, false)));
             builder.AddAttribute(907, "type", "button");
             builder.AddAttribute(908, "class", "Bn Pg5 Br2 CrBrRd CrBdRd80Lt CrRd30Lt HrTmSeo94");
             builder.AddMarkupContent(909, "<i class=\"CT-CancelCircleLine\"></i>&nbsp;Cancel");
@@ -196,9 +188,9 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             builder.AddAttribute(sequence + 7, "class", InputClass);
             builder.AddAttribute(sequence + 8, "placeholder", GetDisplayName(typeof(storetran), inputId));
             builder.AddAttribute(sequence + 9, "autocomplete", "off");
-            // Any committed change to the typed text clears the current selection. The id and text
-            // are set again only when a suggestion is picked through OnItemSelected or
-            // OnCustomerSelected.
+            // Any committed change to the typed text, other than to the picked text, clears the
+            // current selection. The id and text are set again only when a suggestion is picked
+            // through OnItemSelected or OnCustomerSelected.
             builder.AddAttribute(sequence + 10, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, onClear));
             builder.AddAttribute(sequence + 11, "onkeyup", EventCallback.Factory.Create<KeyboardEventArgs>(this, onKeyUp));
             builder.AddAttribute(sequence + 12, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, onKeyDown));
@@ -425,6 +417,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
 
             TranModel.Fk_Item_Name = selectedItem.Id;
             TranModel.SearchItem = selectedItem.Text;
+            _pickedItem = selectedItem.Text;
             var client = await ApiFactory.CreateClient("APIPos");
             var response = await client.GetAsync($"Item/ItemDetails/{selectedItem.Id}/{comp.Id}", HttpCompletionOption.ResponseHeadersRead);
             var contentStream = await response.Content.ReadAsStreamAsync();
@@ -516,20 +509,30 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         {
             TranModel.Fk_Lr_Customer_Name = item.Id;
             TranModel.SearchCustomer = item.Text;
+            _pickedCustomer = item.Text;
             await JS.InvokeVoidAsync("HideLoader");
         }
+        /// <summary>
+        /// The texts of the last picked item and customer: the browser reports a change when the
+        /// picked text has replaced what was typed, and that change keeps the pick.
+        /// </summary>
+        private string _pickedItem;
+        private string _pickedCustomer;
+
         /// <summary>
         /// Clears the item code as well, so a changed item name cannot keep the code of the
         /// previous item.
         /// </summary>
         private async Task ClearItemSelection(ChangeEventArgs e)
         {
+            if (e.Value?.ToString() == _pickedItem) return;
             TranModel.Fk_Item_Name = null;
             TranModel.SearchItem = null;
             TranModel.ItemCode = null;
         }
         private async Task ClearCustomerSelection(ChangeEventArgs e)
         {
+            if (e.Value?.ToString() == _pickedCustomer) return;
             TranModel.Fk_Lr_Customer_Name = null;
             TranModel.SearchCustomer = null;
         }

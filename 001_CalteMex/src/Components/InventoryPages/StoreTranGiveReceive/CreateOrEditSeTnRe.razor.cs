@@ -1,6 +1,5 @@
 using CalteMex.Components.Base;
 using CalteMex.Models.OtherClass;
-using CalteMex.Models.SharedSvcApiModels;
 using CalteMex.Models.ViewPos;
 using CalteMex.Services;
 using Microsoft.AspNetCore.Components;
@@ -214,6 +213,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             // This is the canonical place to update your model props:
             TranModel.Fk_Item_Name = item.Id;
             TranModel.SearchItem = item.Text;
+            _pickedItem = item.Text;
             var _HttpClient = await ApiFactory.CreateClient("APIPos", false, true);
             var response = await _HttpClient.GetAsync($"Item/ItemDetails/{item.Id}/{comp.Id}", HttpCompletionOption.ResponseHeadersRead);
             Stream resultStream = await response.Content.ReadAsStreamAsync();
@@ -312,6 +312,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             // This is the canonical place to update your model props:
             TranModel.Fk_Lr_Customer_Name = item.Id;
             TranModel.SearchCustomer = item.Text;
+            _pickedCustomer = item.Text;
 
             // The loader is presumably shown by the script during selection. It is hidden here
             // because this path makes no server call.
@@ -319,8 +320,16 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         }
         // -------------------------------Customer end----------------------
 
+        /// <summary>
+        /// The texts of the last picked item and customer: the browser reports a change when the
+        /// picked text has replaced what was typed, and that change keeps the pick.
+        /// </summary>
+        private string _pickedItem;
+        private string _pickedCustomer;
+
         private async Task ClearItemSelection(ChangeEventArgs e)
         {
+            if (e.Value?.ToString() == _pickedItem) return;
             TranModel.Fk_Item_Name = null;
             TranModel.SearchItem = null;
             TranModel.ItemCode = null;
@@ -332,6 +341,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         /// </summary>
         private async Task ClearCustomerSelection(ChangeEventArgs e)
         {
+            if (e.Value?.ToString() == _pickedCustomer) return;
             TranModel.Fk_Lr_Customer_Name = null;
             TranModel.SearchCustomer = null;
         }

@@ -141,6 +141,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                     builder.AddComponentParameter(36, "IsJsReady", _firstRenderCompleted);
                     builder.AddComponentParameter(37, "ItemCodeSearch", EventCallback.Factory.Create<List<item>>(this, ItemCodeSearchDetail));
                     builder.AddComponentParameter(38, "LoadItemDetail", EventCallback.Factory.Create<item>(this, LoadItemDetailAsync));
+                    builder.AddComponentParameter(110, "LoadItemInventory", EventCallback.Factory.Create<List<CalteMex.Models.OtherClass.CsInventory>>(this, LoadItemInvAsync));
                     // This reference is captured so duplicate validation errors can be pushed into
                     // the give form after a failed save.
                     builder.AddComponentReferenceCapture(39, value => _form1 = (CreateOrEditSeTnGe)value);
@@ -154,8 +155,8 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                     builder.AddComponentParameter(43, "IsJsReady", _firstRenderCompleted);
                     builder.AddComponentParameter(44, "ItemCodeSearch", EventCallback.Factory.Create<List<item>>(this, ItemCodeSearchDetail));
                     builder.AddComponentParameter(45, "LoadItemDetail", EventCallback.Factory.Create<item>(this, LoadItemDetailAsync));
-                    // The receive form is captured as _form2, but DynamicFormAddDuplicateError
-                    // writes only to _form1.
+                    builder.AddComponentParameter(111, "LoadItemInventory", EventCallback.Factory.Create<List<CalteMex.Models.OtherClass.CsInventory>>(this, LoadItemInvAsync));
+                    // The receive form is captured as _form2, so duplicate errors reach it too.
                     builder.AddComponentReferenceCapture(46, value => _form2 = (CreateOrEditSeTnRe)value);
                     builder.CloseComponent();
                 }
@@ -179,9 +180,9 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 builder.AddComponentParameter(54, "TranType", TranType);
                 builder.AddComponentParameter(55, "TranId", SavedTranId);
                 builder.AddComponentParameter(56, "OnSave", EventCallback.Factory.Create<string>(this, LoadImagesList));
-                // Keying on TranModel.Id recreates the uploader whenever the Id changes, so it
-                // never keeps state from another transaction.
-                builder.SetKey(TranModel.Id);
+                // Keying on the saved id recreates the uploader whenever it changes, so it never
+                // keeps state from another transaction.
+                builder.SetKey(SavedTranId);
                 builder.CloseComponent();
             }
             builder.CloseElement();
@@ -192,6 +193,8 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             builder.OpenElement(58, "div");
             builder.AddAttribute(59, "class", "FxWhFl64 PlFmCt2");
             builder.AddAttribute(60, "id", "ItemData");
+            // The lists in these tabs scroll inside the panel rather than widen it.
+            builder.AddAttribute(113, "style", "min-width:0;");
             // Tab order in this bar sets the indexes used with CT.TbCt: 0 is Detail, 1 is Item, 2
             // is the image list and 3 is Customer.
             builder.AddMarkupContent(61, "<div id=\"TabTranIndexCr\"><div id=\"TabTranIndexLk\" class=\"BrTp1 BrLt1 BrRt1 CrBrTe\"><div style=\"padding:5px 7px;\">Detail</div>\r\n                <div style=\"padding:5px 7px;\">Item</div>\r\n                <div style=\"padding:5px 7px;\"><i class=\"CT-ImageAddLine\"></i></div>\r\n                <div style=\"padding:5px 7px;\">Customer</div></div></div>\r\n\r\n        ");
@@ -217,6 +220,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 builder.AddComponentParameter(74, "CompId", comp.Id);
                 builder.AddComponentParameter(75, "IsDeletedList", false);
                 builder.AddComponentParameter(76, "ResetSearchFromIndex", EventCallback.Factory.Create(this, ResetSearchFromIndex));
+                builder.AddComponentParameter(112, "TranType", TranType);
                 builder.AddComponentReferenceCapture(77, value => _indexHost = (IndexHostSeTnGeRe)value);
                 builder.CloseComponent();
             }
@@ -480,14 +484,18 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         EditContext editContext;
 
         /// <summary>
-        /// Messages reach only the give form. When _form1 was never captured, the call does
-        /// nothing.
+        /// Messages reach the form shown (give or receive). When neither was captured, the call
+        /// does nothing.
         /// </summary>
         private async Task DynamicFormAddDuplicateError(string propertyName, string message)
         {
-            if (_form1 != null)
+            if (_form1 != null && TranType == "trangive")
             {
                 await _form1.AddValidationMessage(propertyName, message);
+            }
+            if (_form2 != null && TranType == "tranreceive")
+            {
+                await _form2.AddValidationMessage(propertyName, message);
             }
         }
 

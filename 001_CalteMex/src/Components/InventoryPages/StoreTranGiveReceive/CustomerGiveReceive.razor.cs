@@ -248,9 +248,9 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             if (_indexHost is not null)
             {
                 await _indexHost.ResetAndReload(
-                    pageindex: 1,
-                    pagesize: 25,
-                    isdeleted: false);
+                    pageNo: 1,
+                    pageSize: 25,
+                    isDeleted: false);
             }
             // Re-renders even when the list is absent, so the panel still refreshes.
             StateHasChanged();
@@ -331,6 +331,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         {
             TranModel2.Fk_Item_Name = item.Id;
             TranModel2.SearchItem = item.Text;
+            _pickedItem = item.Text;
             ItemId = item.Id;
             GetTranList(TranModel2.Fk_Lr_Customer_Name, item.Id, StartDate, EndDate);
         }
@@ -360,6 +361,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         {
             TranModel2.Fk_Lr_Customer_Name = item.Id;
             TranModel2.SearchCustomer = item.Text;
+            _pickedCustomer = item.Text;
             CustomerId = item.Id;
             GetTranList(item.Id, TranModel2.Fk_Item_Name, StartDate, EndDate);
         }
@@ -402,7 +404,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             // Selections made before that point do not reload anything.
             if (_dataLoaded && _indexHost != null)
             {
-                await _indexHost.LoadIndexData(pageindex: 1, pagesize: 25, isdeleted: false,
+                await _indexHost.LoadIndexData(PgNo: 1, PageSize: 25, IsDeleted: false,
                                                 CustomerId: CustomerId,
                                                 ItemId: ItemId,
                                                 StartDate: StartDate,
@@ -410,11 +412,19 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             }
         }
         /// <summary>
+        /// The texts of the last picked item and customer: the browser reports a change when the
+        /// picked text has replaced what was typed, and that change keeps the pick.
+        /// </summary>
+        private string _pickedItem;
+        private string _pickedCustomer;
+
+        /// <summary>
         /// The hidden id, the display text and the parameter are all cleared, so no stale item id
         /// remains.
         /// </summary>
         private async Task ClearItemSelection_RHS(ChangeEventArgs e)
         {
+            if (e.Value?.ToString() == _pickedItem) return;
             TranModel2.Fk_Item_Name = null;
             TranModel2.SearchItem = null;
             ItemId = null;
@@ -426,6 +436,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         /// </summary>
         private async Task ClearCustomerSelection_RHS(ChangeEventArgs e)
         {
+            if (e.Value?.ToString() == _pickedCustomer) return;
             TranModel2.Fk_Lr_Customer_Name = null;
             TranModel2.SearchCustomer = null;
             CustomerId = null;

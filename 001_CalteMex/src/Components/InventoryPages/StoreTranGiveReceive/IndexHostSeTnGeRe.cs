@@ -2,7 +2,6 @@ using CalteMex.Components.Base;
 using CalteMex.Components.SearchData;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
-using LibInventory.EntitiesDTO.MainTran;
 using Microsoft.AspNetCore.Components;
 using System.Net.Http.Json;
 using System.Text.Json;
@@ -155,9 +154,9 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 await JS.InvokeVoidAsync("InitTable");
 
                 var client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
-                // Path form is ClassName/Index/id/pageSize/pageNo/isDeleted, for example
-                // Foo/Index/7/25/1/False.
-                var response = await client.GetAsync($"{ClassName}/Index/" + comp.Id + $"/{PageSize}/{PgNo}/" + IsDeleted);
+                // Path form is ClassName/Index/id/pageSize/pageNo/isDeleted?TranType=kind, for
+                // example Foo/Index/7/25/1/False?TranType=trangive.
+                var response = await client.GetAsync($"{ClassName}/Index/" + comp.Id + $"/{PageSize}/{PgNo}/" + IsDeleted + $"?TranType={TranType}");
                 if (!response.IsSuccessStatusCode)
                 {
                     await JS.InvokeVoidAsync("PopUpError");
@@ -177,6 +176,8 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 }
 
                 PagedResult = await _pagingHelper.BuildPagingModelForBlazor(rawPagedResult!, (PageSize, PgNo), comp.Id, listType, ModelType!);
+                // Kept as the fallback too, so a parent render that passes no result keeps this list.
+                _lastPagedResult = PagedResult;
 
                 await JS.InvokeVoidAsync("HideLoader");
                 // Renders before the table script runs so the new rows exist when it attaches.
@@ -199,7 +200,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             _lastTableSearchArgs = args;
             var httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             var response = await httpClient.PostAsJsonAsync(
-                $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}", args.Model);
+                $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}&TranType={TranType}", args.Model);
             if (response.IsSuccessStatusCode)
             {
                 await using var stream = await response.Content.ReadAsStreamAsync();
@@ -208,6 +209,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 // Tagging the result "TableList" routes later page changes back through this
                 // search.
                 PagedResult = await _pagingHelper.BuildPagingModelForBlazor(rawPagedResult!, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType!);
+                _lastPagedResult = PagedResult;
 
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();

@@ -1,14 +1,10 @@
-using LibApp.GlobalFunctions;
-using LibBership;
 using CalteMex.Components.Base;
-using CalteMex.Components.FormsPages.Inventory.StoreTranGiveReceive;
 using PelmeNia;
 using PelmeNia.Pagination;
-using LibMaster;
-using LibQueryModels;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.JSInterop;
@@ -26,7 +22,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
     /// endpoints, and the report and create links. CompId is bound on the base page.
     /// </summary>
     [Route("/storeindex/{ClassName}/{CompId}/{TranType}")]
-    public class IndexStoreTran : BasePage
+    public class IndexStoreTran : BasePage, IDisposable
     {
         [Parameter]
         public string ClassName { get; set; }
@@ -60,7 +56,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         bool _dataLoaded = false;
         /// <summary>
         /// Starts false. Once LoadDeleted sets it to true, every later search, reset and upload
-        /// reload carries true, since nothing in this class sets it back.
+        /// reload carries true, until the list's address is opened again.
         /// </summary>
         bool IsDeletedList;
 
@@ -166,20 +162,17 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             // find ModelType.
             var httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             // Serialize request
-            var response = await httpClient.PostAsJsonAsync($"{ClassName}/DateSearch", csIndexSearch);
+            var response = await httpClient.PostAsJsonAsync($"{ClassName}/DateSearch?TranType={TranType}", csIndexSearch);
 
             if (response.IsSuccessStatusCode)
             {
                 var socketResults = await response.Content.ReadAsStreamAsync();
 
-                var listType = typeof(List<>).MakeGenericType(ModelType);
-                var tupleType = typeof(Tuple<,>).MakeGenericType(typeof(int), listType);
-
-
-                // The body must be JSON for Tuple<int, List<ModelType>>, meaning an object with
-                // Item1 and Item2, matched case-insensitively. The types are built at run time
-                // because ModelType is known only from the route.
-                var pagedResult = await JsonSerializer.DeserializeAsync(socketResults, tupleType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                // The body is a GenericPagedResult<ModelType>, property names matched
+                // case-insensitively. The type is built at run time because ModelType is known only
+                // from the route.
+                var resultType = typeof(GenericPagedResult<>).MakeGenericType(ModelType);
+                var pagedResult = await JsonSerializer.DeserializeAsync(socketResults, resultType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
 
                 // The tag "DateList" travels in the paging model and comes back as
                 // CsPaging.CurrentSearchType. PaginationPgNo uses it to repeat this same search
@@ -197,7 +190,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 await JS.InvokeVoidAsync("InitTable");
                 // This is the same call and id the pop-up's close button uses, so it closes the
                 // search pop-up once results are in.
-                await JS.InvokeVoidAsync("CT.CePpById", new ae<string>("DataSearchPopUpDv"));
+                await JS.InvokeVoidAsync("CT.CePpById", new { id = "DataSearchPopUpDv" });
 
             }
             else
@@ -363,16 +356,14 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             csIndexSearch.IsDeletedList = IsDeletedList;
             var httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
-            var response = await httpClient.PostAsJsonAsync($"{ClassName}/FilterSearch", csIndexSearch);
+            var response = await httpClient.PostAsJsonAsync($"{ClassName}/FilterSearch?TranType={TranType}", csIndexSearch);
 
             if (response.IsSuccessStatusCode)
             {
                 var socketResults = await response.Content.ReadAsStreamAsync();
 
-                var listType = typeof(List<>).MakeGenericType(ModelType);
-                var tupleType = typeof(Tuple<,>).MakeGenericType(typeof(int), listType);
-
-                var pagedResult = await JsonSerializer.DeserializeAsync(socketResults, tupleType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                var resultType = typeof(GenericPagedResult<>).MakeGenericType(ModelType);
+                var pagedResult = await JsonSerializer.DeserializeAsync(socketResults, resultType, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
 
                 PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
                             pagedResult,
@@ -385,7 +376,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 StateHasChanged();
                 await JS.InvokeVoidAsync("CT.ItTlTp");
                 await JS.InvokeVoidAsync("InitTable");
-                await JS.InvokeVoidAsync("CT.CePpById", new ae<string>("DataSearchPopUpDv"));
+                await JS.InvokeVoidAsync("CT.CePpById", new { id = "DataSearchPopUpDv" });
             }
             else
             {
@@ -410,14 +401,12 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         {
             await JS.InvokeVoidAsync("ShowLoader");
 
-            var csPop = new ac<string, int, ad<string>>
-            (
-                "DataSearchPopUpDv",
-                0,
-                new ad<string>(
-                    "ModalCT CrBdWe Pg10 BrRs20 Wh95vw Sl:Wh70vw Mm:Wh60vw Sl:Wh40vw HtMx95vh PnRe MnLtAo MnRtAo MnTp65"
-                )
-            );
+            var csPop = new
+            {
+                id = "DataSearchPopUpDv",
+                option = 0,
+                classnames = new { classname = "ModalCT CrBdWe Pg10 BrRs20 Wh95vw Sl:Wh70vw Mm:Wh60vw Sl:Wh40vw HtMx95vh PnRe MnLtAo MnRtAo MnTp65" }
+            };
             await JS.InvokeVoidAsync("CT.CePp", csPop);
             await JS.InvokeVoidAsync("HideLoader");
             if (LayoutState.Layout != null)
@@ -475,6 +464,8 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             // 1️⃣ Reset paging
             PgNo = 1;
             PgSize = 25;
+            // The search result is dropped too, or the next render would hand it back to the host.
+            PagedResult = null;
 
             // 2️⃣ Clear search state
             csIndexSearch = new PelmeNia.OtherMethods.CsIndexSearch();
@@ -500,8 +491,37 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 return;
 
             IsDeletedList = true;
+            PagedResult = null;
 
             await _indexHost.ResetAndReload(PgNo, PgSize, IsDeletedList);
+        }
+
+        protected override void OnInitialized()
+        {
+            base.OnInitialized();
+            Nav.LocationChanged += OnLocationChanged;
+        }
+
+        /// <summary>
+        /// Opening a give or receive list again (Reset, the Deleted Data tag, the menu's give or
+        /// receive link) brings back the live list of the kind in the address, from page 1 without a
+        /// search. The router has set the new route values by then.
+        /// </summary>
+        private void OnLocationChanged(object sender, LocationChangedEventArgs e)
+        {
+            if (IsDisposed || _indexHost == null)
+                return;
+            InvokeAsync(async () =>
+            {
+                IsDeletedList = false;
+                await ResetSearchFromIndex();
+            });
+        }
+
+        public new void Dispose()
+        {
+            Nav.LocationChanged -= OnLocationChanged;
+            base.Dispose();
         }
 
         #endregion

@@ -1,6 +1,5 @@
 using CalteMex.Components.Base;
 using CalteMex.Components.SearchData;
-using PelmeNia.CommonModels;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
 using Microsoft.AspNetCore.Components;
@@ -126,7 +125,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             PgSize = args.PageRecordSize;
             _lastTableSearchArgs = args;
 
-            var client = await ApiFactory.CreateClient(GetApiName(ClassName), addAuthToken: false);
+            var client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             var resp = await client.PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}", args.Model);
             if (resp.IsSuccessStatusCode)
             {
@@ -217,7 +216,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                     string from = StartDate?.ToString("yyyy-MM-dd") ?? "No";
                     string to = EndDate?.ToString("yyyy-MM-dd") ?? "No";
 
-                    HttpClient client = await ApiFactory.CreateClient(GetApiName(ClassName), addAuthToken: false);
+                    HttpClient client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
                     // ResponseHeadersRead lets the body be read as a stream and deserialized
                     // without first buffering it in full.
                     HttpResponseMessage response = await client.GetAsync($"StoreTran/TranList/{comp.Id}/{PageSize}/{PgNo}/{IsDeleted}/{CustomerId}/{ItemId}/{from}/{to}", HttpCompletionOption.ResponseHeadersRead);

@@ -2,7 +2,6 @@ using CalteMex.Components.Base;
 using CalteMex.Components.SearchData;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
-using LibInventory.EntitiesDTO.MainTran;
 using Microsoft.AspNetCore.Components;
 using System.Net.Http.Json;
 using System.Text.Json;
@@ -160,9 +159,9 @@ namespace CalteMex.Components.InventoryPages.StoreTranIssueReceive
                 await JS.InvokeVoidAsync("InitTable");
 
                 var client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
-                // Builds a path of the form ClassName/Index/id/pageSize/pageNo/isDeleted, for
-                // example Foo/Index/7/25/1/False.
-                var response = await client.GetAsync($"{ClassName}/Index/" + comp.Id + $"/{PageSize}/{PgNo}/" + IsDeleted);
+                // Builds a path of the form ClassName/Index/id/pageSize/pageNo/isDeleted?TranType=kind,
+                // for example Foo/Index/7/25/1/False?TranType=trangive.
+                var response = await client.GetAsync($"{ClassName}/Index/" + comp.Id + $"/{PageSize}/{PgNo}/" + IsDeleted + $"?TranType={TranType}");
                 if (!response.IsSuccessStatusCode)
                 {
                     await JS.InvokeVoidAsync("PopUpError");
@@ -182,6 +181,8 @@ namespace CalteMex.Components.InventoryPages.StoreTranIssueReceive
                 }
 
                 PagedResult = await _pagingHelper.BuildPagingModelForBlazor(rawPagedResult!, (PageSize, PgNo), comp.Id, listType, ModelType!);
+                // Kept as the fallback too, so a parent render that passes no result keeps this list.
+                _lastPagedResult = PagedResult;
 
                 await JS.InvokeVoidAsync("HideLoader");
                 // Renders before the table script runs so the new rows are in the DOM when it
@@ -205,7 +206,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranIssueReceive
             _lastTableSearchArgs = args;
             var httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             var response = await httpClient.PostAsJsonAsync(
-                $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}", args.Model);
+                $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}&TranType={TranType}", args.Model);
             if (response.IsSuccessStatusCode)
             {
                 await using var stream = await response.Content.ReadAsStreamAsync();
@@ -214,6 +215,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranIssueReceive
                 // Tagging the result "TableList" sends later page changes back through this search
                 // instead of the plain index.
                 PagedResult = await _pagingHelper.BuildPagingModelForBlazor(rawPagedResult!, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType!);
+                _lastPagedResult = PagedResult;
 
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();

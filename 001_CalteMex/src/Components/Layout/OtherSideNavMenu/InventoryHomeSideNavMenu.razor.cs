@@ -6,6 +6,8 @@ using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
+using PelmeNia.ModelValidation;
+using System.Net.Http.Json;
 
 namespace CalteMex.Components.Layout.OtherSideNavMenu
 {
@@ -23,6 +25,11 @@ namespace CalteMex.Components.Layout.OtherSideNavMenu
         private const string LinkGap = "\r\n                            ";
 
         private string? _lastHighlighted;
+
+        /// <summary>
+        /// The company's stock transaction types (value = id, text = name), one list link each.
+        /// </summary>
+        private List<DropDownItem> _tranTypes = new();
 
         [Inject] private ISsoService SsoService { get; set; } = default!;
         [Inject] private IConfiguration Config { get; set; } = default!;
@@ -98,6 +105,20 @@ namespace CalteMex.Components.Layout.OtherSideNavMenu
             builder.AddMarkupContent(106, RowGap);
             RenderEntityLink(builder, 107, "storestocktrantypereason", "Stock Tran Type Reason");
 
+            // The stock transaction list and entry of each type, then the give and receive lists.
+            foreach (var type in _tranTypes)
+            {
+                var typePath = $"storestocktran/{comp.Id}/{Uri.EscapeDataString(type.Value)}/{Uri.EscapeDataString(type.Text)}?module=Inventory";
+                builder.OpenRegion(129);
+                builder.AddMarkupContent(0, RowGap);
+                RenderListLink(builder, 1, "stocktran-" + type.Value, type.Text, "/createstocktran/" + typePath, "/indexstocktran/" + typePath);
+                builder.CloseRegion();
+            }
+            builder.AddMarkupContent(130, RowGap);
+            RenderListLink(builder, 131, "trangive", "Give", $"/storetrangivereceivecreate/storetran/{comp.Id}/trangive?module=Inventory", $"/storeindex/storetran/{comp.Id}/trangive?module=Inventory");
+            builder.AddMarkupContent(151, RowGap);
+            RenderListLink(builder, 152, "tranreceive", "Receive", $"/storetrangivereceivecreate/storetran/{comp.Id}/tranreceive?module=Inventory", $"/storeindex/storetran/{comp.Id}/tranreceive?module=Inventory");
+
             // Closes, in order: link section, left-right panel, NvSd wrapper, section.
             builder.CloseElement();
             builder.CloseElement();
@@ -112,15 +133,20 @@ namespace CalteMex.Components.Layout.OtherSideNavMenu
         /// the list icon goes to the index page. It uses sequence numbers seq..seq+19, which the
         /// caller must leave free.
         /// </summary>
-        private void RenderEntityLink(RenderTreeBuilder builder, int seq, string entity, string label)
-        {
-            var createUrl = $"/create/{entity}/{comp.Id}?module=Inventory";
+        private void RenderEntityLink(RenderTreeBuilder builder, int seq, string entity, string label) =>
+            RenderListLink(builder, seq, entity, label, $"/create/{entity}/{comp.Id}?module=Inventory", $"/index/{entity}/{comp.Id}?module=Inventory");
 
+        /// <summary>
+        /// One row: the label and the add-file icon go to createUrl, the list icon to indexUrl; it
+        /// uses seq..seq+19.
+        /// </summary>
+        private void RenderListLink(RenderTreeBuilder builder, int seq, string lkName, string label, string createUrl, string indexUrl)
+        {
             builder.OpenElement(seq, "div");
             builder.AddAttribute(seq + 1, "class", "NvSdLkCr");
             builder.OpenElement(seq + 2, "div");
             builder.AddAttribute(seq + 3, "class", "NvSdLk");
-            builder.AddAttribute(seq + 4, "LkName", entity);
+            builder.AddAttribute(seq + 4, "LkName", lkName);
             builder.OpenElement(seq + 5, "div");
             builder.AddAttribute(seq + 6, "class", "DyFx Fx1");
             builder.OpenElement(seq + 7, "a");
@@ -136,7 +162,7 @@ namespace CalteMex.Components.Layout.OtherSideNavMenu
             builder.CloseElement();
             builder.AddMarkupContent(seq + 16, LinkGap);
             builder.OpenElement(seq + 17, "a");
-            builder.AddAttribute(seq + 18, "href", $"/index/{entity}/{comp.Id}?module=Inventory");
+            builder.AddAttribute(seq + 18, "href", indexUrl);
             builder.AddMarkupContent(seq + 19, "<i class=\"CT-List-OLine\"></i>");
             builder.CloseElement();
             builder.CloseElement();
@@ -163,11 +189,36 @@ namespace CalteMex.Components.Layout.OtherSideNavMenu
             // Removed again in Dispose. Without that, the navigation manager would keep this
             // component alive and keep calling it.
             Nav.LocationChanged += OnLocationChanged;
+            // The transaction types load once signed in.
+            base.OnInitialized();
+        }
+
+        /// <summary>
+        /// Loads the stock transaction types for their links (again on each visit to the inventory
+        /// home, so a type added meanwhile shows).
+        /// </summary>
+        protected override async void OnAuthReady()
+        {
+            base.OnAuthReady();
+            if (string.IsNullOrEmpty(comp.Id))
+                return;
+            try
+            {
+                var client = await ApiFactory.CreateClient("APIPos");
+                _tranTypes = await client.GetFromJsonAsync<List<DropDownItem>>($"StoreStockTranType/DropDown/{comp.Id}") ?? new();
+                await InvokeAsync(StateHasChanged);
+            }
+            catch (Exception)
+            {
+                // Without the types the menu keeps its other links.
+            }
         }
 
         private void OnLocationChanged(object? sender, LocationChangedEventArgs e)
         {
             LayoutState.SetSideNavFromRoute(e.Location);
+            if (e.Location.Contains("/inventoryhome/", StringComparison.OrdinalIgnoreCase))
+                OnAuthReady();
             // LocationChanged can be raised outside the renderer's context. InvokeAsync runs
             // StateHasChanged there, and the resulting render re-applies the highlight.
             InvokeAsync(StateHasChanged);
@@ -176,6 +227,7 @@ namespace CalteMex.Components.Layout.OtherSideNavMenu
         public void Dispose()
         {
             Nav.LocationChanged -= OnLocationChanged;
+            base.Dispose();
         }
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
