@@ -339,7 +339,7 @@ public sealed class GenericArea : IApiArea
         return Json.Message("Done");
     }
 
-    private static bool InRange(DateTime? value, DateTime? from, DateTime? to)
+    public static bool InRange(DateTime? value, DateTime? from, DateTime? to)
     {
         if (from == null && to == null) return true;
         if (value == null) return false;
@@ -357,7 +357,7 @@ public sealed class GenericArea : IApiArea
     /// nullable status flags; non-zero numbers → equal. Blank/default values (null, "", 0, false,
     /// 0001-01-01) cannot be told from "no filter" and are ignored.
     /// </summary>
-    private static bool TableMatch(JsonObject row, JsonObject filter)
+    public static bool TableMatch(JsonObject row, JsonObject filter)
     {
         foreach (var (key, node) in filter)
         {
@@ -390,7 +390,7 @@ public sealed class GenericArea : IApiArea
     }
 
     /// <summary>One filter-search condition on property Name: string contains, int/decimal range, bool equal, DateTime range.</summary>
-    private static bool FilterMatch(JsonObject row, JsonObject c)
+    public static bool FilterMatch(JsonObject row, JsonObject c)
     {
         var prop = c.Str("Name");
         if (string.IsNullOrWhiteSpace(prop)) return true;

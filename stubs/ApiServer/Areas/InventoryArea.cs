@@ -1,5 +1,4 @@
 // Part of the stand-in of the backend REST APIs and the sign-in service (not the real backend).
-using System.Reflection;
 using System.Text.Json.Nodes;
 
 namespace ApiServer;
@@ -24,13 +23,10 @@ public sealed class InventoryArea : IApiArea
     private static bool Same(string? a, string? b) => GenericArea.Same(a, b);
     private static decimal N(JsonObject o, string f) => o.Num(f) ?? 0;
 
-    // The generic contract's row tests (table search, filter search, date range), shared rather than copied.
-    private static readonly Func<JsonObject, JsonObject, bool> TableMatch = Generic<Func<JsonObject, JsonObject, bool>>("TableMatch");
-    private static readonly Func<JsonObject, JsonObject, bool> FilterMatch = Generic<Func<JsonObject, JsonObject, bool>>("FilterMatch");
-    private static readonly Func<DateTime?, DateTime?, DateTime?, bool> InRange = Generic<Func<DateTime?, DateTime?, DateTime?, bool>>("InRange");
-
-    private static T Generic<T>(string name) where T : Delegate =>
-        (T)typeof(GenericArea).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static)!.CreateDelegate(typeof(T));
+    // The generic contract's row tests (table search, filter search, date range).
+    private static bool TableMatch(JsonObject row, JsonObject filter) => GenericArea.TableMatch(row, filter);
+    private static bool FilterMatch(JsonObject row, JsonObject c) => GenericArea.FilterMatch(row, c);
+    private static bool InRange(DateTime? value, DateTime? from, DateTime? to) => GenericArea.InRange(value, from, to);
 
     public void Map(IEndpointRouteBuilder app)
     {
