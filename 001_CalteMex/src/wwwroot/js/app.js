@@ -547,7 +547,7 @@
         if (!r || !cfg || !ref) { return; }
         var dto = rowDto(r, cfg);
         acPicked[cfg.inputId] = dto;
-        if (input) { input.value = dto.text; }
+        if (input) { input.value = dto.text; input.blur(); input.focus(); }
         var hid = cfg.hidden ? byId(cfg.hidden) : null;
         if (hid) { hid.value = dto.id; }
         w.ShowLoader();

@@ -997,8 +997,9 @@ namespace CalteMex.Components.PosSetupPages.Discount
 
         /// <summary>
         /// Builds a fresh TModel from the typed search strings and passes it to the parent with
-        /// paging and list mode. Blank fields are skipped: nullable properties are set to null, and
-        /// others keep the default from the constructor.
+        /// paging and list mode. Blank fields are skipped: nullable properties are set to null, bools
+        /// to false (no filter, where the model starts true), and others keep the default from the
+        /// constructor.
         /// </summary>
         private async Task SearchTableWiseData(int PageRecordSize, int PageNumberSelected, bool IsDeletedList)
         {
@@ -1016,6 +1017,10 @@ namespace CalteMex.Components.PosSetupPages.Discount
                     if (Nullable.GetUnderlyingType(prop.PropertyType) != null)
                     {
                         prop.SetValue(searchModel, null);
+                    }
+                    else if (prop.PropertyType == typeof(bool))
+                    {
+                        prop.SetValue(searchModel, false);
                     }
                     continue;
                 }

@@ -3,7 +3,6 @@ using CalteMex.Components.GenericPages;
 using PelmeNia.OtherMethods;
 using PelmeNia.Pagination;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -13,6 +12,7 @@ using Microsoft.JSInterop;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Microsoft.AspNetCore.Components.Routing;
 
 namespace CalteMex.Components.PosSetupPages.Discount
 {

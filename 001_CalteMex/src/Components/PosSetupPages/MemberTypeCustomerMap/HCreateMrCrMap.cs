@@ -129,6 +129,8 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
         protected override void OnAuthReady()
         {
             base.OnAuthReady();
+            // Auth may be ready before the route's CompId has reached comp.
+            AssignCompIdIfPresent();
             Model = new membershiptypecustomermap
             {
                 CompId = comp.Id,
