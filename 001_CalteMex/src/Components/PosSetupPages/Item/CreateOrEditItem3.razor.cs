@@ -568,7 +568,7 @@ namespace CalteMex.Components.PosSetupPages.Item
 
         /// <summary>
         /// The row number is taken from the digits in id, so "STax2" gives 2; the id must contain
-        /// exactly one number from 1 to 4. The recalculations are started without being awaited.
+        /// exactly one number from 1 to 4. The recalculation is started without being awaited.
         /// </summary>
         private void RemoveTax(string id, string sTax)
         {
