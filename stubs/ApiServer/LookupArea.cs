@@ -41,14 +41,14 @@ public sealed class LookupArea : IApiArea
             DropDown(db, "storestocktrantype", compId, null, null));
 
         // Tax rates of the company's taxes: value = rate, text = "Name (rate%)", one per rate.
+        // The price forms look a selected tax (value = tax id, as in ItemTax/DropDown) up here: text = its rate.
         app.MapGet("ItemTax/DropDownTaxRate/{compId}", (string compId, DataStore db) =>
         {
             lock (db.Lock)
                 return Results.Json(db.Rows("itemtax")
                     .Where(r => Live(r) && Same(r.Str("CompId"), compId) && r.Num("TaxPercent") != null)
-                    .GroupBy(r => r.Num("TaxPercent")!.Value).OrderBy(g => g.Key)
-                    .Select(g => Item(g.Key.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture),
-                        $"{g.First().Str("Name")} ({g.Key.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)}%)"))
+                    .OrderBy(r => r.Str("Name"))
+                    .Select(r => Item(r.Str("Id"), r.Num("TaxPercent")!.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)))
                     .ToList());
         });
 

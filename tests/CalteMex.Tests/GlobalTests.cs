@@ -158,6 +158,8 @@ public class GlobalTests : AppTest
         cut.WaitForAssertion(async () => Assert.Equal(12m,
             (await List<itemcostprice>($"ItemCostPrice/CPList/C1001/0/0/false/{id}")).Single().TaxAmount11), Wait);
 
+        // The cost form's pending selling-price calculation settles (at 0) before the selling price is typed.
+        cut.WaitForAssertion(() => Assert.Equal(0m, model.SRPAfterTax), Wait);
         cut.Find("#STax1In").Change("TX05");
         cut.Find("#SRPAfterTax").Change("210");
         cut.Find("#SRPAfterTax").Blur();

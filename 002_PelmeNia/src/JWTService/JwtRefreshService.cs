@@ -15,7 +15,7 @@ namespace PelmeNia.JWTService
             _tokenStore = tokenStore;
         }
 
-        private static readonly SemaphoreSlim _lock = new(1, 1);
+        private readonly SemaphoreSlim _lock = new(1, 1);
 
         public async Task<string?> TryRefreshAsync()
         {

@@ -95,18 +95,6 @@ public sealed class ItemArea : IApiArea
                         return copy;
                     }).ToList());
         });
-
-        // The price forms look a selected tax (value = tax id, as in ItemTax/DropDown) up here: text = its rate.
-        // Ordered before the lookup area's list of the same address, whose value is the rate.
-        app.MapGet("ItemTax/DropDownTaxRate/{compId}", (string compId, DataStore db) =>
-        {
-            lock (db.Lock)
-                return Results.Json(db.Rows("itemtax")
-                    .Where(r => r.Bool("IsDeleted") != true && GenericArea.Same(r.Str("CompId"), compId) && r.Num("TaxPercent") != null)
-                    .OrderBy(r => r.Str("Name"))
-                    .Select(r => LookupArea.Item(r.Str("Id"), r.Num("TaxPercent")!.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)))
-                    .ToList());
-        }).Add(b => ((RouteEndpointBuilder)b).Order = -1);
     }
 
     private static async Task<IResult> Save(HttpContext ctx, DataStore db, int step)
