@@ -127,7 +127,8 @@ public class ShellTests : AppTest
         Assert.NotNull(await Api.SignInAsync("clerk@calte.mex", "Owner@123"));
 
         await Try("Owner@123", "Clerk@456", "Clerk@456");
-        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("#ChangePasswordMessage")), Wait);
+        cut.WaitForAssertion(() => JSInterop.VerifyInvoke("PopUpSuccess"), Wait);
+        Assert.Empty(cut.FindAll("#ChangePasswordMessage"));
         Assert.NotNull(await Api.SignInAsync("clerk@calte.mex", "Clerk@456"));
         Assert.Null(await Api.SignInAsync("clerk@calte.mex", "Owner@123"));
     }
