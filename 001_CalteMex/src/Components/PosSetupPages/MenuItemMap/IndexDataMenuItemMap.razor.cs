@@ -80,7 +80,14 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             AuthContext.IsInRole("DataExtract") || AuthContext.IsInRole("Owner") || AuthContext.IsInRole("Administrator");
 
         private void NavigateToIndex() =>
-            Nav.NavigateTo($"/indexmenuitemmap/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
+            Nav.NavigateTo($"/{IndexPage}/{ClassName}/{comp.Id}?module={LayoutState.ActiveModule}");
+
+        /// <summary>
+        /// Route names of the list and edit pages; a list of another kind with the same grid names
+        /// its own pages here.
+        /// </summary>
+        protected virtual string IndexPage => "indexmenuitemmap";
+        protected virtual string EditPage => "editmenuitemmap";
 
         /// <summary>
         /// Every argument except the page number is taken from the current Paging1 state. This
@@ -514,7 +521,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
                 if (verifiedStatus == false && activeStatus == false && globalStatus == false)
                 {
                     AddActionLink(builder, "EditBtn-item.Id", ToolbarLinkClass, "Edit Data", "CT-EditFileLine FtWt800",
-                        Click(() => Nav.NavigateTo($"/editmenuitemmap/{ClassName}/{comp.Id}/{idValue}?module={LayoutState.ActiveModule}")));
+                        Click(() => Nav.NavigateTo($"/{EditPage}/{ClassName}/{comp.Id}/{idValue}?module={LayoutState.ActiveModule}")));
                 }
             }
             builder.CloseElement();
