@@ -252,7 +252,10 @@ public class Setup3Tests : AppTest
 
         var saved = await Until(async () => await (await Http()).GetFromJsonAsync<invoicethermalformat>($"invoicethermalformat/Details/{f.Id}/C1001"),
             x => x.FooterText == "Visit again");
-        Assert.Equal(new byte[] { 5 }, await (await Http("APIImageNFile")).GetByteArrayAsync($"Images/PosRetailBillLogo/{saved.LogoImageName}"));
+        // The logo goes up after the record is saved.
+        var logo = await Until(async () => await (await Http("APIImageNFile")).GetAsync($"Images/PosRetailBillLogo/{saved.LogoImageName}"),
+            r => r.IsSuccessStatusCode);
+        Assert.Equal(new byte[] { 5 }, await logo.Content.ReadAsByteArrayAsync());
     }
 
     [Fact]

@@ -106,7 +106,7 @@ public sealed class GlobalArea : IApiArea
                     if (GenericArea.Duplicate(db, Model, merged, row.Str("Id")) is { } dup) return dup;
                     foreach (var (k, v) in merged.ToList()) row.Put(k, v?.DeepClone());
                 }
-                Touch(row, user.Id);
+                ItemArea.Touch(row, user.Id);
             }
 
             if (step == 2) WritePrice(db, ctx, row, body, "itemcostprice", "CostPriceI", CpFields);
@@ -139,9 +139,9 @@ public sealed class GlobalArea : IApiArea
         if (model == "itemsellingprice")
         {
             foreach (var (p, i) in SpItemFields) values.Put(p, item.Get(i)?.DeepClone());
-            SellingAmounts(values);
+            ItemArea.SellingAmounts(values);
         }
-        else CostAmounts(values);
+        else ItemArea.CostAmounts(values);
 
         if (price == null)
         {
@@ -154,58 +154,8 @@ public sealed class GlobalArea : IApiArea
         else
         {
             foreach (var (k, v) in values) price.Put(k, v?.DeepClone());
-            Touch(price, ctx.CallerId());
+            ItemArea.Touch(price, ctx.CallerId());
         }
-    }
-
-    /// <summary>
-    /// Tax amounts of up to four taxes applied in order: taxes of one order form one stage, and a tax of order n is
-    /// charged on the base grown by the stages before it: base × (1 + (stages 1..n-1) / 100) × rate / 100.
-    /// </summary>
-    private static decimal[] TaxAmounts(decimal baseAmount, decimal[] rates, int[] orders)
-    {
-        var stage = new decimal[5];
-        for (var i = 0; i < 4; i++)
-            if (orders[i] is >= 1 and <= 4) stage[orders[i]] += rates[i];
-        return Enumerable.Range(0, 4).Select(i =>
-        {
-            if (orders[i] is < 1 or > 4) return 0m;
-            var before = stage.Skip(1).Take(orders[i] - 1).Sum();
-            return Math.Round(baseAmount * (1 + before / 100) * rates[i] / 100, 2);
-        }).ToArray();
-    }
-
-    private static decimal N(JsonObject o, string f) => o.Num(f) ?? 0;
-
-    private static void CostAmounts(JsonObject p)
-    {
-        var gross = N(p, "CPBeforeTax");
-        var baseAmount = (gross - N(p, "AmountDiscountPurchase")) * (100 - (N(p, "CashDiscountPurchase") + N(p, "SchemePurchase"))) / 100;
-        var amounts = TaxAmounts(baseAmount, Enumerable.Range(1, 4).Select(i => N(p, $"TaxRate1{i}")).ToArray(),
-            Enumerable.Range(1, 4).Select(i => (int)N(p, $"TaxOrder1{i}")).ToArray());
-        for (var i = 0; i < 4; i++) p.Put($"TaxAmount1{i + 1}", amounts[i]);
-        p.Put("SchemePurchaseAmt", Math.Round(gross * N(p, "SchemePurchase") / 100, 2));
-        p.Put("CashDiscountPurchaseAmt", Math.Round(gross * N(p, "CashDiscountPurchase") / 100, 2));
-        p.Put("CostPrice", p.Num("CPAfterTax"));
-    }
-
-    private static void SellingAmounts(JsonObject p)
-    {
-        var gross = N(p, "SRPBeforeTax");
-        var baseAmount = (gross - N(p, "SellingAmountDiscount")) * (100 - (N(p, "SPCashDisc") + N(p, "SellingTradeDiscount"))) / 100;
-        var amounts = TaxAmounts(baseAmount, Enumerable.Range(1, 4).Select(i => N(p, $"TaxRate2{i}")).ToArray(),
-            Enumerable.Range(1, 4).Select(i => (int)N(p, $"TaxOrder2{i}")).ToArray());
-        for (var i = 0; i < 4; i++) p.Put($"TaxAmount2{i + 1}", amounts[i]);
-        p.Put("SPCashDiscAmt", Math.Round(gross * N(p, "SPCashDisc") / 100, 2));
-        p.Put("SellingTradeDiscountAmt", Math.Round(gross * N(p, "SellingTradeDiscount") / 100, 2));
-    }
-
-    private static void Touch(JsonObject row, string userId)
-    {
-        row.Put("ModifiedOn", DataStore.Now);
-        row.Put("ModifiedBy", userId);
-        row.Put("ModificationFrequency", (int)(row.Num("ModificationFrequency") ?? 0) + 1);
-        row.Put("RowVersion", DataStore.NewRowVersion());
     }
 
     /// <summary>Live price rows of one global item, newest first. Call under Lock.</summary>

@@ -106,7 +106,7 @@ public sealed class InventoryArea : IApiArea
                     : Results.Text("null", "application/json");
         });
 
-        // The item row with its stock per store: ItemInventoryList [{storeId, storeName, quantity, minStock, maxStock}].
+        // The item row (forms read its ItemCode) with its stock per store: ItemInventoryList [{storeId, storeName, quantity, minStock, maxStock}].
         app.MapGet("Item/ItemDetails/{id}/{compId}", (string id, string compId, HttpContext ctx, DataStore db) =>
         {
             lock (db.Lock)

@@ -178,7 +178,7 @@ public sealed class ItemArea : IApiArea
     /// Tax amounts of up to four taxes applied in order: taxes of one order form one stage, and a tax of order n is
     /// charged on the base grown by the stages before it: base × (1 + (stages 1..n-1) / 100) × rate / 100.
     /// </summary>
-    private static decimal[] TaxAmounts(decimal baseAmount, decimal[] rates, int[] orders)
+    internal static decimal[] TaxAmounts(decimal baseAmount, decimal[] rates, int[] orders)
     {
         var stage = new decimal[5];
         for (var i = 0; i < 4; i++)
@@ -193,7 +193,7 @@ public sealed class ItemArea : IApiArea
 
     private static decimal N(JsonObject o, string f) => o.Num(f) ?? 0;
 
-    private static void CostAmounts(JsonObject p)
+    internal static void CostAmounts(JsonObject p)
     {
         var gross = N(p, "CPBeforeTax");
         var baseAmount = (gross - N(p, "AmountDiscountPurchase")) * (100 - (N(p, "CashDiscountPurchase") + N(p, "SchemePurchase"))) / 100;
@@ -205,7 +205,7 @@ public sealed class ItemArea : IApiArea
         p.Put("CostPrice", p.Num("CPAfterTax"));
     }
 
-    private static void SellingAmounts(JsonObject p)
+    internal static void SellingAmounts(JsonObject p)
     {
         var gross = N(p, "SRPBeforeTax");
         var baseAmount = (gross - N(p, "SellingAmountDiscount")) * (100 - (N(p, "SPCashDisc") + N(p, "SellingTradeDiscount"))) / 100;
@@ -216,7 +216,7 @@ public sealed class ItemArea : IApiArea
         p.Put("SellingTradeDiscountAmt", Math.Round(gross * N(p, "SellingTradeDiscount") / 100, 2));
     }
 
-    private static void Touch(JsonObject row, string userId)
+    internal static void Touch(JsonObject row, string userId)
     {
         row.Put("ModifiedOn", DataStore.Now);
         row.Put("ModifiedBy", userId);

@@ -15,15 +15,6 @@ public sealed class Setup2Area : IApiArea
 
     public void Map(IEndpointRouteBuilder app)
     {
-        // The item row (the form reads its ItemCode).
-        app.MapGet("Item/ItemDetails/{id}/{compId}", (string id, string compId, HttpContext ctx, DataStore db) =>
-        {
-            lock (db.Lock)
-                return GenericArea.InCompany(db, "item", id, compId) is { } row && Live(row)
-                    ? Results.Json(GenericArea.Out(db, ctx, "item", row))
-                    : Json.Message("NotFound", 404);
-        }).WithOrder(1);
-
         // The company's live items with exactly this code (any casing); the form takes the item when there is one.
         app.MapGet("Item/SearchItemCode/{code}/{compId}", (string code, string compId, HttpContext ctx, DataStore db) =>
         {
