@@ -62,6 +62,10 @@ public class CoreTests : AppTest
                 Assert.Contains(link, cut.Markup);
             }, Wait);
         }
+
+        // "All Apps" goes back to the hub through single sign-on.
+        cut.FindAll("a").First(a => a.TextContent.Contains("All Apps")).Click();
+        cut.WaitForAssertion(() => Assert.Contains("/appsview/C1001?sso=", nav.Uri), Wait);
     }
 
     [Fact]
