@@ -77,12 +77,19 @@ public class GlobalTests : AppTest
         cut.WaitForAssertion(() => cut.Find("form select option[value='GPT1']"), Wait);
         await cut.Find("form select").ChangeAsync(new ChangeEventArgs { Value = "GPT1" });
         cut.WaitForAssertion(() => cut.FindAll("form select")[1].QuerySelector("option[value='GPS1']"), Wait);
-        cut.FindAll("form select")[1].Change("GPS1");
-        cut.Find("#Name").Change("Created GTax 18");
-        cut.Find("#TaxPercent").Change("18");
-        cut.FindAll("form input[type=checkbox]").First(c => c.ParentElement!.TextContent.Contains("Break")).Change(true);
-        cut.Find("#Tax1").Change("CGST");
-        cut.Find("#Tax1Percentage").Change("9");
+        await cut.InvokeAsync(() =>
+        {
+            cut.FindAll("form select")[1].Change("GPS1");
+            cut.Find("#Name").Change("Created GTax 18");
+            cut.Find("#TaxPercent").Change("18");
+            cut.FindAll("form input[type=checkbox]").First(c => c.ParentElement!.TextContent.Contains("Break")).Change(true);
+        });
+        cut.WaitForAssertion(() => cut.Find("#Tax1"), Wait);
+        await cut.InvokeAsync(() =>
+        {
+            cut.Find("#Tax1").Change("CGST");
+            cut.Find("#Tax1Percentage").Change("9");
+        });
         await cut.Find("#Name").Closest("form")!.SubmitAsync();
 
         var saved = (await List<glitemtax>("glitemtax/Index/C1001/0/0/false")).Single(t => t.Name == "Created GTax 18");
@@ -107,7 +114,7 @@ public class GlobalTests : AppTest
         Assert.Contains($"/editglobaltax/glitemtax/C1001/{tax.Id}", Uri);
 
         cut.WaitForAssertion(() => Assert.Equal("Edit Me GTax", cut.Find("#Name").GetAttribute("value")), Wait);
-        cut.Find("#Name").Change("Edited GTax");
+        await cut.InvokeAsync(() => cut.Find("#Name").Change("Edited GTax"));
         await cut.Find("#Name").Closest("form")!.SubmitAsync();
         cut.WaitForAssertion(async () => Assert.Equal("Edited GTax",
             (await (await Pos()).GetFromJsonAsync<glitemtax>($"glitemtax/Details/{tax.Id}/C1001")).Name), Wait);
