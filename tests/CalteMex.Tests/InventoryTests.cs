@@ -187,12 +187,18 @@ public class InventoryTests : AppTest
     public async Task GiveAndReceiveLists_EachShowItsOwnKind_AndTheIssueReceiveListToo()
     {
         var cut = await SignInAndOpen("storeindex/storetran/C1001/trangive");
-        cut.WaitForAssertion(() => Assert.Contains("Opening give", Rows(cut)), Wait);
-        Assert.DoesNotContain("Opening receive", Rows(cut));
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Opening give", Rows(cut));
+            Assert.DoesNotContain("Opening receive", Rows(cut));
+        }, Wait);
 
         Nav.NavigateTo("/storeindex/storetran/C1001/tranreceive");
-        cut.WaitForAssertion(() => Assert.Contains("Opening receive", Rows(cut)), Wait);
-        Assert.DoesNotContain("Opening give", Rows(cut));
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Opening receive", Rows(cut));
+            Assert.DoesNotContain("Opening give", Rows(cut));
+        }, Wait);
 
         var host = Render<IndexHostStIR>(p => p.Add(h => h.ModelType, typeof(storetran)).Add(h => h.ClassName, "storetran")
             .Add(h => h.CompId, "C1001").Add(h => h.TranType, "trangive"));
