@@ -1,4 +1,4 @@
-// Part of the stand-in of the backend REST APIs and the sign-in service (not the real backend).
+// Stand-in of the AI agent's messages API (not the real service), served by the API stand-in at /agent/v1/messages.
 using System.Text.Json.Nodes;
 
 namespace ApiServer;
