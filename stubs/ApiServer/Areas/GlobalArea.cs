@@ -15,36 +15,6 @@ public sealed class GlobalArea : IApiArea
 {
     private const string Model = "glitem";
 
-    private static readonly string[] CpFields =
-    {
-        "SamePurchaseSaleTax", "CalCPBeforetax", "CPBeforeTax", "CPAfterTax", "HideCostPrice", "CashDiscountPurchase",
-        "AmountDiscountPurchase", "SchemePurchase", "Fk_ItemTax_Name11", "Fk_ItemTax_Name12", "Fk_ItemTax_Name13",
-        "Fk_ItemTax_Name14", "TaxOrder11", "TaxOrder12", "TaxOrder13", "TaxOrder14", "TaxRate11", "TaxRate12", "TaxRate13",
-        "TaxRate14", "TaxAmount11", "TaxAmount12", "TaxAmount13", "TaxAmount14", "CostPrice", "SchemePurchaseAmt",
-        "CashDiscountPurchaseAmt"
-    };
-
-    private static readonly string[] SpFields =
-    {
-        "Fk_ItemPriceType_Name", "CalSPBeforeTax", "SRPBeforeTax", "SRPAfterTax", "SPCashDisc", "SellingAmountDiscount",
-        "SellingTradeDiscount", "Fk_ItemTax_Name21", "Fk_ItemTax_Name22", "Fk_ItemTax_Name23", "Fk_ItemTax_Name24",
-        "TaxOrder21", "TaxOrder22", "TaxOrder23", "TaxOrder24", "TaxRate21", "TaxRate22", "TaxRate23", "TaxRate24",
-        "TaxAmount21", "TaxAmount22", "TaxAmount23", "TaxAmount24", "SPCashDiscAmt", "SellingTradeDiscountAmt"
-    };
-
-    /// <summary>Form-only fields of a global item that are not stored on its row.</summary>
-    private static readonly string[] NotStored =
-    {
-        "CostPriceI", "CostPriceRv", "SellingPriceI", "SellingPriceRv", "TaxRate", "ShowCostPrice", "RowVersionBase64"
-    };
-
-    private static readonly string[] Protected =
-    {
-        "Id", "CompId", "CompGroupId", "CreatedOn", "CreatedBy", "ModifiedOn", "ModifiedBy", "ModificationFrequency",
-        "RowVersion", "IsDeleted", "DeletedOn", "DeletedBy", "VerifiedStatus", "VerifiedOn", "VerifiedBy",
-        "ActiveStatus", "ActivatedOn", "ActivatedBy", "GlobalStatus", "SelectStatus"
-    };
-
     /// <summary>Selling price row field ← global item field, copied on each selling price save.</summary>
     private static readonly (string Price, string Item)[] SpItemFields =
     {
@@ -102,15 +72,15 @@ public sealed class GlobalArea : IApiArea
                 {
                     var merged = (JsonObject)row.DeepClone();
                     foreach (var (k, v) in ItemFields(body))
-                        if (!Protected.Contains(k, StringComparer.OrdinalIgnoreCase)) merged.Put(k, v?.DeepClone());
+                        if (!ItemArea.Protected.Contains(k, StringComparer.OrdinalIgnoreCase)) merged.Put(k, v?.DeepClone());
                     if (GenericArea.Duplicate(db, Model, merged, row.Str("Id")) is { } dup) return dup;
                     foreach (var (k, v) in merged.ToList()) row.Put(k, v?.DeepClone());
                 }
                 ItemArea.Touch(row, user.Id);
             }
 
-            if (step == 2) WritePrice(db, ctx, row, body, "itemcostprice", "CostPriceI", CpFields);
-            if (step == 3) WritePrice(db, ctx, row, body, "itemsellingprice", "SellingPriceI", SpFields);
+            if (step == 2) WritePrice(db, ctx, row, body, "itemcostprice", "CostPriceI", ItemArea.CpFields);
+            if (step == 3) WritePrice(db, ctx, row, body, "itemsellingprice", "SellingPriceI", ItemArea.SpFields);
             return Results.Json(WithPrices(db, ctx, row));
         }
     }
@@ -120,7 +90,7 @@ public sealed class GlobalArea : IApiArea
     {
         var o = new JsonObject();
         foreach (var (k, v) in body)
-            if (!CpFields.Concat(SpFields).Concat(NotStored).Contains(k, StringComparer.OrdinalIgnoreCase) || GenericArea.Same(k, "Fk_ItemPriceType_Name"))
+            if (!ItemArea.CpFields.Concat(ItemArea.SpFields).Concat(ItemArea.NotStored).Contains(k, StringComparer.OrdinalIgnoreCase) || GenericArea.Same(k, "Fk_ItemPriceType_Name"))
                 o[k] = v?.DeepClone();
         return o;
     }
@@ -168,9 +138,9 @@ public sealed class GlobalArea : IApiArea
         var item = GenericArea.Out(db, ctx, Model, row);
         var compId = row.Str("CompId") ?? "";
         if (Prices(db, "itemcostprice", compId, row.Str("Id")!).FirstOrDefault() is { } cp)
-            PutPrice(item, cp, CpFields, "CostPriceI", "CostPriceRv");
+            PutPrice(item, cp, ItemArea.CpFields, "CostPriceI", "CostPriceRv");
         if (Prices(db, "itemsellingprice", compId, row.Str("Id")!).FirstOrDefault() is { } sp)
-            PutPrice(item, sp, SpFields, "SellingPriceI", "SellingPriceRv");
+            PutPrice(item, sp, ItemArea.SpFields, "SellingPriceI", "SellingPriceRv");
         return item;
     }
 
@@ -196,8 +166,8 @@ public sealed class GlobalArea : IApiArea
             {
                 if (price!.Bool("GlobalStatus") == true || row.Bool("GlobalStatus") == true) return Json.Message("GlobalItem", 400);
                 var item = WithPrices(db, ctx, row);
-                if (model == "itemcostprice") PutPrice(item, price, CpFields, "CostPriceI", "CostPriceRv");
-                else PutPrice(item, price, SpFields, "SellingPriceI", "SellingPriceRv");
+                if (model == "itemcostprice") PutPrice(item, price, ItemArea.CpFields, "CostPriceI", "CostPriceRv");
+                else PutPrice(item, price, ItemArea.SpFields, "SellingPriceI", "SellingPriceRv");
                 return Results.Json(item);
             }
         }

@@ -11,7 +11,7 @@ namespace ApiServer;
 /// </summary>
 public sealed class ItemArea : IApiArea
 {
-    private static readonly string[] CpFields =
+    internal static readonly string[] CpFields =
     {
         "SamePurchaseSaleTax", "CalCPBeforetax", "CPBeforeTax", "CPAfterTax", "HideCostPrice", "CashDiscountPurchase",
         "AmountDiscountPurchase", "SchemePurchase", "Fk_ItemTax_Name11", "Fk_ItemTax_Name12", "Fk_ItemTax_Name13",
@@ -20,7 +20,7 @@ public sealed class ItemArea : IApiArea
         "CashDiscountPurchaseAmt"
     };
 
-    private static readonly string[] SpFields =
+    internal static readonly string[] SpFields =
     {
         "Fk_ItemPriceType_Name", "CalSPBeforeTax", "SRPBeforeTax", "SRPAfterTax", "SPCashDisc", "SellingAmountDiscount",
         "SellingTradeDiscount", "Fk_ItemTax_Name21", "Fk_ItemTax_Name22", "Fk_ItemTax_Name23", "Fk_ItemTax_Name24",
@@ -29,12 +29,12 @@ public sealed class ItemArea : IApiArea
     };
 
     /// <summary>Form-only fields of an item that are not stored on the item row.</summary>
-    private static readonly string[] NotStored =
+    internal static readonly string[] NotStored =
     {
         "CostPriceI", "CostPriceRv", "SellingPriceI", "SellingPriceRv", "TaxRate", "ShowCostPrice", "RowVersionBase64"
     };
 
-    private static readonly string[] Protected =
+    internal static readonly string[] Protected =
     {
         "Id", "CompId", "CompGroupId", "CreatedOn", "CreatedBy", "ModifiedOn", "ModifiedBy", "ModificationFrequency",
         "RowVersion", "IsDeleted", "DeletedOn", "DeletedBy", "VerifiedStatus", "VerifiedOn", "VerifiedBy",
