@@ -97,7 +97,7 @@ public class Setup3Tests : AppTest
     }
 
     [Fact]
-    public async Task CreatePos_SavesThePosWithItsTypeAndBillSetting_AndADuplicateNameIsRefusedOnItsField()
+    public async Task CreatePos_SavesThePosWithItsTypeAndBillSetting_ADuplicateNameIsRefusedOnItsField_AndSavesOnceCorrected()
     {
         var cut = await SignInAndOpen("createpos/pos/C1001");
         cut.WaitForAssertion(() => cut.Find("select").Change("GPT1"), Wait);
@@ -119,6 +119,11 @@ public class Setup3Tests : AppTest
         Submit(cut, "Name");
         cut.WaitForAssertion(() => Assert.Contains("Back Counter already exists.", cut.Find("#Name").ParentElement!.ParentElement!.TextContent), Wait);
         Assert.Single(await Stored<pos>("pos"), x => x.Name == "Back Counter");
+
+        // Corrected, it saves: the server's refusal does not hold the form invalid.
+        On(cut, "#Name", e => e.Change("Back Counter 2"));
+        Submit(cut, "Name");
+        await Until(async () => await Stored<pos>("pos"), l => l.Any(x => x.Name == "Back Counter 2"));
     }
 
     [Fact]

@@ -692,6 +692,7 @@ namespace CalteMex.Components.AccountPages
                 _lastModel = Model;
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
             }
             // The caller's app list is attached to the model, so ticked modules travel to OnSave
             // through their IsSelected flags on the same objects.

@@ -274,6 +274,7 @@ public class CreateOrEditGlobalItem1 : BasePage
             // The message store belongs to this EditContext. It must be recreated with it, or its
             // messages would attach to a context the form no longer uses.
             _messageStore = new ValidationMessageStore(_editContext);
+            _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
         }    
     }
 

@@ -434,6 +434,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
                 _lastModel = Model;
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
             }
 
             // Avoid running dropdown logic if CompId is missing

@@ -275,9 +275,9 @@ public class CreateOrEditSkTn : BasePage
             __builder2.AddAttribute(158, "required");
             __builder2.AddAttribute(159, "value", BindConverter.FormatValue(Model.Quantity));
             // The total is recalculated on every keystroke, so the read-only total field keeps up
-            // with typing.
+            // with typing. The typed text is not taken as the box's value (no SetUpdatesAttributeName), so
+            // "2." stays as typed instead of being written back as "2" (Price below the same).
             __builder2.AddAttribute(160, "oninput", EventCallback.Factory.CreateBinder(this, (decimal? __value) => { Model.Quantity = __value; CalculateItemTotal(); return Task.CompletedTask; }, Model.Quantity));
-            __builder2.SetUpdatesAttributeName("value");
             __builder2.CloseElement();
             __builder2.AddMarkupContent(161, "\r\n\r\n                ");
             __builder2.OpenElement(162, "label");
@@ -462,7 +462,6 @@ public class CreateOrEditSkTn : BasePage
                 __builder2.AddAttribute(279, "required");
                 __builder2.AddAttribute(280, "value", BindConverter.FormatValue(Model.ItemSellingPrice));
                 __builder2.AddAttribute(281, "oninput", EventCallback.Factory.CreateBinder(this, (decimal? __value) => { Model.ItemSellingPrice = __value; CalculateItemTotal(); return Task.CompletedTask; }, Model.ItemSellingPrice));
-                __builder2.SetUpdatesAttributeName("value");
                 __builder2.CloseElement();
                 __builder2.AddMarkupContent(282, "\r\n\r\n                    ");
                 __builder2.OpenElement(283, "label");
@@ -691,6 +690,7 @@ public class CreateOrEditSkTn : BasePage
             _lastModel = Model;
             _editContext = new EditContext(Model);
             _messageStore = new Microsoft.AspNetCore.Components.Forms.ValidationMessageStore(_editContext);
+            _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
             _dropdownLoaded = false; // Reset flag for new model
         }
         // Dropdowns load once per model instance, so re-rendering the parent does not refetch

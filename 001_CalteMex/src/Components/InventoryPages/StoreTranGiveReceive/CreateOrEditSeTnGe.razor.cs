@@ -283,6 +283,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 _lastModel = TranModel;
                 _editContext = new EditContext(TranModel);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
             }
             // CompId is read by reflection. While it is null, the method returns before Give is
             // set, so a model without a company is left unchanged.

@@ -62,6 +62,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 _lastModel = TranModel;
                 _editContext = new EditContext(TranModel);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
             }
             // This check comes after the EditContext step, so a null TranModel still reaches new
             // EditContext(null), which throws. The null guard only protects the CompId lookup

@@ -56,6 +56,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 // messages would stay attached to the old object.
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
                 _lastModel = Model;
             }
 

@@ -183,6 +183,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 // shown survive the re-render.
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
                 _lastModel = Model;
             }
             if (Model == null)

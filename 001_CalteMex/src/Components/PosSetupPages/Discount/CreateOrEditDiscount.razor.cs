@@ -471,6 +471,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
 
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
 
                 // Called only for a new instance, so the base class sees each model once.
                 AttachModel(Model);

@@ -44,6 +44,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
             {
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
                 _lastModel = Model;
             }
 

@@ -345,6 +345,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             {
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
                 _lastModel = Model;
             }
 

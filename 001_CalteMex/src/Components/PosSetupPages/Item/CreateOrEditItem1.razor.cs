@@ -41,6 +41,7 @@ namespace CalteMex.Components.PosSetupPages.Item
                 // The message store is tied to this EditContext, so it has to be recreated
                 // together with it. Otherwise messages would land on a stale context.
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
             }
         }
 

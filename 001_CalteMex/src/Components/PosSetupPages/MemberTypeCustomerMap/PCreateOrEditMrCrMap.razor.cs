@@ -314,6 +314,7 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
             {
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
                 _lastModel = Model;
             }
         }

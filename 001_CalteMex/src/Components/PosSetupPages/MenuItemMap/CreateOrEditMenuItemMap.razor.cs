@@ -351,6 +351,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
                 // The message store is tied to this EditContext, so it must be recreated with it.
                 // Messages held by an old store would otherwise never reach the new context.
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
 
                 // reset dirty tracking
                 AttachModel(Model);

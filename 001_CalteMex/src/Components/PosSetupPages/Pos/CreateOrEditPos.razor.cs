@@ -17,6 +17,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
         private EditContext? _editContext;
         private ValidationMessageStore? _messageStore;
         private pos? _lastModel;
+        private pos? _dropdownModel;
         [Parameter] public EventCallback<pos> OnSave { get; set; } // Data returned to Manage page
         [Inject] private FormDropdownService DropdownService { get; set; } = default!;
         private Dictionary<string, List<(string Value, string Text)>> _dropdownCache = new();
@@ -33,6 +34,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
                 // on the same instance keeps the existing context and its validation messages.
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
+                _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
                 AttachModel(Model);
             }
 
@@ -45,6 +47,12 @@ namespace CalteMex.Components.PosSetupPages.Pos
             {
                 return; // wait until parent sends actual data
             }
+
+            // Options are loaded once per model; a refused save re-renders with the same model, and
+            // reloading then would blank the chosen type and sub-type.
+            if (_dropdownModel == Model)
+                return;
+            _dropdownModel = Model;
 
             // Clear cache so each model gets fresh dropdown values
             _dropdownCache.Clear();
