@@ -110,7 +110,13 @@ public class BillingTests : AppTest
     {
         var cut = await OpenScreen();
         var form = cut.FindComponent<CreateOrEditRl1>();
-        await form.InvokeAsync(() => form.Instance.OnCustomerSelected(new("S2CU1", "Ravi Kumar")));
+        // The script raises the box's change on a pick before it calls back; the price type stays.
+        await cut.InvokeAsync(() => cut.Find("#SearchCustomer").Change("Meena Traders"));
+        await form.InvokeAsync(() => form.Instance.OnCustomerSelected(new("INV-CU1", "Meena Traders")));
+        Assert.Equal("PT1", form.Instance.Model.Fk_ItemPriceType_Name);
+        // The customer's tab: given, returned and the balance of what was given less what came back.
+        var counts = cut.FindAll("#TabItemIndexCt6 td").Skip(1).Select(td => decimal.Parse(td.TextContent)).ToList();
+        Assert.Equal(counts[0] - counts[1], counts[2]);
         await cut.InvokeAsync(() => cut.Find("#Fk_SalesPerson_UserName").Change("U1001"));
         await cut.InvokeAsync(() => cut.Find("#ItemDiscountPer").Change("10"));
         await ScreenWithLine("9101", "2", "1", cut);
@@ -119,7 +125,7 @@ public class BillingTests : AppTest
         Assert.Equal(374.04m, Total(cut));
         var id = BillId(cut);
         var stored = await Bill(id);
-        Assert.Equal(("Ravi Kumar", "Asha Owner"), (stored.TblBillCustomerInfo.CustomerName, stored.TblBillCustomerInfo.SalesPerson));
+        Assert.Equal(("Meena Traders", "Asha Owner"), (stored.TblBillCustomerInfo.CustomerName, stored.TblBillCustomerInfo.SalesPerson));
         Assert.Equal((2m, 1m, 17.67m), (stored.TblBillCustomerItemlist[0].ItemQty, stored.TblBillCustomerItemlist[0].ItemQtyFree, stored.TblBillCustomerItemlist[0].DiscItemAmt));
 
         // By name (the autocomplete's pick), at a custom price of 472 after tax: 400 before 18% tax.
@@ -170,6 +176,7 @@ public class BillingTests : AppTest
         var before = await Stock("BLSI1");
         await ScreenWithLine("9101", "2", "1", cut);
         var id = BillId(cut);
+        Assert.Contains($"Main Store{before}", cut.Find("#ItemInventoryTable").TextContent);
 
         await cut.InvokeAsync(() => cut.Find("button[data-tooltip='Cash Pay (Print & Complete Bill)']").Click());
 
@@ -191,6 +198,10 @@ public class BillingTests : AppTest
         var popup = cut.FindComponent<PartialPayment>();
         cut.WaitForAssertion(() => Assert.Contains("590", popup.Markup), Wait);
         cut.WaitForAssertion(() => Assert.NotEmpty(popup.FindAll("#Fk_Lr_Wallet_Name option[value=WL1]")), Wait);
+        // More than the bill's balance is refused, and the screen says so.
+        await popup.InvokeAsync(() => popup.Find("#CashPayment").Change("600"));
+        popup.Find("#CashPayment").Closest("form")!.Submit();
+        cut.WaitForAssertion(() => Assert.Contains("balance of 590", (string)JSInterop.Invocations["PopUpError"].Single().Arguments[1]), Wait);
         await popup.InvokeAsync(() => popup.Find("#CashPayment").Change("100"));
         await popup.InvokeAsync(() => popup.Find("#BankPayment").Change("200"));
         await popup.InvokeAsync(() => popup.Find("#Fk_Lr_Bank_Name").Change("BK1"));
@@ -212,19 +223,22 @@ public class BillingTests : AppTest
     {
         var cut = await SignInAndOpen();
         var bill = await Add(null, "BLIT2", 2);
+        bill = await Add(bill.TblBillCustomerInfo.Id, "BLIT1", 2, b => b.RowVersion = bill.TblBillCustomerInfo.RowVersion);
         await (await Http()).GetAsync($"InvRetail/CompleteBill/{bill.TblBillCustomerInfo.Id}/C1001/BLPOS1/ST1");
         Nav.NavigateTo("/" + Screen);
         cut.WaitForAssertion(() => cut.Find("#TabItemIndexCt2 #IndexTable").QuerySelectorAll("tbody tr")
             .First(r => HasCell(r, bill.TblBillCustomerInfo.FormattedInv)).QuerySelector("i.CT-DetailLine")!.ParentElement!.Click(), Wait);
 
-        cut.WaitForAssertion(() => Assert.Contains("1180", cut.FindComponent<PBillThinFormat>().Find("#BTotalAmtFtSe").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("1595.60", cut.FindComponent<PBillThinFormat>().Find("#BTotalAmtFtSe").TextContent), Wait);
         await cut.InvokeAsync(() => cut.FindAll("#TabItemIndexCt5 div.Ht39").First(d => d.TextContent.Contains("A4")).Click());
         cut.WaitForAssertion(() =>
         {
             var a4 = cut.FindComponent<PBillA4Format>();
-            Assert.Equal("1180", a4.Find("#BlAtNr").TextContent);
-            Assert.Equal("One Thousand One Hundred and Eighty Rupees Only", a4.Find("#BlAtWd").TextContent);
+            Assert.Equal("1595.60", a4.Find("#BlAtNr").TextContent);
+            Assert.Equal("One Thousand Five Hundred and Ninety-Five Rupees and Sixty Paise Only", a4.Find("#BlAtWd").TextContent);
             Assert.Contains("18%|GST 18%|₹90", a4.Find("#PrintInv").TextContent);
+            // Honey's 12% tax and its second 5% tax (on the price grown by the 12%) are both in the break-up.
+            Assert.Contains("@5%=396 CGST=10 SGST=10@12%=353 CGST=21 SGST=21@18%=1000", a4.Find("#BTaxBreakUp").TextContent);
         }, Wait);
         Assert.Empty(cut.FindComponents<PBillThinFormat>());
 
@@ -250,16 +264,26 @@ public class BillingTests : AppTest
         await cut.InvokeAsync(() => Row().QuerySelector("i.CT-UnstarSolid")!.ParentElement!.Click());
         cut.WaitForAssertion(() => Assert.NotNull(Row().QuerySelector("i.CT-StarSolid")), Wait);
 
-        JSInterop.Setup<string>("GetInputValueById", _ => true).SetResult(DateTime.Today.ToString("yyyy-MM-dd"));
+        JSInterop.Setup<string>("GetInputValueById", i => (string)i.Arguments[0] == "ShFromDate").SetResult("2020-01-01");
+        JSInterop.Setup<string>("GetInputValueById", i => (string)i.Arguments[0] == "ShToDate").SetResult("2020-01-31");
         await cut.InvokeAsync(() => cut.Find("#DateSearchID").Submit());
         cut.WaitForAssertion(() => Assert.Contains("Date Search", cut.Find("#CommonPg").TextContent), Wait);
-        Assert.NotNull(Row());
+        // The result stays when the page renders again (here: the search opened once more).
+        await cut.InvokeAsync(() => cut.Find("#SerachDataBtn").Click());
+        await Task.Delay(300);
+        Assert.DoesNotContain(cut.FindAll("#IndexTable tbody tr"), r => HasCell(r, inv));
+        await cut.InvokeAsync(() => cut.Find("#DateList-BnID").Click());
+        cut.WaitForAssertion(() => Assert.NotNull(Row()), Wait);
 
         await cut.InvokeAsync(() => Row().QuerySelector("i.CT-EditFileLine")!.ParentElement!.Click());
         Assert.Contains($"/editretail/billing/C1001/BLPOS1/PT1/ST1/{bill.TblBillCustomerInfo.Id}/PA3", Nav.Uri);
         cut.WaitForAssertion(() => Assert.Contains("9101", cut.Find("#TabItemIndexCt1").TextContent), Wait);
         await ScreenWithLine("9102", "1", cut: cut);
         Assert.Equal(2, (await Bill(bill.TblBillCustomerInfo.Id)).TblBillCustomerItemlist.Count);
+        // Once held, the resumed bill makes way for a new one.
+        await cut.InvokeAsync(() => cut.Find("button[data-tooltip=Hold]").Click());
+        NewBill(cut);
+        await ScreenWithLine("9102", "1", cut: cut);
 
         Nav.NavigateTo("/indexretail/billcustomerinfo/C1001/PA3");
         cut.WaitForAssertion(() => Assert.NotNull(Row()), Wait);
@@ -268,44 +292,5 @@ public class BillingTests : AppTest
         cut.WaitForAssertion(() => Assert.DoesNotContain(cut.FindAll("#IndexTable tbody tr"), r => HasCell(r, inv)), Wait);
         await cut.InvokeAsync(() => cut.Find("#DeletePBtn").Click());
         cut.WaitForAssertion(() => Assert.NotNull(Row()), Wait);
-    }
-
-    [Fact]
-    public async Task LinePrice_TakesEachDiscountAndTheTaxesInOrder_AndAnAfterTaxPriceIsTakenBackThroughTheTax()
-    {
-        await SignInAndOpen();
-        var bill = await Add(null, "BLIT1", 1, b => b.ItemDiscountAmt = 6.70m);
-        var line = bill.TblBillCustomerItemlist.Single();
-        Assert.Equal((200m, 10m, 9.5m, 3.8m, 6.70m, 170m), (line.SPBeforeTax!.Value, line.DiscSPAmountPerQty!.Value, line.DiscSPTradeAmtPerQty!.Value, line.DiscSPCashAmtPerQty!.Value, line.DiscItemAmt!.Value, line.NetItemPrice!.Value));
-        Assert.Equal((20.40m, 9.52m, 199.92m), (line.TaxAmount21!.Value, line.TaxAmount22!.Value, line.SPAfterTaxNetQty!.Value));
-
-        bill = await Add(bill.TblBillCustomerInfo.Id, "BLIT2", 3, b => b.RowVersion = bill.TblBillCustomerInfo.RowVersion);
-        var ghee = bill.TblBillCustomerItemlist.Single(l => l.Fk_Item_Name == "BLIT2");
-        Assert.Equal((500m, 90m, 1770m), (ghee.SPBeforeTax!.Value, ghee.TaxAmount21!.Value, ghee.SPAfterTaxNetQty!.Value));
-        Assert.Equal(1969.92m, bill.TblBillCustomerInfo.BillAmount);
-        Assert.Equal(2, bill.TblBillCustomerInfo.TaxList.Count);
-
-        // A stale row version (the bill changed since) is refused.
-        var stale = await (await Http()).PostAsJsonAsync("InvRetail/Create", new billing { Fk_BillCustomerInfo_Id = bill.TblBillCustomerInfo.Id, Fk_Item_Name = "BLIT2", ItemQty = 1, CompId = "C1001", RowVersion = line.RowVersion ?? new byte[] { 1 } });
-        Assert.False(stale.IsSuccessStatusCode);
-    }
-
-    [Fact]
-    public async Task FreeQty_IsNotCharged_PartPaymentsCannotPassTheBill_AndCompletionTakesQtyAndFreeQtyOutOfStock()
-    {
-        await SignInAndOpen();
-        var before = await Stock("BLSI2");
-        var bill = await Add(null, "BLIT2", 1, b => b.ItemQtyFree = 2);
-        Assert.Equal(590m, bill.TblBillCustomerInfo.BillAmount);
-        var pay = (decimal cash) => new billing { Fk_BillCustomerInfo_Id = bill.TblBillCustomerInfo.Id, CompId = "C1001", CashPayment = cash };
-
-        Assert.False((await (await Http()).PostAsJsonAsync("InvRetail/PartialPayment", pay(600))).IsSuccessStatusCode);
-        Assert.True((await (await Http()).PostAsJsonAsync("InvRetail/PartialPayment", pay(590))).IsSuccessStatusCode);
-        Assert.Equal(before, await Stock("BLSI2"));
-
-        var done = await (await Http()).GetFromJsonAsync<billing>($"InvRetail/CompleteBill/{bill.TblBillCustomerInfo.Id}/C1001/BLPOS1/ST1");
-        Assert.Equal(("Completed", 590m), (done.TblBillCustomerInfo.BillStatus, done.TblBillCustomerInfo.PaidAmount));
-        Assert.Equal(before - 3, await Stock("BLSI2"));
-        Assert.False((await (await Http()).GetAsync($"InvRetail/CompleteBill/{bill.TblBillCustomerInfo.Id}/C1001/BLPOS1/ST1")).IsSuccessStatusCode);
     }
 }

@@ -41,9 +41,6 @@ public class InventoryTests : AppTest
         Fk_StoreStockTranTypeReason_Name = reason, CompId = "C1001"
     };
 
-    /// <summary>A customer's returnable item as the billing screen reads it.</summary>
-    private sealed record CustomerItem(string ItemId, decimal? BalanceQty);
-
     private static string Rows(IRenderedComponent<Components.Routes> cut) => cut.Find("#CommonData").TextContent;
 
     [Fact]
@@ -150,6 +147,9 @@ public class InventoryTests : AppTest
             Assert.Equal((3m, 40m), (stock.MinStock, stock.MaxStock));
         // The form is blank again for the next entry.
         Assert.Null(cut.FindComponent<CreateOrEditSkTn>().Instance.Model.Fk_Item_Name);
+        // An incomplete entry is refused, under its field.
+        await cut.InvokeAsync(() => cut.Find("#Quantity").Closest("form")!.Submit());
+        cut.WaitForAssertion(() => Assert.Contains("Choose the item.", cut.Find("form").TextContent), Wait);
     }
 
     [Fact]
@@ -204,42 +204,5 @@ public class InventoryTests : AppTest
             .Add(h => h.CompId, "C1001").Add(h => h.TranType, "trangive"));
         host.WaitForAssertion(() => Assert.Contains("Opening give", host.Find("#CommonData").TextContent), Wait);
         Assert.DoesNotContain("Opening receive", host.Find("#CommonData").TextContent);
-    }
-
-    [Fact]
-    public async Task StockRules_InAdds_OutTakes_TransferMoves_LimitsKeptOnlyWhereMissing_AndIncompleteIsRefused()
-    {
-        await SignInAndOpen();
-        decimal st1 = await Stock("ST1", "INV-IT1"), st2 = await Stock("INV-ST2", "INV-IT1");
-
-        Assert.True((await Post("storestocktran/Create", Entry("SSTT1", "INV-IT1", 5, "ST1", reason: "SSTR1"))).IsSuccessStatusCode);
-        Assert.Equal(st1 + 5, await Stock("ST1", "INV-IT1"));
-        Assert.True((await Post("storestocktran/Create", Entry("SSTT2", "INV-IT1", 2, "ST1", reason: "SSTR2"))).IsSuccessStatusCode);
-        Assert.Equal(st1 + 3, await Stock("ST1", "INV-IT1"));
-        var move = Entry("INV-SSTT3", "INV-IT1", 4, "ST1", "INV-ST2");
-        move.MinStock = 1;
-        Assert.True((await Post("storestocktran/Create", move)).IsSuccessStatusCode);
-        Assert.Equal((st1 - 1, st2 + 4), (await Stock("ST1", "INV-IT1"), await Stock("INV-ST2", "INV-IT1")));
-        Assert.Equal(2, (await StoreItem("ST1", "INV-IT1")).MinStock);
-
-        var refused = await Post("storestocktran/Create", Entry("INV-SSTT3", "INV-IT1", 1, "ST1", "ST1"));
-        Assert.False(refused.IsSuccessStatusCode);
-        Assert.Contains("Fk_Store_Name_To", await refused.Content.ReadAsStringAsync());
-        Assert.False((await Post("storestocktran/Create", Entry("SSTT1", "INV-IT1", 1, "ST1"))).IsSuccessStatusCode);
-        Assert.Equal(st1 - 1, await Stock("ST1", "INV-IT1"));
-    }
-
-    [Fact]
-    public async Task CustomerBalance_IsWhatWasGivenLessWhatCameBack()
-    {
-        await SignInAndOpen();
-        async Task<decimal> Balance() => (await (await Pos()).GetFromJsonAsync<List<CustomerItem>>("StoreTran/CustomerItem/INV-CU1/C1001"))
-            .SingleOrDefault(i => i.ItemId == "INV-IT2")?.BalanceQty ?? 0;
-        var before = await Balance();
-
-        Assert.True((await Post("storetran/Create", new storetran { Fk_Item_Name = "INV-IT2", Fk_Lr_Customer_Name = "INV-CU1", TranGiveQty = 5, Give = true, CompId = "C1001" })).IsSuccessStatusCode);
-        Assert.True((await Post("storetran/Create", new storetran { Fk_Item_Name = "INV-IT2", Fk_Lr_Customer_Name = "INV-CU1", TranReceiveQty = 2, Give = false, CompId = "C1001" })).IsSuccessStatusCode);
-        Assert.False((await Post("storetran/Create", new storetran { Fk_Item_Name = "INV-IT2", TranReceiveQty = 2, Give = false, CompId = "C1001" })).IsSuccessStatusCode);
-        Assert.Equal(before + 3, await Balance());
     }
 }

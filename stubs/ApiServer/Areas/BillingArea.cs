@@ -472,16 +472,25 @@ public sealed class BillingArea : IApiArea
             .Select(id => db.Find("itemsubcategory", id)).OfType<JsonObject>().ToList();
         header.Put("ItemSubCategoryList", new JsonArray(subCategories.Select(c => (JsonNode)new JsonObject
             { ["id"] = c.Str("Id"), ["name"] = c.Str("Name"), ["fk_ItemCategory_Name"] = c.Str("Fk_ItemCategory_Name") }).ToArray()));
-        header.Put("TaxList", new JsonArray(lines.Where(l => N(l, "TaxRate21") > 0).GroupBy(l => N(l, "TaxRate21")).OrderBy(g => g.Key).Select(g =>
+        // Every tax a line pays, with the value it is charged on (grown by the earlier taxes when they apply in sequence).
+        var inSequence = setting?.Bool("ApplyTaxInSequence") == true;
+        var taxes = lines.SelectMany(l =>
         {
-            var tax = db.Find("itemtax", g.First().Str("Fk_ItemTax_Name21"));
-            var total = g.Sum(l => N(l, "TotalTaxAmount21"));
+            var rates = Enumerable.Range(1, 4).Select(i => N(l, $"TaxRate2{i}")).ToArray();
+            var charged = TaxAmounts(N(l, "ItemTotalBeforeTax"), rates, Enumerable.Range(1, 4).Select(i => (int)N(l, $"TaxOrder2{i}")).ToArray(), inSequence, false);
+            return Enumerable.Range(0, 4).Where(i => rates[i] > 0)
+                .Select(i => (Rate: rates[i], Tax: l.Str($"Fk_ItemTax_Name2{i + 1}"), On: charged[i] * 100 / rates[i], Amount: N(l, $"TotalTaxAmount2{i + 1}")));
+        }).ToList();
+        header.Put("TaxList", new JsonArray(taxes.GroupBy(t => t.Rate).OrderBy(g => g.Key).Select(g =>
+        {
+            var tax = db.Find("itemtax", g.First().Tax);
+            var total = g.Sum(t => t.Amount);
             var split = !string.IsNullOrEmpty(tax?.Str("Tax1")) && N(tax!, "TaxPercent") > 0;
             var first = split ? R2(total * N(tax!, "Tax1Percentage") / N(tax!, "TaxPercent")) : total;
             return (JsonNode)new JsonObject
             {
                 ["taxRate21"] = g.Key,
-                ["itemTotalPrice"] = R2(g.Sum(l => N(l, "ItemTotalBeforeTax"))),
+                ["itemTotalPrice"] = R2(g.Sum(t => t.On)),
                 ["taxName21"] = split ? tax!.Str("Tax1") : tax?.Str("Name"),
                 ["taxAmount21"] = first,
                 ["taxName22"] = split ? tax!.Str("Tax2") : null,

@@ -23,6 +23,19 @@ public sealed class InventoryArea : IApiArea
     private static bool Same(string? a, string? b) => GenericArea.Same(a, b);
     private static decimal N(JsonObject o, string f) => o.Num(f) ?? 0;
 
+    /// <summary>An item's stock per store (ItemInventoryList); call under Lock.</summary>
+    public static JsonArray Inventory(DataStore db, string compId, string? itemId) => new(db.Rows(StoreItems)
+        .Where(r => Live(r) && Same(r.Str("CompId"), compId) && Same(r.Str("Fk_Item_Name"), itemId))
+        .GroupBy(r => r.Str("Fk_Store_Name") ?? "")
+        .Select(g => (JsonNode)new JsonObject
+        {
+            ["storeId"] = g.Key,
+            ["storeName"] = db.Find("store", g.Key)?.Str("Name") ?? g.Key,
+            ["quantity"] = g.Sum(r => N(r, "StoreItemQuantity")),
+            ["minStock"] = g.Select(r => r.Num("MinStock")).FirstOrDefault(v => v != null),
+            ["maxStock"] = g.Select(r => r.Num("MaxStock")).FirstOrDefault(v => v != null)
+        }).ToArray());
+
     // The generic contract's row tests (table search, filter search, date range).
     private static bool TableMatch(JsonObject row, JsonObject filter) => GenericArea.TableMatch(row, filter);
     private static bool FilterMatch(JsonObject row, JsonObject c) => GenericArea.FilterMatch(row, c);
@@ -113,17 +126,7 @@ public sealed class InventoryArea : IApiArea
             {
                 if (Live(db, "item", compId, id) is not { } item) return Json.Message("NotFound", 404);
                 var copy = GenericArea.Out(db, ctx, "item", item);
-                copy.Put("ItemInventoryList", new JsonArray(db.Rows(StoreItems)
-                    .Where(r => Live(r) && Same(r.Str("CompId"), compId) && Same(r.Str("Fk_Item_Name"), id))
-                    .GroupBy(r => r.Str("Fk_Store_Name") ?? "")
-                    .Select(g => (JsonNode)new JsonObject
-                    {
-                        ["storeId"] = g.Key,
-                        ["storeName"] = db.Find("store", g.Key)?.Str("Name") ?? g.Key,
-                        ["quantity"] = g.Sum(r => N(r, "StoreItemQuantity")),
-                        ["minStock"] = g.Select(r => r.Num("MinStock")).FirstOrDefault(v => v != null),
-                        ["maxStock"] = g.Select(r => r.Num("MaxStock")).FirstOrDefault(v => v != null)
-                    }).ToArray()));
+                copy.Put("ItemInventoryList", Inventory(db, compId, id));
                 return Results.Json(copy);
             }
         }).WithOrder(-1);

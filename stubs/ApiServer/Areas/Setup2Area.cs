@@ -15,13 +15,19 @@ public sealed class Setup2Area : IApiArea
 
     public void Map(IEndpointRouteBuilder app)
     {
-        // The company's live items with exactly this code (any casing); the form takes the item when there is one.
+        // The company's live items with exactly this code (any casing), each with its stock per store;
+        // the form takes the item when there is one.
         app.MapGet("Item/SearchItemCode/{code}/{compId}", (string code, string compId, HttpContext ctx, DataStore db) =>
         {
             lock (db.Lock)
                 return Results.Json(Items(db, compId)
                     .Where(r => GenericArea.Same(r.Str("ItemCode")?.Trim(), code.Trim()))
-                    .Select(r => GenericArea.Out(db, ctx, "item", r)).ToList());
+                    .Select(r =>
+                    {
+                        var item = GenericArea.Out(db, ctx, "item", r);
+                        item.Put("ItemInventoryList", InventoryArea.Inventory(db, compId, r.Str("Id")));
+                        return item;
+                    }).ToList());
         }).WithOrder(1);
 
         // Items whose name or code holds the typed text: id, value = name, label = "name (code)".

@@ -347,16 +347,17 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
         }
 
         /// <summary>
-        /// Any change of the customer text drops the selection, unlocks the price list and clears
-        /// it, so a locked price list never outlives its customer.
+        /// Any change of the customer text drops the selection, and a price list locked by the
+        /// customer is unlocked and cleared, so it never outlives its customer. The script raises
+        /// this change on a pick before OnCustomerSelected, so an unlocked price type stays.
         /// </summary>
         private async Task ClearCustomerSelection(ChangeEventArgs e)
         {
             if (e.Value?.ToString() == _pickedCustomer) return;
             Model.Fk_Lr_Customer_Name = null;
             Model.SearchCustomer = null;
+            if (_isPriceTypeLocked) Model.Fk_ItemPriceType_Name = null; // clear the customer's price type
             _isPriceTypeLocked = false; // unlock dropdown
-            Model.Fk_ItemPriceType_Name = null; // clear selected price type
 
         }
 

@@ -420,8 +420,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 if (_firstRenderCompleted)
                     await JS.InvokeVoidAsync("PopUpSuccess");
                 await JS.InvokeVoidAsync("CT.TbCt", new Dictionary<string, object> { { "Id", "TabItemIndex" }, { "Active", 5 }, });
-                ResetForm();
-                await LoadBillSettingData(PosId);
+                await StartNewBill();
                 StateHasChanged();
             }
             else
@@ -461,8 +460,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                     await JS.InvokeVoidAsync("PopUpSuccess");
                 await ReloadIndexAfterSave();
                 await JS.InvokeVoidAsync("CT.TbCt", new Dictionary<string, object> { { "Id", "TabItemIndex" }, { "Active", 2 }, });
-                ResetForm();
-                await LoadBillSettingData(PosId);
+                await StartNewBill();
                 StateHasChanged();
             }
             else
@@ -535,6 +533,19 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
 
             await JS.InvokeVoidAsync("InitTable");
             await JS.InvokeVoidAsync("CT.ItTlTp");
+        }
+
+        /// <summary>
+        /// After a bill is closed the screen starts a new bill; a bill resumed from the bills list
+        /// leaves its edit route for that, so its closed bill is not loaded again.
+        /// </summary>
+        private async Task StartNewBill()
+        {
+            ResetForm();
+            if (string.IsNullOrEmpty(Id))
+                await LoadBillSettingData(PosId);
+            else
+                Nav.NavigateTo($"/createretail/{ClassName}/{comp.Id}/{PosId}/{DefPriceTypeId}/{PosStoreId}/{AppModuleId}?module={LayoutState.ActiveModule}");
         }
 
         /// <summary>

@@ -539,10 +539,11 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 return;
             }
 
-            // This block runs after each later render once the host reference exists. Data loading
-            // and the script set-up for tooltips, calendars and the table therefore happen only
-            // after the host is in the DOM.
-            if (_dataLoaded && _indexHost is not null)
+            // This block runs once, after the first later render in which the host reference
+            // exists, so a search result is not reloaded over by the plain list. Data loading and
+            // the script set-up for tooltips, calendars and the table therefore happen only after
+            // the host is in the DOM.
+            if (_dataLoaded && _indexHost is not null && !_firstRenderCompleted)
             {
                 // This flag gates the CT.ItCr calls in AddSearchInput and RemoveSearchInput. Those
                 // handlers can fire before this point, and script calls must wait until the page
