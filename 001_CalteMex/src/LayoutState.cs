@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
+using CalteMex.Components.Base;
 using CalteMex.Components.Layout;
 using CalteMex.Components.Layout.OtherSideNavMenu;
 using CalteMex.Models;
@@ -19,12 +20,17 @@ public class LayoutState
     private const string StorageKeyAppModuleId = "ActiveAppModuleId";
     private const string StorageKeyAppModuleColor = "ActiveAppModuleColor";
     private const string StorageKeyAppModuleHue = "ActiveAppModuleHue";
+    private const string StorageKeyCompId = "ActiveCompId";
+    private readonly CompContext _comp;
 
-    public LayoutState(IJSRuntime js)
+    public LayoutState(IJSRuntime js, CompContext comp)
     {
         _js = js;
+        _comp = comp;
     }
     private bool _jsReady;
+    // A page set its module before MarkReady; the layout's restore stores it instead of replacing it.
+    private bool _setBeforeReady;
 
     // Layout reference
     public MainLayout? Layout { get; set; }
@@ -97,6 +103,10 @@ public class LayoutState
 
     public async Task SetModuleAsync(CsSideNavModule module, string? appModuleId = null, string? color = null, string? hue = null)
     {
+        // A page naming its module before MarkReady (not one keeping the module in memory with its
+        // app module id, as the billing screens do) is the one the layout's restore keeps.
+        if (!_jsReady && (module != ActiveModule || appModuleId == null))
+            _setBeforeReady = true;
         ActiveModule = module;
         AppModuleId = appModuleId;
         AppModuleColor = color;
@@ -125,6 +135,17 @@ public class LayoutState
 
     public async Task RestoreModuleAsync()
     {
+        // The company is kept like the module, for a reload of a page whose route has none.
+        if (string.IsNullOrEmpty(_comp.Id))
+            _comp.Id = await _js.InvokeAsync<string?>("sessionStorage.getItem", StorageKeyCompId);
+        else
+            await _js.InvokeVoidAsync("sessionStorage.setItem", StorageKeyCompId, _comp.Id);
+        if (_setBeforeReady)
+        {
+            await SetModuleAsync(ActiveModule, AppModuleId, AppModuleColor, AppModuleHue);
+            return;
+        }
+
         var storedModule = await _js.InvokeAsync<string>("sessionStorage.getItem", StorageKeyModule);
         // Missing or unknown stored values keep the current ActiveModule.
         if (System.Enum.TryParse(storedModule, out CsSideNavModule module))

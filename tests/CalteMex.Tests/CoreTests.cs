@@ -63,9 +63,13 @@ public class CoreTests : AppTest
             }, Wait);
         }
 
-        // "All Apps" goes back to the hub through single sign-on.
+        // "All Apps" goes back to the hub through single sign-on, a new load in this tab: the hub has its own menu.
+        using var tab = SameTab(new CoreTests(Api));   // the tab's storage as the module left it
         cut.FindAll("a").First(a => a.TextContent.Contains("All Apps")).Click();
         cut.WaitForAssertion(() => Assert.Contains("/appsview/C1001?sso=", nav.Uri), Wait);
+        var hub = tab.Open(new Uri(nav.Uri).PathAndQuery);
+        hub.WaitForAssertion(() => Assert.Equal("None", tab.Storage["ActiveModule"]), Wait);
+        Assert.Contains("AI Agent Centre", hub.Markup);
     }
 
     [Fact]

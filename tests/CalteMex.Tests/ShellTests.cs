@@ -148,6 +148,7 @@ public class ShellTests : AppTest
         var states = JsonSerializer.Serialize(await form.Instance.SearchStateNameUI("APIComp", "GState/GetState?term=Karn"));
         Assert.Contains("Karnataka, India", states);
         await cut.InvokeAsync(() => form.Instance.OnStateSelected(new("KA", "Karnataka", "IN", "India", null)));
+        Assert.Equal("Karnataka", cut.Find("#StateName").GetAttribute("value"));
         Assert.Contains("Mysuru", JsonSerializer.Serialize(await form.Instance.SearchCityNameUI("APIComp", "GCity/GetCity?term=Mys&StateId=KA")));
         await cut.InvokeAsync(() => form.Instance.OnCitySelected(new("CY3", "Mysuru", "Mysuru", "Devaraja Mohalla", "570001")));
         await cut.InvokeAsync(() => cut.FindAll("div.FxWhHf33").First(d => d.TextContent.Trim() == "Inventory").QuerySelector("input")!.Change(true));
@@ -177,6 +178,22 @@ public class ShellTests : AppTest
     }
 
     [Fact]
+    public async Task AReloadWithTheStoredToken_StartsTheRenewal_AndAllAppsKeepsTheCompany()
+    {
+        var hub = await SignInAndOpen();
+        hub.WaitForAssertion(() => Assert.Equal("C1001", Storage.GetValueOrDefault("ActiveCompId")), Wait);
+        Storage["token_expiry"] = DateTime.UtcNow.AddMinutes(4).ToString("O");   // 56 of its 60 minutes gone
+
+        using var tab = SameTab(new ShellTests(Api));
+        var cut = tab.Open("/agent-command");
+
+        cut.WaitForAssertion(() => Assert.True(DateTimeOffset.Parse(tab.Storage["token_expiry"]) > DateTimeOffset.UtcNow.AddMinutes(30)), Wait);
+        Assert.NotNull(tab.RenewalTimer());
+        cut.FindAll("a").First(a => a.TextContent.Contains("All Apps")).Click();
+        cut.WaitForAssertion(() => Assert.Contains("/appsview/C1001?sso=", tab.Uri), Wait);
+    }
+
+    [Fact]
     public async Task ACallWithANearlyExpiredToken_RenewsItFirst()
     {
         var cut = await SignInAndOpen();
@@ -193,6 +210,7 @@ public class ShellTests : AppTest
     public async Task ARefusedRenewal_LogsTheUserOutToTheSignInPage()
     {
         var cut = await SignInAndOpen();
+        cut.WaitForAssertion(() => Assert.NotNull(RenewalTimer()), Wait);
         Storage.Remove("access_token");   // signed out in another tab: the renewal is refused
 
         FireRenewal(cut);

@@ -56,6 +56,15 @@ public abstract class AppTest : BunitContext
             o.HttpMessageHandlerBuilderActions.Add(b => b.PrimaryHandler = api.Server.CreateHandler()));
     }
 
+    /// <summary>
+    /// A new load of a page in this browser tab: the given test's own circuit over this tab's storage.
+    /// </summary>
+    protected TTab SameTab<TTab>(TTab tab) where TTab : AppTest
+    {
+        foreach (var (key, value) in Storage) tab.Storage[key] = value;
+        return tab;
+    }
+
     private bool Remember(JSRuntimeInvocation i)
     {
         Storage[(string)i.Arguments[0]] = (string)i.Arguments[1];

@@ -44,15 +44,18 @@ public sealed class AutoTokenRefreshService
         if (!int.TryParse(minsStr, out int tokenMinutes))
             return;
 
-        // Refresh 5 minutes before expiry
-        var refreshInMinutes = Math.Max(tokenMinutes - 5, 1);
+        // Refresh 5 minutes before expiry, counted from the token's issue (expiry minus its
+        // minutes), so a token stored before a reload is renewed on time too.
+        var refreshIn = TimeSpan.FromMinutes(Math.Max(tokenMinutes - 5, 1));
+        if (DateTimeOffset.TryParse(await _tokenStore.GetAsync("token_expiry"), out var expiry))
+            refreshIn = expiry.AddMinutes(-tokenMinutes) + refreshIn - DateTimeOffset.UtcNow;
 
         // The old timer is disposed first, so repeated calls never leave two timers running.
         _timer?.Dispose();
         _timer = new System.Threading.Timer(
             async _ => await TryRefreshAsync(),
             null,
-            TimeSpan.FromMinutes(refreshInMinutes),
+            refreshIn < TimeSpan.Zero ? TimeSpan.Zero : refreshIn,
             System.Threading.Timeout.InfiniteTimeSpan);
     }
 

@@ -990,6 +990,8 @@ namespace CalteMex.Components.AccountPages
             Model.CountryName = item.Text2;
             Model.Fk_Ln_Country_Country = item.Id2;
             _lastSelectedStateName = item.Text;
+            // A call from JS draws nothing by itself; the blur may have cleared the box already.
+            StateHasChanged();
             await JS.InvokeVoidAsync("HideLoader");
         }
 
@@ -1001,6 +1003,7 @@ namespace CalteMex.Components.AccountPages
             Model.CountryName = item.Text;
             Model.Fk_Ln_Country_Country = item.Id;
             _lastSelectedCountryName = item.Text;
+            StateHasChanged();
             await JS.InvokeVoidAsync("HideLoader");
         }
 
@@ -1018,6 +1021,7 @@ namespace CalteMex.Components.AccountPages
             Model.Community = item.Text2;
             Model.PinNo = item.Text3;
             _lastSelectedCityName = item.Text;
+            StateHasChanged();
             await JS.InvokeVoidAsync("HideLoader");
         }
 
@@ -1035,6 +1039,7 @@ namespace CalteMex.Components.AccountPages
             Model.Community = item.Text2;
             Model.CityName = item.Text3;
             _lastSelectedPinNo = item.Text;
+            StateHasChanged();
             await JS.InvokeVoidAsync("HideLoader");
         }
         /* Auto Fill Based on Country OR State */

@@ -185,8 +185,6 @@ namespace CalteMex.Components.Layout
                     {
 
                         await JwtAuthProvider.SetTokenAsync(tokens);
-                        // Signed in here: the token is renewed before it expires from now on.
-                        await AutoTokenRefresh.StartAsync("APIAuthor");
                     }
 
                     // Replaces the history entry with the same path minus the query, so the token
@@ -202,6 +200,9 @@ namespace CalteMex.Components.Layout
                 {
                     await jwtProvider.InitializeAsync();
                 }
+                // Signed in, at the handoff or with a stored token after a reload: the token is
+                // renewed before it expires from now on.
+                await AutoTokenRefresh.StartAsync("APIAuthor");
 
                 // Marked ready before restoring the module and setting the side nav link, so code
                 // that checks LayoutState.IsReady can act on those updates.

@@ -10,7 +10,7 @@ namespace CalteMex.Models.ViewPos
     /// The class is bound to "APIPos" and links a sales point to a wallet within one business.
     /// </summary>
     [ApiName("APIPos")]
-    [TableDisplayName("Item Brand")]
+    [TableDisplayName("Map Pos Wallet")]
     public class poswalletmap
     {
         /// <summary>
