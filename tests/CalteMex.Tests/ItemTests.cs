@@ -73,6 +73,26 @@ public class ItemTests : AppTest
     }
 
     [Fact]
+    public async Task ItemList_FieldWiseSearch_ShowsTheMatchingRows()
+    {
+        var cut = await SignInAndOpen("indexitem/item/C1001");
+        await NewItem("Field Search Ghee");
+        cut.WaitForAssertion(() => Assert.Contains("Masala Tea 250g", cut.Find("#IndexTable").TextContent), Wait);
+
+        await cut.InvokeAsync(() => cut.Find("#SerachDataBtn").Click());
+        await cut.InvokeAsync(() => cut.Find("#SearchInputOpt").Change("Name"));
+        await cut.InvokeAsync(() => cut.FindAll("button").First(b => b.TextContent == "Add").Click());
+        await cut.InvokeAsync(() => cut.Find("#SearchInputDiv input").Change("Field Search Ghee"));
+        await cut.InvokeAsync(() => cut.Find("#FilterSearchID").Submit());
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Filter Search", cut.Find("#CommonPg").TextContent);
+            Assert.Single(cut.FindAll("#IndexTable tbody tr"));
+            Assert.Contains("Field Search Ghee", cut.Find("#IndexTable").TextContent);
+        }, Wait);
+    }
+
+    [Fact]
     public async Task CreateItem_SavesAllSteps_WithCostAndSellingPriceAfterTax_AndShowsThePricing()
     {
         var cut = await SignInAndOpen("createitem/item/C1001");
@@ -136,6 +156,7 @@ public class ItemTests : AppTest
         cut.Find("#CPBeforeTax").Closest("form")!.Submit();
         cut.WaitForAssertion(async () => Assert.Equal(new decimal?[] { 150, 120 },
             (await Prices<itemcostprice>("ItemCostPrice/CPList", item.Id)).Select(p => p.CPBeforeTax)), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("120", cut.Find("#TabItemIndexCt4 #IndexTable").TextContent), Wait);
     }
 
     [Fact]

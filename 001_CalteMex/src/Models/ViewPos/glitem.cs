@@ -209,10 +209,7 @@ namespace CalteMex.Models.ViewPos
 
         public bool? Replacable { get; set; }
 
-        /// <summary>
-        /// Has the same label as ReturnInDays.
-        /// </summary>
-        [DisplayName("Return_In_Days")]
+        [DisplayName("Replace_In_Days")]
         public int? ReplaceInDays { get; set; }
 
         [DisplayName("Refund_On_Pickup")]
@@ -425,12 +422,8 @@ namespace CalteMex.Models.ViewPos
         [DisplayName("Same_Purchase_Sale_Tax")]
         public bool? SamePurchaseSaleTax { get; set; }
 
-        /// <summary>
-        /// This DisplayName also appears on SRPBeforeTax, a decimal field, so a generated screen
-        /// would show two fields with the same label.
-        /// </summary>
         [NotMapped]
-        [DisplayName("SP_Before_Tax")]
+        [DisplayName("Cal_SP_Before_Tax")]
         public bool? CalSPBeforeTax { get; set; }
 
         /// <summary>
@@ -582,11 +575,8 @@ namespace CalteMex.Models.ViewPos
         [DisplayName("SP_Tax_Amt_1")]
         public decimal? TaxAmount21 { get; set; }
 
-        /// <summary>
-        /// Has the same label as TaxAmount21.
-        /// </summary>
         [NotMapped]
-        [DisplayName("SP_Tax_Amt_1")]
+        [DisplayName("SP_Tax_Amt_2")]
         public decimal? TaxAmount22 { get; set; }
 
         [NotMapped]
@@ -626,7 +616,7 @@ namespace CalteMex.Models.ViewPos
         /// SamePurchaseSaleTax and CalSPBeforeTax start as null.
         /// </summary>
         [NotMapped]
-        [DisplayName("CP_Before_Tax")]
+        [DisplayName("Cal_CP_Before_Tax")]
         public bool? CalCPBeforetax { get; set; } = true;
 
         [NotMapped]
@@ -641,10 +631,6 @@ namespace CalteMex.Models.ViewPos
         [DisplayName("CP_After_Tax")]
         public decimal? CPAfterTax { get; set; }
 
-        /// <summary>
-        /// Its label matches CalCPBeforetax, a bool field, so labels alone cannot tell the two
-        /// apart on a screen.
-        /// </summary>
         [NotMapped]
         [DisplayName("CP_Before_Tax")]
         public decimal? CPBeforeTax { get; set; }

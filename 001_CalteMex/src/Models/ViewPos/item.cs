@@ -218,11 +218,7 @@ namespace CalteMex.Models.ViewPos
 
         public bool? Replacable { get; set; }
 
-        /// <summary>
-        /// The display label is Return_In_Days, the same as ReturnInDays, so in forms and lists the
-        /// two columns cannot be told apart by heading.
-        /// </summary>
-        [DisplayName("Return_In_Days")]
+        [DisplayName("Replace_In_Days")]
         public int? ReplaceInDays { get; set; }
 
         [DisplayName("Refund_On_Pickup")]
@@ -432,15 +428,15 @@ namespace CalteMex.Models.ViewPos
         public bool? SamePurchaseSaleTax { get; set; }
 
         [NotMapped]
-        [DisplayName("SP_Before_Tax")]
+        [DisplayName("Cal_SP_Before_Tax")]
         public bool? CalSPBeforeTax { get; set; }
 
         /// <summary>
         /// The only flag here with a default. A new item starts with cost price worked before tax
-        /// unless the form clears it; SP_Before_Tax has no default and starts null.
+        /// unless the form clears it; CalSPBeforeTax has no default and starts null.
         /// </summary>
         [NotMapped]
-        [DisplayName("CP_Before_Tax")]
+        [DisplayName("Cal_CP_Before_Tax")]
         public bool? CalCPBeforetax { get; set; } = true;
 
         /// <summary>
@@ -591,12 +587,8 @@ namespace CalteMex.Models.ViewPos
         [DisplayName("SP_Tax_Amt_1")]
         public decimal? TaxAmount21 { get; set; }
 
-        /// <summary>
-        /// The display label repeats SP_Tax_Amt_1, so this column shows the same heading as
-        /// TaxAmount21.
-        /// </summary>
         [NotMapped]
-        [DisplayName("SP_Tax_Amt_1")]
+        [DisplayName("SP_Tax_Amt_2")]
         public decimal? TaxAmount22 { get; set; }
 
         [NotMapped]

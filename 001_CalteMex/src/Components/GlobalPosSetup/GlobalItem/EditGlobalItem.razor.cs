@@ -37,6 +37,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
 
         private glitem? _cpResult;
         private glitem? _spResult;
+        // Counts price saves; the history lists are keyed on it so that a save loads them again.
+        private int _priceSaves;
 
         private string? SavedItemName;
         private string? _prevId;
@@ -168,6 +170,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 }
                 ItemDetailModel = resultMod;
                 ShowDetail = true;
+                if (step is 2 or 3) _priceSaves++;
 
                 await JS.InvokeVoidAsync("PopUpSuccess");
                 await JS.InvokeVoidAsync("CT.TbCt", new Dictionary<string, object> { {"Id", "TabItemIndex" }, {"Active", 0 } });

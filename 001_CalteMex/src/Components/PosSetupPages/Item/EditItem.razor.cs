@@ -32,6 +32,8 @@ public class EditItem : BasePage
     private bool ShowDetail = false;
     private item? _cpResult;
     private item? _spResult;
+    // Counts price saves; the history lists are keyed on it so that a save loads them again.
+    private int _priceSaves;
     public itemcostprice Model1 { get; set; } = new();
     public itemsellingprice Model2 { get; set; } = new();
     
@@ -318,6 +320,7 @@ public class EditItem : BasePage
                 // Each price form has its own version field. Only CostPriceRv is taken from this
                 // response; SellingPriceRv stays as loaded.
                 ItemModel.CostPriceRv = p.CostPriceRv;
+                _priceSaves++;
                 ItemModel.StatusRetailActive = p.StatusRetailActive;
                 ItemModel.StatusDistributeActive = p.StatusDistributeActive;
                 ItemModel.GlobalShow = p.GlobalShow;
@@ -366,6 +369,7 @@ public class EditItem : BasePage
                 ItemModel.RowVersion = p.RowVersion;
                 // Mirrors SaveForm2Record, with SellingPriceRv in place of CostPriceRv.
                 ItemModel.SellingPriceRv = p.SellingPriceRv;
+                _priceSaves++;
                 ItemModel.StatusRetailActive = p.StatusRetailActive;
                 ItemModel.StatusDistributeActive = p.StatusDistributeActive;
                 ItemModel.GlobalShow = p.GlobalShow;
@@ -851,9 +855,9 @@ public class EditItem : BasePage
         builder.AddComponentParameter(186, "Model", Model1);
         builder.AddComponentParameter(187, "ItemId", RecordId);
         builder.AddComponentParameter(188, "LoadEditCPData", EventCallback.Factory.Create<string>(this, LoadEditCPDataAsyn));
-        // Keyed on RecordId, so moving to another item rebuilds the CP list rather than reusing
-        // its state.
-        builder.SetKey(RecordId);
+        // Keyed on RecordId and the price saves, so moving to another item or saving a price
+        // rebuilds the CP list rather than reusing its state.
+        builder.SetKey((RecordId, _priceSaves));
         builder.CloseComponent();
         builder.CloseElement();
         builder.AddMarkupContent(189, "\r\n            ");
@@ -863,7 +867,7 @@ public class EditItem : BasePage
         builder.AddComponentParameter(194, "Model", Model2);
         builder.AddComponentParameter(195, "ItemId", RecordId);
         builder.AddComponentParameter(196, "LoadEditSPData", EventCallback.Factory.Create<string>(this, LoadEditSPDataAsyn));
-        builder.SetKey(RecordId);
+        builder.SetKey((RecordId, _priceSaves));
         builder.CloseComponent();
         builder.CloseElement();
 
