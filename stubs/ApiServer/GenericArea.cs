@@ -33,7 +33,7 @@ public sealed class GenericArea : IApiArea
             var filter = await Json.ReadBody(ctx.Request) as JsonObject ?? new JsonObject();
             var compId = Scope(ctx, filter.Str("CompId"));
             lock (db.Lock)
-                return Paged(db, ctx, model, Listed(db, model, compId, isDeleted ?? false).Where(r => TableMatch(r, filter)),
+                return Paged(db, ctx, model, Listed(db, model, compId, isDeleted ?? false).Where(r => TableMatch(r, filter, model)),
                     pageSize ?? 0, pageSelectedNum ?? 0);
         });
 
@@ -351,13 +351,20 @@ public sealed class GenericArea : IApiArea
 
     private static readonly string[] TableSkip = { "CompId", "CompGroupId", "RowVersion", "IsDeleted", "SelectStatus", "ModificationFrequency" };
     private static readonly string[] NullableStatuses = { "VerifiedStatus", "ActiveStatus", "GlobalStatus" };
+    // Models whose new record starts with every Show* flag true (the bill formats).
+    private static readonly string[] ShowOnByDefault = { "invoicethermalformat", "invoicea4format" };
+
+    private static bool StartsTrue(string? model, string key) =>
+        ShowOnByDefault.Contains(model, StringComparer.OrdinalIgnoreCase) && key.StartsWith("Show", StringComparison.OrdinalIgnoreCase);
 
     /// <summary>
     /// Table search: filled strings → contains (dates → same day); true → equal; false only for the
     /// nullable status flags; non-zero numbers → equal. Blank/default values (null, "", 0, false,
-    /// 0001-01-01) cannot be told from "no filter" and are ignored.
+    /// 0001-01-01) cannot be told from "no filter" and are ignored. The grids build the search record
+    /// from a new record, so for a flag that starts true it is the other way round: true is ignored,
+    /// false is equal.
     /// </summary>
-    public static bool TableMatch(JsonObject row, JsonObject filter)
+    public static bool TableMatch(JsonObject row, JsonObject filter, string? model = null)
     {
         foreach (var (key, node) in filter)
         {
@@ -374,10 +381,10 @@ public sealed class GenericArea : IApiArea
                     else if (!(Json.AsString(row.Get(key)) ?? "").Contains(text, StringComparison.OrdinalIgnoreCase)) return false;
                     break;
                 case JsonValueKind.True:
-                    if (row.Bool(key) != true) return false;
+                    if (!StartsTrue(model, key) && row.Bool(key) != true) return false;
                     break;
                 case JsonValueKind.False:
-                    if (NullableStatuses.Contains(key, StringComparer.OrdinalIgnoreCase) && row.Bool(key) == true) return false;
+                    if ((NullableStatuses.Contains(key, StringComparer.OrdinalIgnoreCase) || StartsTrue(model, key)) && row.Bool(key) == true) return false;
                     break;
                 case JsonValueKind.Number:
                     var n = Json.AsDecimal(v);

@@ -122,6 +122,21 @@ public class Setup3Tests : AppTest
     }
 
     [Fact]
+    public async Task APosCreatedOnItsPage_OpensItsBillingScreenFromTheBillingHome()
+    {
+        var cut = await SignInAndOpen("createpos/pos/C1001");
+        cut.WaitForAssertion(() => cut.Find("#Name"), Wait);
+        FillPos(cut, "Billed Counter");
+        Submit(cut, "Name");
+        var saved = (await Until(() => Stored<pos>("pos"), l => l.Any(x => x.Name == "Billed Counter"))).Single(x => x.Name == "Billed Counter");
+
+        Services.GetRequiredService<NavigationManager>().NavigateTo("/billinghome/C1001/PA3");
+        cut.WaitForAssertion(() => cut.FindAll("a.PosTile").First(a => a.TextContent.Contains("Billed Counter")).Click(), Wait);
+        Assert.EndsWith($"/createretail/billing/C1001/{saved.Id}/PT1/{saved.Fk_Store_Name}/PA3?module=PosBilling", Uri);
+        cut.WaitForAssertion(() => cut.Find("#ItemQty"), Wait);
+    }
+
+    [Fact]
     public async Task PosType_ListsOnlyItsOwnSubTypes_AndChangingItClearsTheChosenSubType()
     {
         glpostype type = null;
@@ -259,18 +274,22 @@ public class Setup3Tests : AppTest
     }
 
     [Fact]
-    public async Task A4List_TableSearchFindsTheRow_AddOpensTheCreatePage_AndEditOpensTheEditPage()
+    public async Task A4List_TableSearchFindsTheRowWhateverItsFlags_AddOpensTheCreatePage_AndEditOpensTheEditPage()
     {
         invoicea4format f = null;
         var cut = await SignInThen(async () =>
         {
-            f = await Create("invoicea4format", new invoicea4format { Name = "A4 List Wide", PosId = "POS1", CompId = "C1001" });
+            f = await Create("invoicea4format", new invoicea4format { Name = "A4 List Wide", PosId = "POS1", CompId = "C1001", ShowLogo = false });
             return "indexa4format/invoicea4format/C1001";
         });
         cut.WaitForAssertion(() => Assert.Contains("A4 List Wide", cut.Find("#IndexTable").TextContent), Wait);
 
-        On(cut, "#IxName", e => e.Change("List Wide"));
-        On(cut, "#SearchRightSolidBtn", e => e.Click());
+        // Typed and sent in one step: a list load still coming in replaces the grid, and with it what was typed.
+        await cut.InvokeAsync(() =>
+        {
+            cut.Find("#IxName").Change("List Wide");
+            cut.Find("#SearchRightSolidBtn").Click();
+        });
         cut.WaitForAssertion(() =>
         {
             Assert.Contains("Table Search", cut.Find("#CommonPg").TextContent);
