@@ -45,14 +45,14 @@ namespace CalteMex.Components.PosSetupPages.Item
         }
 
         /// <summary>
-        /// The flag is set after the first render and nothing here re-renders, so the list appears
-        /// only on the next render of this component.
+        /// The flag is set after the first render, and rendering again makes the list appear.
         /// </summary>
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
             if (firstRender)
             {
                 _dataLoaded = true;
+                StateHasChanged();
             }
         }
         /// <summary>

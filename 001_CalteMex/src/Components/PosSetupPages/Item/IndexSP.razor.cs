@@ -47,9 +47,8 @@ namespace CalteMex.Components.PosSetupPages.Item
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
-            // Setting the flag here alone does not trigger a re-render. The host appears on the
-            // next render that something else causes.
-            if (firstRender) { _dataLoaded = true; }
+            // Renders again so the host appears now.
+            if (firstRender) { _dataLoaded = true; StateHasChanged(); }
         }
 
         private async Task ResetSearchFromIndex()
