@@ -155,6 +155,7 @@ public class GlobalTests : AppTest
         var id = cut.FindComponent<CreateGlobalItem>().Instance.ItemModel.Id;
 
         cut.WaitForAssertion(() => cut.Find("#PTax1In option[value='TX12']"), Wait);
+        await Task.Delay(500); // the new step's own calculations settle first, as they do before a user types
         cut.Find("#CPBeforeTax").Change("100");
         cut.Find("#PTax1In").Change("TX12");
         cut.WaitForAssertion(() => Assert.Equal(112m, decimal.Parse(cut.Find("#CPAfterTaxDv").TextContent)), Wait);

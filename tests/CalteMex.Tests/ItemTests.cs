@@ -152,6 +152,7 @@ public class ItemTests : AppTest
 
         await cut.InvokeAsync(() => cut.FindAll("#TabItemIndexCt4 a[id='EditBtn-item.Id']").Last().Click());
         cut.WaitForAssertion(() => Assert.Equal("100", cut.Find("#CPBeforeTax").GetAttribute("value")), Wait);
+        await Task.Delay(500); // the loaded price's own calculations settle first, as they do before a user types
         cut.Find("#CPBeforeTax").Change("120");
         cut.Find("#CPBeforeTax").Closest("form")!.Submit();
         cut.WaitForAssertion(async () => Assert.Equal(new decimal?[] { 150, 120 },

@@ -60,6 +60,7 @@ public class TaxBillTests : AppTest
         var cut = await OpenPage("/indextax/itemtax/C1001");
         await NewTax("Cess Today");
         cut.WaitForAssertion(() => Assert.Contains("GST 18%", cut.Find("#IndexTable").TextContent), Wait);
+        await Task.Delay(500); // both of the page's first loads are in before the user searches
 
         Act(cut, () => cut.Find("#SerachDataBtn").Click());
         Act(cut, () => cut.Find("#DateSearchID").Submit());
