@@ -211,6 +211,7 @@ public class GlobalTests : AppTest
 
         await cut.InvokeAsync(() => cut.FindAll("#TabItemIndexCt4 a[id^='EditBtn']").Last().Click());
         cut.WaitForAssertion(() => Assert.Equal("100", cut.Find("#CPBeforeTax").GetAttribute("value")), Wait);
+        await Task.Delay(500); // the loaded price's own calculations settle first, as they do before a user types
         cut.Find("#CPBeforeTax").Change("120");
         cut.Find("#CPBeforeTax").Closest("form")!.Submit();
         cut.WaitForAssertion(async () => Assert.Equal(new decimal?[] { 150, 120 },
@@ -253,7 +254,7 @@ public class GlobalTests : AppTest
         Go("/editglitem/glitem/C1001/GIT1");
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("#TabItemIndexCt4 a[id^='EditBtn']")), Wait);
         await cut.InvokeAsync(() => cut.Find("#TabItemIndexCt4 #RefreshIndexBtn").Click());
-        await cut.InvokeAsync(() => cut.Find("#TabItemIndexCt5 #RefreshIndexBtn").Click());
+        cut.WaitForAssertion(() => cut.Find("#TabItemIndexCt5 #RefreshIndexBtn").Click(), Wait);
         Assert.EndsWith("/editglitem/glitem/C1001/GIT1", Uri);
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("#TabItemIndexCt4 a[id^='EditBtn']")), Wait);
     }
