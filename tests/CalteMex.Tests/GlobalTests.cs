@@ -205,15 +205,15 @@ public class GlobalTests : AppTest
         }, Wait);
         Assert.Contains("210", cut.Find("#TabItemIndexCt5").TextContent);
 
-        cut.Find("#SRPAfterTax").Change("0");
+        await cut.InvokeAsync(() => cut.Find("#SRPAfterTax").Change("0"));
         await cut.InvokeAsync(() => cut.Find("#TabItemIndexCt5 a[id^='EditBtn']").Click());
         cut.WaitForAssertion(() => Assert.Equal("210", cut.Find("#SRPAfterTax").GetAttribute("value")), Wait);
 
         await cut.InvokeAsync(() => cut.FindAll("#TabItemIndexCt4 a[id^='EditBtn']").Last().Click());
         cut.WaitForAssertion(() => Assert.Equal("100", cut.Find("#CPBeforeTax").GetAttribute("value")), Wait);
         await Task.Delay(500); // the loaded price's own calculations settle first, as they do before a user types
-        cut.Find("#CPBeforeTax").Change("120");
-        cut.Find("#CPBeforeTax").Closest("form")!.Submit();
+        await cut.InvokeAsync(() => cut.Find("#CPBeforeTax").Change("120"));
+        await cut.InvokeAsync(() => cut.Find("#CPBeforeTax").Closest("form")!.Submit());
         cut.WaitForAssertion(async () => Assert.Equal(new decimal?[] { 150, 120 },
             (await List<itemcostprice>($"ItemCostPrice/CPList/C1001/0/0/false/{item.Id}")).Select(p => p.CPBeforeTax)), Wait);
     }

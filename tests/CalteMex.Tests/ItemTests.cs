@@ -146,15 +146,15 @@ public class ItemTests : AppTest
             Assert.Equal(2, cut.FindAll("#TabItemIndexCt4 a[id='EditBtn-item.Id']").Count);
             Assert.Single(cut.FindAll("#TabItemIndexCt5 a[id='EditBtn-item.Id']"));
         }, Wait);
-        cut.Find("#SRPAfterTax").Change("0");
+        await cut.InvokeAsync(() => cut.Find("#SRPAfterTax").Change("0"));
         await cut.InvokeAsync(() => cut.Find("#TabItemIndexCt5 a[id='EditBtn-item.Id']").Click());
         cut.WaitForAssertion(() => Assert.Equal("210", cut.Find("#SRPAfterTax").GetAttribute("value")), Wait);
 
         await cut.InvokeAsync(() => cut.FindAll("#TabItemIndexCt4 a[id='EditBtn-item.Id']").Last().Click());
         cut.WaitForAssertion(() => Assert.Equal("100", cut.Find("#CPBeforeTax").GetAttribute("value")), Wait);
         await Task.Delay(500); // the loaded price's own calculations settle first, as they do before a user types
-        cut.Find("#CPBeforeTax").Change("120");
-        cut.Find("#CPBeforeTax").Closest("form")!.Submit();
+        await cut.InvokeAsync(() => cut.Find("#CPBeforeTax").Change("120"));
+        await cut.InvokeAsync(() => cut.Find("#CPBeforeTax").Closest("form")!.Submit());
         cut.WaitForAssertion(async () => Assert.Equal(new decimal?[] { 150, 120 },
             (await Prices<itemcostprice>("ItemCostPrice/CPList", item.Id)).Select(p => p.CPBeforeTax)), Wait);
         cut.WaitForAssertion(() => Assert.Contains("120", cut.Find("#TabItemIndexCt4 #IndexTable").TextContent), Wait);
