@@ -59,7 +59,7 @@ public sealed class GlobalArea : IApiArea
             if (row == null)
             {
                 if (step != 1) return Json.Message("NotFound", 404);
-                row = GenericArea.NewRow(db, ctx, Model, ItemFields(body));
+                row = GenericArea.NewRow(db, ctx, Model, ItemArea.ItemFields(body));
                 if (GenericArea.Duplicate(db, Model, row, null) is { } dup) return dup;
                 db.Rows(Model).Add(row);
             }
@@ -71,7 +71,7 @@ public sealed class GlobalArea : IApiArea
                 if (step is 1 or 4)
                 {
                     var merged = (JsonObject)row.DeepClone();
-                    foreach (var (k, v) in ItemFields(body))
+                    foreach (var (k, v) in ItemArea.ItemFields(body))
                         if (!ItemArea.Protected.Contains(k, StringComparer.OrdinalIgnoreCase)) merged.Put(k, v?.DeepClone());
                     if (GenericArea.Duplicate(db, Model, merged, row.Str("Id")) is { } dup) return dup;
                     foreach (var (k, v) in merged.ToList()) row.Put(k, v?.DeepClone());
@@ -79,52 +79,9 @@ public sealed class GlobalArea : IApiArea
                 ItemArea.Touch(row, user.Id);
             }
 
-            if (step == 2) WritePrice(db, ctx, row, body, "itemcostprice", "CostPriceI", ItemArea.CpFields);
-            if (step == 3) WritePrice(db, ctx, row, body, "itemsellingprice", "SellingPriceI", ItemArea.SpFields);
+            if (step == 2) ItemArea.WritePrice(db, ctx, row, body, "itemcostprice", "CostPriceI", ItemArea.CpFields, SpItemFields, ItemArea.CostAmounts);
+            if (step == 3) ItemArea.WritePrice(db, ctx, row, body, "itemsellingprice", "SellingPriceI", ItemArea.SpFields, SpItemFields, ItemArea.SellingAmounts);
             return Results.Json(WithPrices(db, ctx, row));
-        }
-    }
-
-    /// <summary>The body without the price fields and the form-only fields: what the global item row keeps.</summary>
-    private static JsonObject ItemFields(JsonObject body)
-    {
-        var o = new JsonObject();
-        foreach (var (k, v) in body)
-            if (!ItemArea.CpFields.Concat(ItemArea.SpFields).Concat(ItemArea.NotStored).Contains(k, StringComparer.OrdinalIgnoreCase) || GenericArea.Same(k, "Fk_ItemPriceType_Name"))
-                o[k] = v?.DeepClone();
-        return o;
-    }
-
-    /// <summary>
-    /// Writes the price of a save: the row named by the item's {idField} (CostPriceI / SellingPriceI) when it is
-    /// one of this global item's, else a new row of its price history. The amounts are worked out here.
-    /// </summary>
-    private static void WritePrice(DataStore db, HttpContext ctx, JsonObject item, JsonObject body, string model, string idField, string[] fields)
-    {
-        var price = GenericArea.InCompany(db, model, body.Str(idField), item.Str("CompId")!);
-        if (price != null && !GenericArea.Same(price.Str("Fk_Item_Name"), item.Str("Id"))) price = null;
-        var values = new JsonObject();
-        foreach (var f in fields)
-            values.Put(f, body.Get(f)?.DeepClone());
-        if (model == "itemsellingprice")
-        {
-            foreach (var (p, i) in SpItemFields) values.Put(p, item.Get(i)?.DeepClone());
-            ItemArea.SellingAmounts(values);
-        }
-        else ItemArea.CostAmounts(values);
-
-        if (price == null)
-        {
-            price = GenericArea.NewRow(db, ctx, model, values);
-            price.Put("Fk_Item_Name", item.Str("Id"));
-            price.Put("CompId", item.Str("CompId"));
-            price.Put("CompGroupId", item.Str("CompGroupId"));
-            db.Rows(model).Add(price);
-        }
-        else
-        {
-            foreach (var (k, v) in values) price.Put(k, v?.DeepClone());
-            ItemArea.Touch(price, ctx.CallerId());
         }
     }
 

@@ -28,6 +28,10 @@ public sealed class ItemArea : IApiArea
         "TaxAmount21", "TaxAmount22", "TaxAmount23", "TaxAmount24", "SPCashDiscAmt", "SellingTradeDiscountAmt"
     };
 
+    /// <summary>The item's fields that a selling price row carries (price field, item field).</summary>
+    internal static readonly (string Price, string Item)[] SpItemFields =
+        new[] { "Name", "ItemCode", "MRP", "Fk_ItemPack_Name", "Fk_ItemUnit_Name", "Fk_ItemSize_Name", "Fk_ItemBrand_Name", "UnitQty" }.Select(f => (f, f)).ToArray();
+
     /// <summary>Form-only fields of an item that are not stored on the item row.</summary>
     internal static readonly string[] NotStored =
     {
@@ -127,14 +131,14 @@ public sealed class ItemArea : IApiArea
                 Touch(row, user.Id);
             }
 
-            if (step == 2) WritePrice(db, ctx, row, body, "itemcostprice", "CostPriceI", CpFields, CostAmounts);
-            if (step == 3) WritePrice(db, ctx, row, body, "itemsellingprice", "SellingPriceI", SpFields, SellingAmounts);
+            if (step == 2) WritePrice(db, ctx, row, body, "itemcostprice", "CostPriceI", CpFields, SpItemFields, CostAmounts);
+            if (step == 3) WritePrice(db, ctx, row, body, "itemsellingprice", "SellingPriceI", SpFields, SpItemFields, SellingAmounts);
             return Results.Json(WithPrices(db, ctx, row));
         }
     }
 
-    /// <summary>The body without the price fields and the form-only fields: what the item row keeps.</summary>
-    private static JsonObject ItemFields(JsonObject body)
+    /// <summary>The body without the price fields and the form-only fields: what the item (or global item) row keeps.</summary>
+    internal static JsonObject ItemFields(JsonObject body)
     {
         var o = new JsonObject();
         foreach (var (k, v) in body)
@@ -144,19 +148,20 @@ public sealed class ItemArea : IApiArea
     }
 
     /// <summary>
-    /// Writes the price of a save: the row named by the item's {idField} (CostPriceI / SellingPriceI) when it is
-    /// one of this item's, else a new row of the item's price history. The amounts are worked out here.
+    /// Writes the price of a save (item or global item): the row named by the item's {idField} (CostPriceI /
+    /// SellingPriceI) when it is one of this item's, else a new row of the item's price history. A selling price
+    /// carries the item's {sellingItemFields}. The amounts are worked out here.
     /// </summary>
-    private static void WritePrice(DataStore db, HttpContext ctx, JsonObject item, JsonObject body, string model, string idField,
-        string[] fields, Action<JsonObject> amounts)
+    internal static void WritePrice(DataStore db, HttpContext ctx, JsonObject item, JsonObject body, string model, string idField,
+        string[] fields, (string Price, string Item)[] sellingItemFields, Action<JsonObject> amounts)
     {
         var price = GenericArea.InCompany(db, model, body.Str(idField), item.Str("CompId")!);
         if (price != null && !GenericArea.Same(price.Str("Fk_Item_Name"), item.Str("Id"))) price = null;
         var values = new JsonObject();
         foreach (var f in fields)
             values.Put(f, body.Get(f)?.DeepClone());
-        foreach (var f in new[] { "Name", "ItemCode", "MRP", "Fk_ItemPack_Name", "Fk_ItemUnit_Name", "Fk_ItemSize_Name", "Fk_ItemBrand_Name", "UnitQty" })
-            if (model == "itemsellingprice") values.Put(f, item.Get(f)?.DeepClone());
+        if (model == "itemsellingprice")
+            foreach (var (p, i) in sellingItemFields) values.Put(p, item.Get(i)?.DeepClone());
         amounts(values);
 
         if (price == null)
