@@ -38,7 +38,7 @@ public sealed class GlobalArea : IApiArea
                 var row = GenericArea.InCompany(db, Model, id, compId);
                 if (row == null) return Json.Message("NotFound", 404);
                 if (row.Bool("GlobalStatus") == true) return Json.Message("GlobalItem", 400);
-                return Results.Json(WithPrices(db, ctx, row));
+                return Results.Json(ItemArea.WithPrices(db, ctx, row, Model));
             }
         });
 
@@ -81,32 +81,8 @@ public sealed class GlobalArea : IApiArea
 
             if (step == 2) ItemArea.WritePrice(db, ctx, row, body, "itemcostprice", "CostPriceI", ItemArea.CpFields, SpItemFields, ItemArea.CostAmounts);
             if (step == 3) ItemArea.WritePrice(db, ctx, row, body, "itemsellingprice", "SellingPriceI", ItemArea.SpFields, SpItemFields, ItemArea.SellingAmounts);
-            return Results.Json(WithPrices(db, ctx, row));
+            return Results.Json(ItemArea.WithPrices(db, ctx, row, Model));
         }
-    }
-
-    /// <summary>Live price rows of one global item, newest first. Call under Lock.</summary>
-    private static IEnumerable<JsonObject> Prices(DataStore db, string model, string compId, string itemId) =>
-        GenericArea.Listed(db, model, compId, false).Where(r => GenericArea.Same(r.Str("Fk_Item_Name"), itemId));
-
-    /// <summary>The global item as the forms read it: its row plus its current (newest live) cost and selling price. Call under Lock.</summary>
-    private static JsonObject WithPrices(DataStore db, HttpContext ctx, JsonObject row)
-    {
-        var item = GenericArea.Out(db, ctx, Model, row);
-        var compId = row.Str("CompId") ?? "";
-        if (Prices(db, "itemcostprice", compId, row.Str("Id")!).FirstOrDefault() is { } cp)
-            PutPrice(item, cp, ItemArea.CpFields, "CostPriceI", "CostPriceRv");
-        if (Prices(db, "itemsellingprice", compId, row.Str("Id")!).FirstOrDefault() is { } sp)
-            PutPrice(item, sp, ItemArea.SpFields, "SellingPriceI", "SellingPriceRv");
-        return item;
-    }
-
-    private static void PutPrice(JsonObject item, JsonObject price, string[] fields, string idField, string rvField)
-    {
-        foreach (var f in fields)
-            item.Put(f, price.Get(f)?.DeepClone());
-        item.Put(idField, price.Str("Id"));
-        item.Put(rvField, price.Str("RowVersion"));
     }
 
     /// <summary>
@@ -122,9 +98,9 @@ public sealed class GlobalArea : IApiArea
             if (row != null)
             {
                 if (price!.Bool("GlobalStatus") == true || row.Bool("GlobalStatus") == true) return Json.Message("GlobalItem", 400);
-                var item = WithPrices(db, ctx, row);
-                if (model == "itemcostprice") PutPrice(item, price, ItemArea.CpFields, "CostPriceI", "CostPriceRv");
-                else PutPrice(item, price, ItemArea.SpFields, "SellingPriceI", "SellingPriceRv");
+                var item = ItemArea.WithPrices(db, ctx, row, Model);
+                if (model == "itemcostprice") ItemArea.PutPrice(item, price, ItemArea.CpFields, "CostPriceI", "CostPriceRv");
+                else ItemArea.PutPrice(item, price, ItemArea.SpFields, "SellingPriceI", "SellingPriceRv");
                 return Results.Json(item);
             }
         }

@@ -233,10 +233,10 @@ public sealed class ItemArea : IApiArea
     private static IEnumerable<JsonObject> Prices(DataStore db, string model, string compId, string itemId, bool isDeleted) =>
         GenericArea.Listed(db, model, compId, isDeleted).Where(r => GenericArea.Same(r.Str("Fk_Item_Name"), itemId));
 
-    /// <summary>The item as the forms read it: its row plus its current (newest live) cost and selling price. Call under Lock.</summary>
-    private static JsonObject WithPrices(DataStore db, HttpContext ctx, JsonObject row)
+    /// <summary>The item (of {model}: item or glitem) as the forms read it: its row plus its current (newest live) cost and selling price. Call under Lock.</summary>
+    internal static JsonObject WithPrices(DataStore db, HttpContext ctx, JsonObject row, string model = "item")
     {
-        var item = GenericArea.Out(db, ctx, "item", row);
+        var item = GenericArea.Out(db, ctx, model, row);
         var compId = row.Str("CompId") ?? "";
         if (Prices(db, "itemcostprice", compId, row.Str("Id")!, false).FirstOrDefault() is { } cp)
             PutPrice(item, cp, CpFields, "CostPriceI", "CostPriceRv");
@@ -245,7 +245,7 @@ public sealed class ItemArea : IApiArea
         return item;
     }
 
-    private static void PutPrice(JsonObject item, JsonObject price, string[] fields, string idField, string rvField)
+    internal static void PutPrice(JsonObject item, JsonObject price, string[] fields, string idField, string rvField)
     {
         foreach (var f in fields)
             item.Put(f, price.Get(f)?.DeepClone());
