@@ -70,7 +70,7 @@ namespace CalteMex.Components.AppModulePages
 
                 builder.OpenElement(17, "div");
                 builder.AddAttribute(18, "class", "FxWhHf25 Pg5 OnHrCr CrurPr");
-                builder.AddAttribute(19, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo("Hello/" + comp.Id)));
+                builder.AddAttribute(19, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo(developerLink)));
                 builder.OpenElement(20, "div");
                 builder.AddAttribute(21, "class", "DyFx FxDnCn FxJyCtCr FxAnIsCr Pg5 BrRs8 CrBrYw40Lt Br2 HrTmSe1o3 Ht100p BxSwCrGy HrTmSeo94");
                 builder.OpenElement(22, "a");
