@@ -34,9 +34,9 @@ namespace CalteMex.Components.GenericPages
 
         protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
-            // Shows the error message until OnParametersSet has found a row type, which happens
-            // only when Data has at least one item.
-            if (modelType == null || properties == null)
+            // Shows the error message while Data is null or until OnParametersSet has found a row
+            // type, which happens only when Data has at least one item.
+            if (modelType == null || properties == null || Data == null)
             {
                 __builder.AddMarkupContent(0, "<div class=\"BrBm2 CrBrGy90Lt PgTp5 PgBm5 DyFx FxJyCtCr FxAnIsCr\"><h3 class=\"FtSe25\">Oops! Something went Wrong!</h3></div>\r\n    ");
                 __builder.AddMarkupContent(1, "<div class=\"BrBm2 CrBrGy90Lt PgTp5 PgBm5\"><p class=\"FtSe20 TtAnCr\">Try Again!</p></div>");
