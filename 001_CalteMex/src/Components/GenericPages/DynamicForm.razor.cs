@@ -438,7 +438,7 @@ namespace CalteMex.Components.GenericPages
                 // This hidden input carries the id of the companion property named by HiddenField;
                 // that property is skipped in BuildRenderTree so this is its only element.
                 builder.AddAttribute(seq++, "id", autoCompleteAttr.HiddenField);
-                builder.AddAttribute(seq++, "value", Model.GetType().GetProperty(autoCompleteAttr.HiddenField)?.GetValue(Model));
+                builder.AddAttribute(seq++, "value", string.IsNullOrEmpty(autoCompleteAttr.HiddenField) ? null : Model.GetType().GetProperty(autoCompleteAttr.HiddenField)?.GetValue(Model));
                 builder.CloseElement();
 
                 builder.OpenElement(seq++, "label");
@@ -581,12 +581,14 @@ namespace CalteMex.Components.GenericPages
                     // properties and a decimal 12 for decimal ones.
                     if ((type == typeof(int) || type == typeof(int?)))
                     {
-                        OnFieldChanged(prop, int.Parse(rawValue));
+                        if (int.TryParse(rawValue, out var intValue))
+                            OnFieldChanged(prop, intValue);
                         return;
                     }
                     if ((type == typeof(decimal)) || type == typeof(decimal?))
                     {
-                        OnFieldChanged(prop, decimal.Parse(rawValue));
+                        if (decimal.TryParse(rawValue, out var decimalValue))
+                            OnFieldChanged(prop, decimalValue);
                         return;
                     }
                     if ((type == typeof(decimal)) || type == typeof(decimal?))
@@ -790,7 +792,8 @@ namespace CalteMex.Components.GenericPages
         public async Task OnAutoCompleteSelected(SelectedItemDto item)
         {
             Model.GetType().GetProperty(item.PropertyName1)?.SetValue(Model, item.PropertyValue1);
-            Model.GetType().GetProperty(item.PropertyName2)?.SetValue(Model, item.PropertyValue2);
+            if (item.PropertyName2 is not null)
+                Model.GetType().GetProperty(item.PropertyName2)?.SetValue(Model, item.PropertyValue2);
 
             await JS.InvokeVoidAsync("HideLoader");
         }
