@@ -240,13 +240,16 @@ namespace CalteMex.Components.GenericPages
                         PropertyNameCaseInsensitive = true
                     });
 
-                    // Any other failure message closes the loader-free path with no feedback, and
-                    // the loader stays up.
+                    // Any other failure message shows a general error; the loader is hidden first.
+                    await JS.InvokeVoidAsync("HideLoader");
                     if (responsemsg?.Message == "GlobalItem")
                         await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");
 
-                    if (responsemsg?.Message == "NotFound")
+                    else if (responsemsg?.Message == "NotFound")
                         await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
+
+                    else
+                        await JS.InvokeVoidAsync("PopUpError");
 
 
 
@@ -255,7 +258,8 @@ namespace CalteMex.Components.GenericPages
             }
             catch (Exception e)
             {
-                // The loader from above is not hidden on an exception.
+                // The loader from above is hidden on an exception too.
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
         }
@@ -564,13 +568,20 @@ namespace CalteMex.Components.GenericPages
             }
             else
             {
-                // A failure body that is not valid JSON makes DeserializeAsync throw; there is no
-                // try here, so the exception leaves the handler.
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                // A failure body that is not valid JSON makes DeserializeAsync throw; the message
+                // then stays null and the general error is shown.
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "DeleteStop")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -700,11 +711,18 @@ namespace CalteMex.Components.GenericPages
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "DeleteStop")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -758,11 +776,18 @@ namespace CalteMex.Components.GenericPages
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "NotFound")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
