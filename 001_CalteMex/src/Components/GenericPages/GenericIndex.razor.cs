@@ -210,6 +210,7 @@ namespace CalteMex.Components.GenericPages
             }
             else
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
             StateHasChanged();
@@ -358,6 +359,7 @@ namespace CalteMex.Components.GenericPages
             }
             else
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
             StateHasChanged();
