@@ -138,9 +138,13 @@ namespace CalteMex.Components.GenericPages
                 await JS.InvokeVoidAsync("ShowLoader");
                 if (selectedFile == null)
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     await JS.InvokeVoidAsync("PopUpError");
                     return;
                 }
+                    var records = new List<TModel>();
+                    try
+                    {
                     // 10485760 is 10 * 1024 * 1024 bytes (10 MB). A larger file makes the stream
                     // throw instead of being cut short.
                     using var stream = selectedFile.OpenReadStream(10485760);
@@ -163,12 +167,18 @@ namespace CalteMex.Components.GenericPages
                     // The map must be registered before GetRecordsAsync so that header matching
                     // uses it.
                     csv.Context.RegisterClassMap(new DisplayNameClassMap<TModel>());
-                    var records = new List<TModel>();
                    // To map list to based on display name 
 
                     await foreach (var record in csv.GetRecordsAsync<TModel>())
                     {
                        records.Add(record);                        
+                    }
+                    }
+                    catch (Exception ex) when (ex is IOException || ex is CsvHelperException)
+                    {
+                        await JS.InvokeVoidAsync("HideLoader");
+                        await JS.InvokeVoidAsync("PopUpError");
+                        return;
                     }
                 // dynamic binds at runtime. TModel must expose settable CompId and CompGroupId, or
                 // this throws a RuntimeBinderException.
@@ -200,13 +210,24 @@ namespace CalteMex.Components.GenericPages
                     // The error body is APIGenericResponse of TModel. It is built by reflection
                     // because TModel is only known as a generic argument.
                     var APIGenericResponseType = typeof(APIGenericResponse<>).MakeGenericType(typeof(TModel));
+                    string Message;
+                    IList resultList;
+                    try
+                    {
                     var APIResult = await System.Text.Json.JsonSerializer.DeserializeAsync(
                                 responseStream,
                                 APIGenericResponseType,
                                 new JsonSerializerOptions { PropertyNameCaseInsensitive = true }
                             );
-                    var Message = APIGenericResponseType.GetProperty("Message")?.GetValue(APIResult) as string ;
-                    var resultList = APIGenericResponseType.GetProperty("ListDataResult").GetValue(APIResult) as IList;
+                    Message = APIGenericResponseType.GetProperty("Message")?.GetValue(APIResult) as string ;
+                    resultList = APIGenericResponseType.GetProperty("ListDataResult").GetValue(APIResult) as IList;
+                    }
+                    catch (Exception ex) when (ex is JsonException || ex is TargetException)
+                    {
+                        await JS.InvokeVoidAsync("HideLoader");
+                        await JS.InvokeVoidAsync("PopUpError");
+                        return;
+                    }
                     // "Duplicate" with rows opens the list popup. "Duplicate" without rows shows a
                     // plain message. Any other message gets the generic error.
                     if (Message == "Duplicate" && resultList != null && resultList.Count > 0)
