@@ -156,7 +156,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
 
         /// <summary>
         /// Any exception, including a body that is not JSON, ends in the generic error popup; the
-        /// loader is hidden only on the success path.
+        /// loader is hidden on the success path and when the server returns a failure status.
         /// </summary>
         private async Task LoadDetail(string compId, string Id)
         {
@@ -192,15 +192,20 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                         PropertyNameCaseInsensitive = true
                     });
 
-                    // "GlobalItem" and "NotFound" are separate checks; any other failure message
-                    // shows nothing to the user.
+                    // "GlobalItem" and "NotFound" have their own messages; any other failure
+                    // message shows the generic error popup.
+                    await JS.InvokeVoidAsync("HideLoader");
                     if (responsemsg?.Message == "GlobalItem")
                     {
                         await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");
                     }
-                    if (responsemsg?.Message == "NotFound")
+                    else if (responsemsg?.Message == "NotFound")
                     {
                         await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
+                    }
+                    else
+                    {
+                        await JS.InvokeVoidAsync("PopUpError");
                     }
                 }
 
@@ -466,11 +471,18 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                Response? responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -571,11 +583,18 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                Response? responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -620,11 +639,18 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                Response? responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 if (responsemsg?.Message == "NotFound")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
