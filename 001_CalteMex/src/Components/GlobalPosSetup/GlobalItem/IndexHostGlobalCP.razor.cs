@@ -166,6 +166,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                     var response = await getRecApi;
                     if (!response.IsSuccessStatusCode)
                     {
+                        await JS.InvokeVoidAsync("HideLoader");
                         await JS.InvokeVoidAsync("PopUpError");
                     }
                     else
@@ -190,9 +191,10 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
 
                         // Sahi reference assign karo:
                         PagedResult = pagedResult;
+                        _lastPagedResult = pagedResult;
 
-                        // The loader is hidden only on success; on a non-success status or an
-                        // exception it stays visible behind the error popup.
+                        // The loader is hidden here on success; on a non-success status or an
+                        // exception it is hidden before the error popup.
                         await JS.InvokeVoidAsync("HideLoader");
                         // Renders the new rows before InitTable runs again, so the script sees the
                         // updated table.
@@ -203,6 +205,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 }
                 catch (Exception ex)
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     await JS.InvokeVoidAsync("PopUpError");
                 }
             }
