@@ -51,6 +51,8 @@ public partial class CreateGlobalTax
         if (!_firstRenderCompleted)
             return;// Wait for all initial async JS/bootstrap initialization
         await JS.InvokeVoidAsync("ShowLoader");
+        try
+        {
         var serviceClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
         var response = await serviceClient.PostAsJsonAsync(ClassName + "/Create", model);
         // The body is read before the status check because both branches deserialize it, as either
@@ -98,10 +100,13 @@ public partial class CreateGlobalTax
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }
-            await JS.InvokeVoidAsync("HideLoader");
             StateHasChanged();
         }
-
+        }
+        finally
+        {
+            await JS.InvokeVoidAsync("HideLoader");
+        }
     }
 
  
