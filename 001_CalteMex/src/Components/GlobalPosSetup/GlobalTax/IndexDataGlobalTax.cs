@@ -254,6 +254,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
                     return;
                 }
 
+                await JS.InvokeVoidAsync("HideLoader");
+
                 var responsemsg = await JsonSerializer.DeserializeAsync<Response>(
                     stream,
                     new JsonSerializerOptions
@@ -275,6 +277,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             }
             catch (Exception ex)
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
         }
