@@ -680,6 +680,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             // Script setup is rerun only after the initial load has finished.
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }
