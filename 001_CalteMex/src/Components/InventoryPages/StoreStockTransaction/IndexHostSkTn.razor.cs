@@ -129,8 +129,8 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
             try
             {
                 IsDeletedList = IsDeleted;
-                // The loader is hidden only on the success path; the failed-status return and the
-                // catch show an error pop-up without calling HideLoader.
+                // The loader is hidden on the success path, and before the error pop-up on the
+                // failed-status return and in the catch.
                 await JS.InvokeVoidAsync("ShowLoader");
 
                 // Reset
@@ -144,6 +144,7 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
 
                 if (!response.IsSuccessStatusCode)
                 {
+                   await JS.InvokeVoidAsync("HideLoader");
                    await JS.InvokeVoidAsync("PopUpError");
                     return;
                 }
@@ -184,6 +185,7 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
             }
             catch (Exception ex)
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
         }
