@@ -446,8 +446,9 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         private async Task OnItemCodeChanged(ChangeEventArgs e)
         {
             var scannedCode = e.Value?.ToString();
-            // Empty or whitespace input makes no request. For example, clearing the box does
-            // nothing here.
+            TranModel.ItemCode = scannedCode;
+            // Empty or whitespace input makes no request. For example, clearing the box only
+            // clears the code here.
             if (string.IsNullOrWhiteSpace(scannedCode)) return;
             await SearchItemCodeAsync(scannedCode!);
         }
