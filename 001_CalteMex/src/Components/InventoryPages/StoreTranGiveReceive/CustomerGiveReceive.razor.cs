@@ -207,6 +207,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 // The list is only built on a render after this flag is set. It is not added to
                 // the first render at all.
                 _dataLoaded = true;
+                StateHasChanged();
 
                 // Created once, on the first render. JavaScript keeps this reference to call the
                 // [JSInvokable] methods below. Dispose releases it.
