@@ -147,7 +147,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             try
             {
                 IsDeletedList = IsDeleted;
-                // The loader is hidden only on success; on failure it stays shown.
+                // The loader is hidden once the load ends, whether or not it succeeds.
                 await JS.InvokeVoidAsync("ShowLoader");
 
                 await JS.InvokeVoidAsync("CT.ItCr");
@@ -159,6 +159,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
                 var response = await client.GetAsync($"{ClassName}/Index/" + comp.Id + $"/{PageSize}/{PgNo}/" + IsDeleted + $"?TranType={TranType}");
                 if (!response.IsSuccessStatusCode)
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     await JS.InvokeVoidAsync("PopUpError");
                     return;
                 }
@@ -188,6 +189,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             }
             catch (Exception)
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
         }
@@ -198,6 +200,8 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             PgNo = args.PageNumberSelected;
             PgSize = args.PageRecordSize;
             _lastTableSearchArgs = args;
+            try
+            {
             var httpClient = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             var response = await httpClient.PostAsJsonAsync(
                 $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}&TranType={TranType}", args.Model);
@@ -219,6 +223,11 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
 
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }
