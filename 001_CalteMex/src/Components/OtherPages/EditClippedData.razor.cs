@@ -141,28 +141,33 @@ namespace CalteMex.Components.OtherPages
         private async Task HandleEdit()
         {
             await JS.InvokeVoidAsync("ShowLoader");
-            var httpClient = await ApiFactory.CreateClient("APIComp");
-
-            var response = await httpClient.PostAsJsonAsync("UserClip/EditClippedData", Model);
-            // The body is read but discarded; only the status code decides the outcome.
-            await response.Content.ReadAsStreamAsync();
-
-            if (response.IsSuccessStatusCode)
+            try
             {
-                await JS.InvokeVoidAsync("PopUpSuccess");
-                // Reloads the user's clips so the list shows the new remarks before the dialog
-                // closes.
-                await ClippedDataState.ShowClippedData(AuthContext.UserId);
-                await JS.InvokeVoidAsync("CT.CePpById", new { id = "EditClippedDataPopUp" });
-                await JS.InvokeVoidAsync("HideLoader");
-                StateHasChanged();
+                var httpClient = await ApiFactory.CreateClient("APIComp");
 
+                var response = await httpClient.PostAsJsonAsync("UserClip/EditClippedData", Model);
+                // The body is read but discarded; only the status code decides the outcome.
+                await response.Content.ReadAsStreamAsync();
+
+                if (response.IsSuccessStatusCode)
+                {
+                    await JS.InvokeVoidAsync("PopUpSuccess");
+                    // Reloads the user's clips so the list shows the new remarks before the dialog
+                    // closes.
+                    await ClippedDataState.ShowClippedData(AuthContext.UserId);
+                    await JS.InvokeVoidAsync("CT.CePpById", new { id = "EditClippedDataPopUp" });
+                    StateHasChanged();
+
+                }
+                else
+                {
+                    // On failure the dialog stays open with the user's input intact.
+                    await JS.InvokeVoidAsync("PopUpError");
+                }
             }
-            else
+            finally
             {
-                // On failure the loader is not hidden here and the dialog stays open with the
-                // user's input intact.
-                await JS.InvokeVoidAsync("PopUpError");
+                await JS.InvokeVoidAsync("HideLoader");
             }
         }
     }
