@@ -1160,8 +1160,8 @@ namespace CalteMex.Components.POSBillingPages.BillingCommonPages
         {
             // A zero amount skips the whole tax entry, including its line break. An entry after a
             // skipped one still starts with a break because lineBreak is fixed by position. A null
-            // amount does not equal 0, so it is rendered, with 0 as its rounded amount.
-            if (amount == 0)
+            // amount is skipped the same way.
+            if (amount == null || amount == 0)
             {
                 return;
             }
