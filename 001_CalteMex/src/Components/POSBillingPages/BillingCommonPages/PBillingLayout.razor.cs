@@ -54,7 +54,7 @@ public partial class PBillingLayout : BasePage
             PosStoreId = StoreId,
             RowVersion = Model.TblBillCustomerInfo.RowVersion
         };
-        // The loader is hidden only on success; every error branch leaves it showing.
+        // The loader is hidden on success and on every error branch.
         await JS.InvokeVoidAsync("ShowLoader");
 
         // The body is read as a stream once and parsed into either billing or Response depending
@@ -83,6 +83,7 @@ public partial class PBillingLayout : BasePage
         }
         else
         {
+            await JS.InvokeVoidAsync("HideLoader");
 
             var message = await JsonSerializer.DeserializeAsync<Response>(jsonData,new JsonSerializerOptions
             {
@@ -143,6 +144,7 @@ public partial class PBillingLayout : BasePage
         }
         else
         {
+            await JS.InvokeVoidAsync("HideLoader");
 
             var message = await JsonSerializer.DeserializeAsync<Response>(jsonData,new JsonSerializerOptions
             {
