@@ -50,7 +50,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
         protected override async Task OnParametersSetAsync()
         {
             // Reinitialize EditContext if the model instance changed
-            if (_lastModel != Model)
+            if (_lastModel != Model && Model != null)
             {
                 // A new Model instance needs its own EditContext and message store, or validation
                 // messages would stay attached to the old object.
@@ -60,8 +60,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 _lastModel = Model;
             }
 
-            // Nothing below can run without a model, but the EditContext above is still rebuilt
-            // first.
+            // Nothing below can run without a model.
             if (Model == null) return;
 
             var compIdProp = Model.GetType().GetProperty("CompId");
