@@ -737,7 +737,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 var stream = await response.Content.ReadAsStreamAsync();
 
                 // On failure the body is parsed as a Response message; message values other than
-                // the two checked below show nothing, and the loader stays visible on that path.
+                // the two checked below show nothing.
                 if (response.IsSuccessStatusCode)
                 {
                     var datas = await JsonSerializer.DeserializeAsync<CalteMex.Models.OtherClass.billing>(stream, new JsonSerializerOptions
@@ -752,6 +752,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 }
                 else
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     var responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
                     {
                         DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
@@ -771,6 +772,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             }
             catch (Exception ex)
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
         }
