@@ -236,7 +236,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 IsDeletedList = IsDeleted;
 
                 // The loader and table setup run before the request; on a non-success status the
-                // method returns without calling HideLoader.
+                // method hides the loader and returns.
                 await JS.InvokeVoidAsync("ShowLoader");
                 await JS.InvokeVoidAsync("CT.ItCr");
                 await JS.InvokeVoidAsync("InitTable");
@@ -245,6 +245,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
                 var response = await api_client.GetAsync($"InvRetail/Index/{comp.Id}/{PageSize}/{PgNo}/{IsDeleted}");
                 if (!response.IsSuccessStatusCode)
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     await JS.InvokeVoidAsync("PopUpError");
                     return;
                 }
