@@ -249,6 +249,7 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
                 await LoadEditData(RecordId);
                 if (_firstRenderCompleted)
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     await JS.InvokeVoidAsync("PopUpSuccess");
                 }
             }
