@@ -172,6 +172,7 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
 
                 if (!response.IsSuccessStatusCode)
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     await JS.InvokeVoidAsync("PopUpError");
                     return;
                 }
@@ -212,6 +213,7 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
             }
             catch (Exception)
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
         }
@@ -224,34 +226,42 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
             // filter with only the page values changed.
             _lastTableSearchArgs = args;
 
-            var client = await ApiFactory.CreateClient(GetApiName(ClassName));
-            var response = await client.PostAsJsonAsync(
-                $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}",
-                args.Model);
-
-            if (response.IsSuccessStatusCode)
+            try
             {
-                var jsonString = await response.Content.ReadAsStreamAsync();
+                var client = await ApiFactory.CreateClient(GetApiName(ClassName));
+                var response = await client.PostAsJsonAsync(
+                    $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}",
+                    args.Model);
 
-                var pagedResultType = typeof(GenericPagedResult<>).MakeGenericType(ModelType);
-                var genericResult = await JsonSerializer.DeserializeAsync(
-                    jsonString,
-                    pagedResultType,
-                    new JsonSerializerOptions { PropertyNameCaseInsensitive = true }
-                );
+                if (response.IsSuccessStatusCode)
+                {
+                    var jsonString = await response.Content.ReadAsStreamAsync();
 
-                // ✅ Build PagedResult with styling
-                PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
-                    genericResult, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType);
+                    var pagedResultType = typeof(GenericPagedResult<>).MakeGenericType(ModelType);
+                    var genericResult = await JsonSerializer.DeserializeAsync(
+                        jsonString,
+                        pagedResultType,
+                        new JsonSerializerOptions { PropertyNameCaseInsensitive = true }
+                    );
 
-                await JS.InvokeVoidAsync("HideLoader");
-                StateHasChanged();
+                    // ✅ Build PagedResult with styling
+                    PagedResult = await _pagingHelper.BuildPagingModelForBlazor(
+                        genericResult, (args.PageRecordSize, args.PageNumberSelected), comp.Id, "TableList", ModelType);
 
-                await JS.InvokeVoidAsync("CT.ItTlTp");
-                await JS.InvokeVoidAsync("InitTable");
+                    await JS.InvokeVoidAsync("HideLoader");
+                    StateHasChanged();
+
+                    await JS.InvokeVoidAsync("CT.ItTlTp");
+                    await JS.InvokeVoidAsync("InitTable");
+                }
+                else
+                {
+                    await JS.InvokeVoidAsync("PopUpError");
+                }
             }
-            else
+            catch (Exception)
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
             StateHasChanged();
