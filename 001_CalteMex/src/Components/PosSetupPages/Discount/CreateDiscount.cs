@@ -177,6 +177,8 @@ namespace CalteMex.Components.PosSetupPages.Discount
 
             await JS.InvokeVoidAsync("ShowLoader");
 
+            try
+            {
             var client = await ApiFactory.CreateClient(GetApiName(ClassName));
 
             // Send POST request
@@ -207,8 +209,8 @@ namespace CalteMex.Components.PosSetupPages.Discount
                 {
                     await JS.InvokeVoidAsync("PopUpSuccess");
                 }
-                // The success branch never calls HideLoader itself, so the loader stays visible
-                // unless the table reload or the pop-up script hides it.
+                // The loader is hidden once the table reload and the pop-up have run.
+                await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();
             }
             else
@@ -238,6 +240,13 @@ namespace CalteMex.Components.PosSetupPages.Discount
                 {
                     await JS.InvokeVoidAsync("PopUpError");
                 }
+                await JS.InvokeVoidAsync("HideLoader");
+                StateHasChanged();
+            }
+            }
+            catch (Exception)
+            {
+                await JS.InvokeVoidAsync("PopUpError");
                 await JS.InvokeVoidAsync("HideLoader");
                 StateHasChanged();
             }
