@@ -649,7 +649,16 @@ namespace CalteMex.Components.PosSetupPages.Discount
             // The client is chosen from ClassName, and the path is relative to it. For example,
             // ClassName "Discount" posts to "Discount/DateSearch".
             var client = await ApiFactory.CreateClient(GetApiName(ClassName));            
-            HttpResponseMessage response = await client.PostAsJsonAsync(ClassName + "/DateSearch", csIndexSearch);            
+            HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsJsonAsync(ClassName + "/DateSearch", csIndexSearch);
+            }
+            catch
+            {
+                await JS.InvokeVoidAsync("HideLoader");
+                throw;
+            }
 
             if (response.IsSuccessStatusCode)
             {
@@ -685,6 +694,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
             }
             else
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
 
@@ -831,7 +841,16 @@ namespace CalteMex.Components.PosSetupPages.Discount
             csIndexSearch.IsDeletedList = IsDeletedList;
 
             var client = await ApiFactory.CreateClient(GetApiName(ClassName));
-            HttpResponseMessage response = await client.PostAsJsonAsync(ClassName + "/FilterSearch", csIndexSearch);
+            HttpResponseMessage response;
+            try
+            {
+                response = await client.PostAsJsonAsync(ClassName + "/FilterSearch", csIndexSearch);
+            }
+            catch
+            {
+                await JS.InvokeVoidAsync("HideLoader");
+                throw;
+            }
 
             if (response.IsSuccessStatusCode)
             {
@@ -864,6 +883,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
             }
             else
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
 
