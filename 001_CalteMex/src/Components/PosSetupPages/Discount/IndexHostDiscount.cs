@@ -255,8 +255,10 @@ namespace CalteMex.Components.PosSetupPages.Discount
             // Simpan args terakhir biar gak hilang saat OnParametersSet() ke-trigger
             _lastTableSearchArgs = args;
 
-            // Unlike LoadIndexData, this call has no try/catch, so a network or deserialization
-            // exception goes up to the event callback.
+            // Like LoadIndexData, a network or deserialization exception is caught and shown with
+            // the error popup.
+            try
+            {
             var response = await (await ApiFactory.CreateClient(GetApiName(ClassName), false, true)).PostAsJsonAsync(
                 $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}",
                 args.Model
@@ -281,6 +283,11 @@ namespace CalteMex.Components.PosSetupPages.Discount
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }
