@@ -40,7 +40,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
             // A new EditContext is built only when a different Model instance arrives, so
             // validation messages survive re-renders with the same model and never point at a
             // replaced one.
-            if (_lastModel != Model)
+            if (_lastModel != Model && Model != null)
             {
                 _editContext = new EditContext(Model);
                 _messageStore = new ValidationMessageStore(_editContext);
