@@ -844,14 +844,19 @@ public class PIndexDataThermalFormat<TModel> : BasePage
 					  DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
 					  PropertyNameCaseInsensitive = true
 				  });
-			// Unknown messages show nothing, and the loader is not hidden on these paths.
+			// Unknown messages show a generic error, and the loader is hidden on these paths.
+			await JS.InvokeVoidAsync("HideLoader");
 			if (responsemsg?.Message == "GlobalItem")
 			{
 				await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");
 			}
-			if (responsemsg?.Message == "NotFound")
+			else if (responsemsg?.Message == "NotFound")
 			{
 				await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
+			}
+			else
+			{
+				await JS.InvokeVoidAsync("PopUpError");
 			}
 		}
 		catch (Exception ex)
