@@ -205,6 +205,8 @@ public class MIndexHostA4Format : CalteMex.Components.Base.BasePage
         PgNo = args.PageNumberSelected;
         PgSize = args.PageRecordSize;
         _lastTableSearchArgs = args;
+        try
+        {
         HttpClient client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
         // Page, size and the deleted flag go in the query string. The filter model goes in the
         // body.
@@ -231,6 +233,11 @@ public class MIndexHostA4Format : CalteMex.Components.Base.BasePage
             await JS.InvokeVoidAsync("InitTable");
         }
         else
+        {
+            await JS.InvokeVoidAsync("PopUpError");
+        }
+        }
+        catch (Exception)
         {
             await JS.InvokeVoidAsync("PopUpError");
         }
