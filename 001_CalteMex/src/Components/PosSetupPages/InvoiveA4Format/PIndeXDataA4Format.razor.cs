@@ -716,16 +716,21 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
                 else
                 {
                     var responsemsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-                    // Messages other than GlobalItem and NotFound show nothing, and the loader is
-                    // not hidden on that path.
+                    // Messages other than GlobalItem and NotFound show a generic error, and the
+                    // loader is then hidden.
                     if (responsemsg?.Message == "GlobalItem")
                     {
                         await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");
                     }
-                    if (responsemsg?.Message == "NotFound")
+                    else if (responsemsg?.Message == "NotFound")
                     {
                         await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
                     }
+                    else
+                    {
+                        await JS.InvokeVoidAsync("PopUpError");
+                    }
+                    await JS.InvokeVoidAsync("HideLoader");
                 }
             }
             catch (Exception)
