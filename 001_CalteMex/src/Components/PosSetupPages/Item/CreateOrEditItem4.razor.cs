@@ -6,6 +6,8 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
+using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Text.Json;
 
@@ -322,8 +324,8 @@ public class CreateOrEditItem4 : BasePage
         builder.CloseRegion();
     }
 
-    private static string ValidationMarkup(string propertyName) =>
-        $"<div class=\"MnLt5 PgBm10 CrRd60Lt FtWt500\"><span asp-validation-for=\"{propertyName}\"></span></div>";
+    private string ValidationMarkup(string propertyName) =>
+        $"<div class=\"MnLt5 PgBm10 CrRd60Lt FtWt500\"><span>{string.Join("<br />", _editContext.GetValidationMessages(new FieldIdentifier(ItemModel, propertyName)).Select(m => WebUtility.HtmlEncode(m)))}</span></div>";
 
     protected override async Task OnParametersSetAsync()
     {
