@@ -74,6 +74,10 @@ public class EditItem : BasePage
 
         // Reset state for new data
         _dataLoaded = false;
+        ShowDetail = false;
+        ItemDetailModel = null;
+        _cpResult = null;
+        _spResult = null;
         // Cleared so the forms do not show the previous item while the new one loads after the
         // next render.
         ItemModel = new item();
@@ -339,11 +343,13 @@ public class EditItem : BasePage
             // TabItem 2 is Price SP, the step after cost price.
             await JS.InvokeVoidAsync("CT.TbCt", new Dictionary<string, object> { ["Id"] = "TabItem", ["Active"] = 2 });
             await JS.InvokeVoidAsync("focusElement", "HSN");
+            await JS.InvokeVoidAsync("HideLoader");
             StateHasChanged();
         }
         else
         {
             await JS.InvokeVoidAsync("PopUpError");
+            await JS.InvokeVoidAsync("HideLoader");
             StateHasChanged();
         }
     }
@@ -388,11 +394,13 @@ public class EditItem : BasePage
             // TabItem 3 is Info.
             await JS.InvokeVoidAsync("CT.TbCt", new Dictionary<string, object> { ["Id"] = "TabItem", ["Active"] = 3 });
             await JS.InvokeVoidAsync("focusElement", "HSN");
+            await JS.InvokeVoidAsync("HideLoader");
             StateHasChanged();
         }
         else
         {
             await JS.InvokeVoidAsync("PopUpError");
+            await JS.InvokeVoidAsync("HideLoader");
             StateHasChanged();
         }
     }
@@ -433,11 +441,13 @@ public class EditItem : BasePage
             // TabItem 4 is Image. Tab indices follow the link order in EditTabLinksMarkup: Item,
             // Price CP, Price SP, Info, Image.
             await JS.InvokeVoidAsync("CT.TbCt", new Dictionary<string, object> { ["Id"] = "TabItem", ["Active"] = 4 });
+            await JS.InvokeVoidAsync("HideLoader");
             StateHasChanged();
         }
         else
         {
             await JS.InvokeVoidAsync("PopUpError");
+            await JS.InvokeVoidAsync("HideLoader");
             StateHasChanged();
         }
     }
