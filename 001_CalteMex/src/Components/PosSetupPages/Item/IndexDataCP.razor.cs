@@ -174,6 +174,7 @@ namespace CalteMex.Components.PosSetupPages.Item
                 else
                 {
                     // Handle error responses
+                    await JS.InvokeVoidAsync("HideLoader");
                     var responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
                     {
                         DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
@@ -196,6 +197,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             {
                 // Any exception, including a failed deserialization, ends in the same generic
                 // error popup.
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
         }
