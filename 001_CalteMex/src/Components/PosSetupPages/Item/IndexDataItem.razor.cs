@@ -211,19 +211,25 @@ namespace CalteMex.Components.PosSetupPages.Item
 
                     // A failed response body is read as a Response, and only the listed Message
                     // codes are turned into specific text.
+                    await JS.InvokeVoidAsync("HideLoader");
                     if (responsemsg?.Message == "GlobalItem")
                     {
                         await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");
                     }
 
-                    if (responsemsg?.Message == "NotFound")
+                    else if (responsemsg?.Message == "NotFound")
                     {
                         await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
+                    }
+                    else
+                    {
+                        await JS.InvokeVoidAsync("PopUpError");
                     }
                 }
             }
             catch
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
         }
@@ -519,13 +525,20 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-                content,
-                new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(
+                    content,
+                    new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "DeleteStop")
                 {
@@ -657,13 +670,20 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-                content,
-                new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(
+                    content,
+                    new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "DeleteStop")
                 {
@@ -724,13 +744,20 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-                content,
-                new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(
+                    content,
+                    new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "NotFound")
                 {
