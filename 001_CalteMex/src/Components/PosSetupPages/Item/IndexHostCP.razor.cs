@@ -172,10 +172,11 @@ namespace CalteMex.Components.PosSetupPages.Item
                     var response = await clientFactory
                         .GetAsync($"ItemCostPrice/CPList/{comp.Id}/{PageSize}/{PgNo}/{IsDeleted}/{ItemId}", HttpCompletionOption.ResponseHeadersRead);
 
-                    // On failure the earlier page stays shown, and the loader is never hidden on
-                    // this path.
+                    // On failure the earlier page stays shown, and the loader is hidden before
+                    // the error popup.
                     if (!response.IsSuccessStatusCode)
                     {
+                        await JS.InvokeVoidAsync("HideLoader");
                         await JS.InvokeVoidAsync("PopUpError");
                         return;
                     }
@@ -207,6 +208,7 @@ namespace CalteMex.Components.PosSetupPages.Item
                         currentSearchType,
                         ModelType
                     );
+                    _lastPagedResult = PagedResult;
 
                     await JS.InvokeVoidAsync("HideLoader");
                     // Renders the new rows before InitTable and CT.ItTlTp run, because those
@@ -219,6 +221,7 @@ namespace CalteMex.Components.PosSetupPages.Item
                 {
                     // The exception is dropped; the user only sees the error popup.
                     _ = ex;
+                    await JS.InvokeVoidAsync("HideLoader");
                     await JS.InvokeVoidAsync("PopUpError");
                 }
             
