@@ -214,6 +214,8 @@ namespace CalteMex.Components.PosSetupPages.Item
             PgNo = args.PageNumberSelected;
             PgSize = args.PageRecordSize;
             _lastTableSearchArgs = args;
+            try
+            {
             var clientFactory = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
             // The deleted flag comes from the field, not from the arguments, so a search follows
@@ -256,6 +258,11 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
 
             StateHasChanged();
+            }
+            catch (Exception)
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
         }
         [Parameter] public EventCallback<CsPaging> Pagination { get; set; }
 
