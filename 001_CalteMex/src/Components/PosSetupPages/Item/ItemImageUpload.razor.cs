@@ -107,16 +107,20 @@ namespace CalteMex.Components.PosSetupPages.Item
 
                     if (!response.IsSuccessStatusCode)
                     {
-                        // A failed file upload shows an error but still falls through to
-                        // Completed, so the file is dropped from the list afterwards.
+                        // A failed file upload shows an error and marks this file as Error, so it
+                        // stays in the list afterwards.
+                        item.Status = UploadStatus.Error;
                         await JS.InvokeVoidAsync("PopUpError");
                     }
-                    item.Status = UploadStatus.Completed;
+                    else
+                    {
+                        item.Status = UploadStatus.Completed;
+                    }
                 }
                 else
                 {
                     // When record creation fails, the status is left as Running. Only exceptions
-                    // set Error.
+                    // and failed file uploads set Error.
                     await JS.InvokeVoidAsync("PopUpError");
                 }
             }
