@@ -725,6 +725,7 @@ public class PIndexDataMrCrMap<TModel> : BasePage
             }
             else
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 var responsemsg = await JsonSerializer.DeserializeAsync<Response>(content, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
                 if (responsemsg?.Message == "GlobalItem")
                 {
