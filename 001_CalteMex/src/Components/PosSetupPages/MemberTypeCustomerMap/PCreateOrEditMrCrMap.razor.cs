@@ -29,6 +29,8 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
         private DotNetObjectReference<PCreateOrEditMrCrMap> _dotNetRef;
         private object _options;
         private object _options1;
+        private string _selectedCustomerText;
+        private string _selectedMembershipTypeText;
 
         [Parameter]
         public CalteMex.Models.ViewPos.membershiptypecustomermap Model { get; set; } = new();
@@ -109,9 +111,9 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
             builder.AddAttribute(30, "class", TextBoxClass);
             builder.AddAttribute(31, "placeholder", GetDisplayName(typeof(CalteMex.Models.ViewPos.membershiptypecustomermap), "SearchCustomer"));
             builder.AddAttribute(32, "autocomplete", "off");
-            // Any committed change to the customer text clears both the text and the selected
-            // customer key. Typing without picking from the list therefore leaves no stale
-            // customer id behind.
+            // Any committed change to the customer text, other than the text of the item just
+            // picked from the list, clears both the text and the selected customer key. Typing
+            // without picking from the list therefore leaves no stale customer id behind.
             builder.AddAttribute(33, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, ClearCustomerSelection));
             builder.AddAttribute(34, "onkeyup", EventCallback.Factory.Create<KeyboardEventArgs>(this, CustomerHandleKeyUp));
             builder.AddAttribute(35, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, CustomerHandleKeyDown));
@@ -164,8 +166,9 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
             builder.AddAttribute(62, "class", TextBoxClass);
             builder.AddAttribute(63, "placeholder", GetDisplayName(typeof(CalteMex.Models.ViewPos.membershiptypecustomermap), "MembershipType"));
             builder.AddAttribute(64, "autocomplete", "off");
-            // This mirrors the customer box. A committed edit clears the display text, the
-            // membership type key and the price type key together, so the three never disagree.
+            // This mirrors the customer box. A committed edit, other than the picked text, clears
+            // the display text, the membership type key and the price type key together, so the
+            // three never disagree.
             builder.AddAttribute(65, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, ClearMembershipTypeSelection));
             builder.AddAttribute(66, "onkeyup", EventCallback.Factory.Create<KeyboardEventArgs>(this, MembershipTypeHandleKeyUp));
             builder.AddAttribute(67, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, MembershipTypeHandleKeyDown));
@@ -420,6 +423,7 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
             Model.Fk_MembershipType_Name = item.Id;
             Model.MembershipType = item.Text;
             Model.Fk_ItemPriceType_Name = item.Id2;
+            _selectedMembershipTypeText = item.Text;
             // The loader shown by the script is hidden only after the model is updated.
             await JS.InvokeVoidAsync("HideLoader");
         }
@@ -454,17 +458,22 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
             // Only the key and the text are set here; a customer selection carries no second id.
             Model.Fk_Lr_Customer_Name = item.Id;
             Model.SearchCustomer = item.Text;
+            _selectedCustomerText = item.Text;
             await JS.InvokeVoidAsync("HideLoader");
         }
 
         private async Task ClearMembershipTypeSelection(ChangeEventArgs e)
         {
+            if (_selectedMembershipTypeText != null && e.Value?.ToString() == _selectedMembershipTypeText) return;
+            _selectedMembershipTypeText = null;
             Model.Fk_ItemPriceType_Name = null;
             Model.MembershipType = null;
             Model.Fk_MembershipType_Name = null;
         }
         private async Task ClearCustomerSelection(ChangeEventArgs e)
         {
+            if (_selectedCustomerText != null && e.Value?.ToString() == _selectedCustomerText) return;
+            _selectedCustomerText = null;
             Model.Fk_Lr_Customer_Name = null;
             Model.SearchCustomer = null;
         }
