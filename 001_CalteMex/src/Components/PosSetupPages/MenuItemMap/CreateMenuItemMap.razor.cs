@@ -99,6 +99,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
                 // form clears.
                 await ReloadIndexAfterSave();
                 ResetForm();
+                await JS.InvokeVoidAsync("HideLoader");
 
                 if (_firstRenderCompleted)
                     await JS.InvokeVoidAsync("PopUpSuccess");
