@@ -617,6 +617,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
         private async Task OnItemCodeChanged(ChangeEventArgs e)
         {
             var code = e.Value?.ToString();
+            Model.ItemCode = code;
 
             // Empty or whitespace-only input makes no request and leaves the current item
             // selection as it is.
@@ -653,6 +654,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             else
             {
                 await JS.InvokeVoidAsync("PopUpError");
+                await JS.InvokeVoidAsync("HideLoader");
                 return;
             }
 
