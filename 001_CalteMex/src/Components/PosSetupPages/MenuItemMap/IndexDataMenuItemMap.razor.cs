@@ -734,6 +734,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
                 }
                 else
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     Response? responsemsg = await JsonSerializer.DeserializeAsync<Response?>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
 
                     // Only "GlobalItem" and "NotFound" produce a message to the user. Any other
@@ -750,6 +751,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             }
             catch (Exception)
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
         }
