@@ -254,6 +254,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
                 ResetForm();
                 if (_firstRenderCompleted)
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     await JS.InvokeVoidAsync("PopUpSuccess");
                 }
                 // Moves the cursor back to the Name field for the next entry.
