@@ -192,6 +192,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
 
                 if (!response.IsSuccessStatusCode)
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     await JS.InvokeVoidAsync("PopUpError");
                     return;
                 }
