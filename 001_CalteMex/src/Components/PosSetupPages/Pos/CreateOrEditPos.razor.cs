@@ -36,6 +36,10 @@ namespace CalteMex.Components.PosSetupPages.Pos
                 _messageStore = new ValidationMessageStore(_editContext);
                 _editContext.OnValidationRequested += (_, _) => _messageStore.Clear(); // a server refusal holds until the next save
                 AttachModel(Model);
+                _lastSelectedCountryName = Model.CountryName;
+                _lastSelectedStateName = Model.StateName;
+                _lastSelectedCityName = Model.CityName;
+                _lastSelectedPinNo = Model.PinNo;
             }
 
             // ✅ Check if Model is "empty" — skip unnecessary server calls
@@ -357,6 +361,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
             // Recording the selected text lets the blur handler tell a real selection from later
             // hand edits.
             _lastSelectedStateName = item.Text;
+            _lastSelectedCountryName = item.Text2;
             // A call from the script does not re-render by itself, so the filled fields are shown here.
             StateHasChanged();
             // 🔴 Hide loader here
@@ -388,6 +393,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
             Model.PinNo = item.Text3;
 
             _lastSelectedCityName = item.Text;
+            _lastSelectedPinNo = item.Text3;
             // A call from the script does not re-render by itself, so the filled fields are shown here.
             StateHasChanged();
             // 🔴 Hide loader here
@@ -405,6 +411,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
             Model.CityName = item.Text3;
 
             _lastSelectedPinNo = item.Text;
+            _lastSelectedCityName = item.Text3;
             // A call from the script does not re-render by itself, so the filled fields are shown here.
             StateHasChanged();
             // 🔴 Hide loader here
