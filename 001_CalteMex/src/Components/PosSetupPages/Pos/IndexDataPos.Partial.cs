@@ -225,14 +225,20 @@ public partial class IndexDataPos<TModel> : BasePage
                     PropertyNameCaseInsensitive = true
                 });
 
+                await JS.InvokeVoidAsync("HideLoader");
+
                 // Only these two messages get a specific text here.
                 if (responsemsg?.Message == "GlobalItem")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");
                 }
-                if (responsemsg?.Message == "NotFound")
+                else if (responsemsg?.Message == "NotFound")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
+                }
+                else
+                {
+                    await JS.InvokeVoidAsync("PopUpError");
                 }
             }
 
@@ -241,6 +247,7 @@ public partial class IndexDataPos<TModel> : BasePage
         {
             // Any failure in the request, deserialization or JS calls ends in the generic error
             // popup.
+            await JS.InvokeVoidAsync("HideLoader");
             await JS.InvokeVoidAsync("PopUpError");
         }
     }
