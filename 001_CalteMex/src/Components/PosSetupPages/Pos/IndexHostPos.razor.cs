@@ -181,8 +181,9 @@ namespace CalteMex.Components.PosSetupPages.Pos
 
                 if (!response.IsSuccessStatusCode)
                 {
+                    await JS.InvokeVoidAsync("HideLoader");
                     await JS.InvokeVoidAsync("PopUpError");
-                    // On failure the loader stays shown and PagedResult keeps the previous page.
+                    // On failure the loader is hidden and PagedResult keeps the previous page.
                     return;
                 }
 
@@ -217,6 +218,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
             }
             catch (Exception ex)
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
 
