@@ -693,6 +693,8 @@ namespace CalteMex.Components.PosSetupPages.Pos
                 // The calendar script is set up again so that newly added DateTime rows get a
                 // picker. Before the first load it has not been set up at all, so the call is
                 // skipped.
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }
