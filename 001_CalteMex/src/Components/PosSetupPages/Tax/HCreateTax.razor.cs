@@ -168,6 +168,8 @@ namespace CalteMex.Components.PosSetupPages.Tax
 
             await JS.InvokeVoidAsync("ShowLoader");
 
+            try
+            {
             var client = await ApiFactory.CreateClient(GetApiName(ClassName));
             var response = await client.PostAsJsonAsync($"{ClassName}/Create", model);
             // The body is read before the status is checked, so one stream serves both the success
@@ -225,7 +227,12 @@ namespace CalteMex.Components.PosSetupPages.Tax
                 if (_firstRenderCompleted)
                     await JS.InvokeVoidAsync("PopUpError");
 
-                await JS.InvokeVoidAsync("HideLoader"); StateHasChanged();
+                StateHasChanged();
+            }
+            }
+            finally
+            {
+                await JS.InvokeVoidAsync("HideLoader");
             }
         }
 
