@@ -543,7 +543,11 @@ namespace CalteMex.Components.PosSetupPages.Tax
                 await JS.InvokeVoidAsync("InitTable");
                 await JS.InvokeVoidAsync("CT.CePpById", new { id = "DataSearchPopUpDv" });
             }
-            else await JS.InvokeVoidAsync("PopUpError");
+            else
+            {
+                await JS.InvokeVoidAsync("HideLoader");
+                await JS.InvokeVoidAsync("PopUpError");
+            }
             StateHasChanged();
         }
 
@@ -668,6 +672,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
             }
             else
             {
+                await JS.InvokeVoidAsync("HideLoader");
                 await JS.InvokeVoidAsync("PopUpError");
             }
 
