@@ -160,6 +160,8 @@ public partial class MIndexHostTax : BasePage
         // number.
         _lastTableSearchArgs = args;
 
+        try
+        {
         var client = await ApiFactory.CreateClient(GetApiName(ClassName));
         var response = await client.PostAsJsonAsync(
             $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}",
@@ -181,6 +183,11 @@ public partial class MIndexHostTax : BasePage
             await JS.InvokeVoidAsync("InitTable");
         }
         else
+        {
+            await JS.InvokeVoidAsync("PopUpError");
+        }
+        }
+        catch (Exception)
         {
             await JS.InvokeVoidAsync("PopUpError");
         }
