@@ -58,10 +58,12 @@ public class FormDropdownService
         if (dependencyValueRaw.Count > 0)
         {
             // Values are escaped and appended as path segments, e.g. "api/items" with "5" and "A
-            // B" gives "api/items5/A%20B".
-            url += url.Contains("?")
-                ? "/" + string.Join("/", dependencyValueRaw)
-                : string.Join("/", dependencyValueRaw);
+            // B" gives "api/items/5/A%20B".
+            var segments = string.Join("/", dependencyValueRaw);
+            var queryIndex = url.IndexOf('?');
+            url = queryIndex >= 0
+                ? url.Substring(0, queryIndex).TrimEnd('/') + "/" + segments + url.Substring(queryIndex)
+                : url.TrimEnd('/') + "/" + segments;
         }
 
         try
