@@ -21,7 +21,7 @@ public class AutocompleteService
     {
         // ResponseHeadersRead lets the status be checked before the body is buffered, so the body
         // is streamed into the deserializer.
-        var resp = await (await _apiFactory.CreateClient(apiName))
+        using var resp = await (await _apiFactory.CreateClient(apiName))
                    .GetAsync(apiUrl, HttpCompletionOption.ResponseHeadersRead);
 
         if (!resp.IsSuccessStatusCode) return new();
@@ -44,7 +44,7 @@ public class AutocompleteService
     /// </summary>
     public async Task<List<object>> FetchSearchDataAsync(string apiName, string apiUrl)
     {
-        var resp = await (await _apiFactory.CreateClient(apiName))
+        using var resp = await (await _apiFactory.CreateClient(apiName))
                    .GetAsync(apiUrl, HttpCompletionOption.ResponseHeadersRead);
 
         if (!resp.IsSuccessStatusCode) return new();
@@ -62,7 +62,7 @@ public class AutocompleteService
     }
     public async Task<List<object>> FetchStateAsync(string apiName, string apiUrl)
     {
-        var resp = await (await _apiFactory.CreateClient(apiName))
+        using var resp = await (await _apiFactory.CreateClient(apiName))
                    .GetAsync(apiUrl, HttpCompletionOption.ResponseHeadersRead);
         if (!resp.IsSuccessStatusCode) return new();
 
@@ -89,7 +89,7 @@ public class AutocompleteService
 
     public async Task<List<object>> FetchCityAsync(string apiName, string apiUrl)
     {
-        var resp = await (await _apiFactory.CreateClient(apiName))
+        using var resp = await (await _apiFactory.CreateClient(apiName))
                    .GetAsync(apiUrl, HttpCompletionOption.ResponseHeadersRead);
         if (!resp.IsSuccessStatusCode) return new();
 
@@ -114,7 +114,7 @@ public class AutocompleteService
 
     public async Task<List<object>> FetchPinNoAsync(string apiName, string apiUrl)
 {
-        var resp = await (await _apiFactory.CreateClient(apiName))
+        using var resp = await (await _apiFactory.CreateClient(apiName))
                    .GetAsync(apiUrl, HttpCompletionOption.ResponseHeadersRead);
         if (!resp.IsSuccessStatusCode) return new();
 
