@@ -58,10 +58,16 @@ namespace PelmeNia.JWTService
             var state = await task;
             User = state.User;
 
-            // On logout, User is replaced but the cached fields, Roles and IsReady keep their
-            // previous values.
+            // On logout, User is replaced and the cached fields and Roles are cleared; IsReady keeps
+            // its previous value.
             if (!IsAuthenticated)
+            {
+                UserId = UserName = Email = Country = CurrentTimeZone = UserType = null;
+                CompanyName = CompLogo = ParentCompany = CompanyGroupId = UserThemeMain = null;
+                Roles = new();
+                CyList = new();
                 return;
+            }
 
             UserId = User.FindFirst("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier")?.Value;
             UserName = User.Identity?.Name;
