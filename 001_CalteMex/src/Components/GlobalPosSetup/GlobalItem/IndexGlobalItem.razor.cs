@@ -183,7 +183,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             builder.AddAttribute(83, "class", "Wh100p Pg14");
             builder.OpenComponent<EditForm>(84);
             builder.AddComponentParameter(85, "Model", csIndexSearch);
-            builder.AddComponentParameter(86, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(86, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(87, "id", "DateSearchID");
             // The EditContext argument is ignored; both forms bind to the same csIndexSearch
             // model.
@@ -265,7 +265,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             builder.AddAttribute(176, "style", "height:35vh;");
             builder.OpenComponent<EditForm>(177);
             builder.AddComponentParameter(178, "Model", csIndexSearch);
-            builder.AddComponentParameter(179, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(179, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(180, "id", "FilterSearchID");
             RenderFragment<EditContext> filterSearchContent = context => RenderFilterSearchFields;
             builder.AddAttribute(181, "ChildContent", filterSearchContent);

@@ -182,7 +182,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             builder.AddComponentParameter(71, "Model", csIndexSearch);
             // Submits with PgSize and PgNo as they currently stand. PaginationPgNo changes them,
             // and ResetSearchFromIndex sets them back to 1 and 25.
-            builder.AddComponentParameter(72, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(72, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(73, "id", "DateSearchID");
             builder.AddAttribute(74, "ChildContent", (RenderFragment<EditContext>)(context => dateForm =>
             {
@@ -318,7 +318,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             builder.OpenComponent<EditForm>(154);
             builder.AddComponentParameter(155, "Model", csIndexSearch);
             // Submits with the same PgSize and PgNo fields as the date form.
-            builder.AddComponentParameter(156, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(156, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(157, "id", "FilterSearchID");
             builder.AddAttribute(158, "ChildContent", (RenderFragment<EditContext>)(context => filterForm =>
             {

@@ -211,7 +211,7 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
             builder.AddComponentParameter(77, "Model", csIndexSearch);
             // The lambda reads PgSize and PgNo when the form is submitted, not when the page
             // renders.
-            builder.AddComponentParameter(78, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(78, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(79, "id", "DateSearchID");
             // The EditContext argument is not used. Both forms bind the shared csIndexSearch as
             // their model.
@@ -288,7 +288,7 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
             builder.AddAttribute(168, "style", "height:35vh;");
             builder.OpenComponent<EditForm>(169);
             builder.AddComponentParameter(170, "Model", csIndexSearch);
-            builder.AddComponentParameter(171, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(171, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(172, "id", "FilterSearchID");
             builder.AddAttribute(173, "ChildContent", (RenderFragment<EditContext>)(context => BuildFilterSearchForm));
             builder.CloseComponent();

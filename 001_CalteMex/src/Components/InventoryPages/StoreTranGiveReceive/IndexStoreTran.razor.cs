@@ -685,7 +685,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             builder.AddComponentParameter(95, "Model", csIndexSearch);
             // The form submits with the current PgSize and PgNo, which are 25 and 1 at start and
             // after a reset.
-            builder.AddComponentParameter(96, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(96, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(97, "id", "DateSearchID");
             // The EditContext goes unused; the method group serves as the fragment body.
             builder.AddComponentParameter(98, "ChildContent", (RenderFragment<EditContext>)(context => BuildDateSearchForm));
@@ -762,7 +762,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             builder.AddAttribute(141, "style", "height:35vh;");
             builder.OpenComponent<EditForm>(142);
             builder.AddComponentParameter(143, "Model", csIndexSearch);
-            builder.AddComponentParameter(144, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(144, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(145, "id", "FilterSearchID");
             builder.AddComponentParameter(146, "ChildContent", (RenderFragment<EditContext>)(context => BuildFilterSearchForm));
             builder.CloseComponent();

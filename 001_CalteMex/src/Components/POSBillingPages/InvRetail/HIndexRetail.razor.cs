@@ -193,7 +193,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             builder.OpenComponent<EditForm>(84);
             builder.AddComponentParameter(85, "Model", csIndexSearch);
             // The search always starts at the stored PgNo and PgSize, not at page 1.
-            builder.AddComponentParameter(86, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(86, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(87, "id", "DateSearchID");
             // Both forms share csIndexSearch as their model. Resetting it to a new instance swaps
             // the model for both.
@@ -280,7 +280,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             builder.AddAttribute(176, "style", "height:35vh;");
             builder.OpenComponent<EditForm>(177);
             builder.AddComponentParameter(178, "Model", csIndexSearch);
-            builder.AddComponentParameter(179, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(179, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(180, "id", "FilterSearchID");
             builder.AddAttribute(181, "ChildContent", (RenderFragment<EditContext>)(context => form =>
             {

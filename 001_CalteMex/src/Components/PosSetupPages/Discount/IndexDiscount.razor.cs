@@ -173,7 +173,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
             builder.AddComponentParameter(76, "Model", csIndexSearch);
             // The EditContext argument is ignored. PgSize and PgNo are read when the form is
             // submitted, not when it renders.
-            builder.AddComponentParameter(77, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(77, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(78, "id", "DateSearchID");
             // Sequence numbers are literals tied to source position and must stay constant and
             // increasing. Reusing the same number on each loop iteration is expected.
@@ -315,7 +315,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
             builder.AddAttribute(167, "style", "height:35vh;");
             builder.OpenComponent<EditForm>(168);
             builder.AddComponentParameter(169, "Model", csIndexSearch);
-            builder.AddComponentParameter(170, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(170, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(171, "id", "FilterSearchID");
             builder.AddAttribute(172, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
             {

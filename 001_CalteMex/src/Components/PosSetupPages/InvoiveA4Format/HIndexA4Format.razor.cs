@@ -260,7 +260,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             builder.AddComponentParameter(85, "Model", csIndexSearch);
             // The date form's submit handler ignores the bound model values. SearchDateWiseData
             // reads the two inputs back from the DOM through JS.
-            builder.AddComponentParameter(86, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(86, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(87, "id", "DateSearchID");
             builder.AddAttribute(88, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
             {
@@ -401,7 +401,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             builder.AddAttribute(176, "style", "height:35vh;");
             builder.OpenComponent<EditForm>(177);
             builder.AddComponentParameter(178, "Model", csIndexSearch);
-            builder.AddComponentParameter(179, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(179, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(180, "id", "FilterSearchID");
             builder.AddAttribute(181, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
             {

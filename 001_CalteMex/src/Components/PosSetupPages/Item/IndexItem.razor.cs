@@ -212,7 +212,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             builder.AddComponentParameter(85, "Model", csIndexSearch);
             // The date search passes the current PgSize and PgNo. The dates it sends are read back
             // from the DOM inside SearchDateWiseData, not taken from the binder values.
-            builder.AddComponentParameter(86, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(86, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(87, "id", "DateSearchID");
             builder.AddAttribute(88, "ChildContent", (RenderFragment<EditContext>)(context => form =>
             {
@@ -346,7 +346,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             builder.AddAttribute(176, "style", "height:35vh;");
             builder.OpenComponent<EditForm>(177);
             builder.AddComponentParameter(178, "Model", csIndexSearch);
-            builder.AddComponentParameter(179, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(179, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(180, "id", "FilterSearchID");
             builder.AddAttribute(181, "ChildContent", (RenderFragment<EditContext>)(context => form =>
             {

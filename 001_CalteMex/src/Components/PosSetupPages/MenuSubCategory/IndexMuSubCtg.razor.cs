@@ -219,7 +219,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
             __builder.AddComponentParameter(93, "Model", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Object>(csIndexSearch));
             // The date form submits with the page number and page size held at that moment. After
             // a reset, that means page 1 with 25 rows.
-            __builder.AddComponentParameter(94, "OnValidSubmit", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Forms.EditContext>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Forms.EditContext>(this, () => SearchDateWiseData(PgSize, PgNo))));
+            __builder.AddComponentParameter(94, "OnValidSubmit", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Forms.EditContext>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Forms.EditContext>(this, () => SearchDateWiseData(PgSize, 1))));
             __builder.AddComponentParameter(95, "id", "DateSearchID");
             __builder.AddAttribute(96, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment<Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder2) => {
                 __builder2.OpenComponent<Microsoft.AspNetCore.Components.Forms.DataAnnotationsValidator>(97);
@@ -363,7 +363,7 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
             __builder.AddComponentParameter(186, "Model", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Object>(csIndexSearch));
             // Submits the field-wise criteria with the current page and size. The list in
             // SearchControls is converted by ApplySearchFieldMapping before it is sent.
-            __builder.AddComponentParameter(187, "OnValidSubmit", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Forms.EditContext>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Forms.EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo))));
+            __builder.AddComponentParameter(187, "OnValidSubmit", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Forms.EditContext>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Forms.EditContext>(this, () => SearchFilterWiseData(PgSize, 1))));
             __builder.AddComponentParameter(188, "id", "FilterSearchID");
             __builder.AddAttribute(189, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment<Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder2) => {
                 __builder2.OpenComponent<Microsoft.AspNetCore.Components.Forms.DataAnnotationsValidator>(190);

@@ -181,7 +181,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
             builder.AddAttribute(82, "class", "Wh100p Pg14");
             builder.OpenComponent<EditForm>(83);
             builder.AddComponentParameter(84, "Model", csIndexSearch);
-            builder.AddComponentParameter(85, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(85, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchDateWiseData(PgSize, 1)));
             builder.AddComponentParameter(86, "id", "DateSearchID");
             builder.AddAttribute(87, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
             {
@@ -311,7 +311,7 @@ namespace CalteMex.Components.PosSetupPages.Pos
             builder.AddAttribute(175, "style", "height:35vh;");
             builder.OpenComponent<EditForm>(176);
             builder.AddComponentParameter(177, "Model", csIndexSearch);
-            builder.AddComponentParameter(178, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, PgNo)));
+            builder.AddComponentParameter(178, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, () => SearchFilterWiseData(PgSize, 1)));
             builder.AddComponentParameter(179, "id", "FilterSearchID");
             builder.AddAttribute(180, "ChildContent", (RenderFragment<EditContext>)(context => formBuilder =>
             {
