@@ -236,6 +236,8 @@ namespace CalteMex.Components.GenericPages
                 Type = selected.Value
             });
             if (_firstRenderCompleted)
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
         }
 

@@ -727,6 +727,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
 
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }

@@ -711,6 +711,8 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
             // have finished.
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }

@@ -227,6 +227,8 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
             if (_firstRenderCompleted)
             {
                 // Before the first data load, the after-render block makes this JS call itself.
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }

@@ -676,6 +676,8 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             // calendar. It is skipped before the first data load.
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
 

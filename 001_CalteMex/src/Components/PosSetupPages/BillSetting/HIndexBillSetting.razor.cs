@@ -193,6 +193,8 @@ namespace CalteMex.Components.PosSetupPages.BillSetting
             });
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }

@@ -741,6 +741,8 @@ namespace CalteMex.Components.PosSetupPages.Discount
             // scripts are set up.
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }

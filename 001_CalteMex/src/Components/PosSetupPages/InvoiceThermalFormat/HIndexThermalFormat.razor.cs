@@ -621,6 +621,8 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
 
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }

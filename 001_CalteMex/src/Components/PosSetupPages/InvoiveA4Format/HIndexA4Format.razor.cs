@@ -763,6 +763,8 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             // Only do this after the initial load completes to avoid interfering with the initial calendar setup.
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }

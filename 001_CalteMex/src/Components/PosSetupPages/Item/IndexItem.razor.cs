@@ -744,6 +744,8 @@ namespace CalteMex.Components.PosSetupPages.Item
 
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }

@@ -231,6 +231,8 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
             // Before the first data load the script layer is not yet set up, so the call is
             // skipped.
             if (_firstRenderCompleted)
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
         }
 

@@ -618,6 +618,8 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
 
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }

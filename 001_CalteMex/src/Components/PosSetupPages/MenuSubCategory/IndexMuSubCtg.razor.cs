@@ -796,6 +796,8 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
             if (_firstRenderCompleted)
             {
                 // Re-runs the calendar setup so that newly drawn date inputs get their pickers.
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }

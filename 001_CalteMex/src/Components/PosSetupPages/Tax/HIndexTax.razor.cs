@@ -565,6 +565,8 @@ namespace CalteMex.Components.PosSetupPages.Tax
 
             if (_firstRenderCompleted)
             {
+                StateHasChanged();
+                await Task.Yield();
                 await JS.InvokeVoidAsync("CT.ItCr");
             }
         }
