@@ -746,6 +746,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                     });
                     // Only the "GlobalItem" and "NotFound" messages produce text. Other failure
                     // messages show nothing here.
+                    await JS.InvokeVoidAsync("HideLoader");
                     if (responsemsg?.Message == "GlobalItem")
                     {
                         await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");

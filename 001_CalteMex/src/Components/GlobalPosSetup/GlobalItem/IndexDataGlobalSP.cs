@@ -693,6 +693,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
 
                     // Only "GlobalItem" and "NotFound" produce a message. Any other failure body
                     // shows nothing; an exception shows the generic popup.
+                    await JS.InvokeVoidAsync("HideLoader");
                     if (errormsg?.Message == "GlobalItem")
                         await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");
 

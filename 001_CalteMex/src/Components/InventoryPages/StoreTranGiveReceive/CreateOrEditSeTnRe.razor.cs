@@ -252,6 +252,7 @@ namespace CalteMex.Components.InventoryPages.StoreTranGiveReceive
         private async Task OnItemCodeChanged(ChangeEventArgs e)
         {
             var code = e.Value?.ToString();
+            TranModel.ItemCode = code;
             if (string.IsNullOrWhiteSpace(code)) return;
 
             await SearchItemCodeAsync(code);

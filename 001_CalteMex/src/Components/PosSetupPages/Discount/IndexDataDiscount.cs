@@ -953,8 +953,8 @@ namespace CalteMex.Components.PosSetupPages.Discount
         /// <summary>
         /// Fetches one record by id and company, renders it into the hidden popup, then opens the
         /// popup. On a known failure message it shows an error text. Any exception shows the
-        /// generic error popup. In those failure cases the loader shown here is not hidden by this
-        /// method.
+        /// generic error popup. A failure status hides the loader shown here; an exception does not
+        /// hide it in this method.
         /// </summary>
         private async Task LoadDetail(string compId, string Id)
         {
@@ -980,6 +980,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
                 Response responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
                 // "GlobalItem" and "NotFound" are the only failure messages handled with text. Any
                 // other failure status ends silently here.
+                await JS.InvokeVoidAsync("HideLoader");
                 if (responsemsg?.Message == "GlobalItem")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");

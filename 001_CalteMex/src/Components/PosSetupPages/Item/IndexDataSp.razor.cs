@@ -738,6 +738,7 @@ namespace CalteMex.Components.PosSetupPages.Item
 
                     // The server reports known refusals through Response.Message codes. Any other
                     // failure code shows no message here.
+                    await JS.InvokeVoidAsync("HideLoader");
                     if (errorData?.Message == "GlobalItem")
                     {
                         await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");

@@ -176,6 +176,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
                         PropertyNameCaseInsensitive = true
                     });
 
+                    await JS.InvokeVoidAsync("HideLoader");
                     if (responsemsg?.Message == "GlobalItem")
                         await JS.InvokeVoidAsync("ErrorMessage", "Sytem Entry, Can't be Changed !");
 
