@@ -355,6 +355,9 @@ public class Setup2Tests : AppTest
         Assert.Contains("\"countryId\":\"PT1\"", System.Text.Json.JsonSerializer.Serialize(Assert.Single(types)));
         await cut.InvokeAsync(() => form.Instance.OnCustomerSelected(new("S2CU1", "Ravi Kumar", null)));
         await cut.InvokeAsync(() => form.Instance.OnMembershipTypeSelected(new("S2MT1", "Gold Member", "PT1")));
+        // Leaving a box that shows its pick raises its change; the pick stays.
+        await Change(() => form.Find("#SearchCustomer"), "Ravi Kumar");
+        await Change(() => form.Find("#MembershipType"), "Gold Member");
         await Change(() => form.Find("#CreditLimit"), "5000");
         await Change(() => form.Find("#Remarks"), "S2 ravi gold");
         await Submit(cut);

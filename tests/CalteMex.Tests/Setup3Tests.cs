@@ -165,13 +165,19 @@ public class Setup3Tests : AppTest
     public async Task EditPos_LoadsTheStoredPos_AndSavesTheChange()
     {
         pos p = null;
-        var cut = await SignInThen(async () => $"editpos/pos/C1001/{(p = await Create("pos", NewPos("Edit Counter"))).Id}");
+        var stored = NewPos("Edit Counter");
+        (stored.Fk_Ln_Country_Country, stored.CountryName, stored.Fk_Ln_State_State, stored.StateName, stored.Fk_Ln_City_City, stored.CityName, stored.PinNo) =
+            ("IN", "India", "KA", "Karnataka", "BLR", "Bengaluru", "560001");
+        var cut = await SignInThen(async () => $"editpos/pos/C1001/{(p = await Create("pos", stored)).Id}");
         cut.WaitForAssertion(() => Assert.Equal("Edit Counter", cut.Find("#Name").GetAttribute("value")), Wait);
 
+        // Tabbing through the stored address keeps it.
+        On(cut, "#StateName", e => e.Blur());
+        On(cut, "#PinNo", e => e.Blur());
         On(cut, "#Name", e => e.Change("Edited Counter"));
         Submit(cut, "Name");
 
-        await Until(async () => await (await Http()).GetFromJsonAsync<pos>($"pos/Details/{p.Id}/C1001"), x => x.Name == "Edited Counter");
+        await Until(async () => await (await Http()).GetFromJsonAsync<pos>($"pos/Details/{p.Id}/C1001"), x => x.Name == "Edited Counter" && x.StateName == "Karnataka" && x.CityName == "Bengaluru" && x.PinNo == "560001");
         cut.WaitForAssertion(() => Assert.Equal("Edited Counter", cut.Find("#Name").GetAttribute("value")), Wait);
     }
 
