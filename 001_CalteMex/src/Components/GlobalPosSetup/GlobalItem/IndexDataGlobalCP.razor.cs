@@ -991,11 +991,18 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1093,11 +1100,18 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             {
                 // The failure messages match the soft-delete ones in DeleteTempBulk. Any unknown
                 // message falls back to the generic popup.
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1135,11 +1149,18 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 // Revert explains only "NotFound". Every other failure shows the generic popup.
                 if (responsemsg?.Message == "NotFound")
                 {

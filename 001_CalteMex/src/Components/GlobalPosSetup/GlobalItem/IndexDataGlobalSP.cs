@@ -963,12 +963,19 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             else
             {
 
-                var errormsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
+                PelmeNia.OtherMethods.Response errormsg = null;
+                try
+                {
+                    errormsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream,
+                        new JsonSerializerOptions
+                        {
+                            DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                            PropertyNameCaseInsensitive = true
+                        });
+                }
+                catch (JsonException)
+                {
+                }
                 // "DeleteStop", "VerifedItem" and "NotFound" are the exact server message strings,
                 // spelling included. Any other failure shows the generic popup.
                 if (errormsg?.Message == "DeleteStop")
@@ -1062,12 +1069,19 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                var errormsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
+                PelmeNia.OtherMethods.Response errormsg = null;
+                try
+                {
+                    errormsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream,
+                        new JsonSerializerOptions
+                        {
+                            DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                            PropertyNameCaseInsensitive = true
+                        });
+                }
+                catch (JsonException)
+                {
+                }
                 if (errormsg?.Message == "DeleteStop")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
                 else if (errormsg?.Message == "VerifedItem")
@@ -1108,12 +1122,19 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                var errormsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
+                PelmeNia.OtherMethods.Response errormsg = null;
+                try
+                {
+                    errormsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream,
+                        new JsonSerializerOptions
+                        {
+                            DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                            PropertyNameCaseInsensitive = true
+                        });
+                }
+                catch (JsonException)
+                {
+                }
                 if (errormsg?.Message == "NotFound")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
                 else

@@ -552,15 +552,22 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             }
             else
             {
-                var responsemsg = await System.Text.Json.JsonSerializer.DeserializeAsync<Response>(
-                    stream,
-                    new System.Text.Json.JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition =
-                            System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true,
-                    }
-                );
+                Response responsemsg = null;
+                try
+                {
+                    responsemsg = await System.Text.Json.JsonSerializer.DeserializeAsync<Response>(
+                        stream,
+                        new System.Text.Json.JsonSerializerOptions
+                        {
+                            DefaultIgnoreCondition =
+                                System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                            PropertyNameCaseInsensitive = true,
+                        }
+                    );
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "DeleteStop")
                 {
@@ -699,15 +706,22 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             }
             else
             {
-                var responsemsg = await System.Text.Json.JsonSerializer.DeserializeAsync<Response>(
-                    stream,
-                    new System.Text.Json.JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition =
-                            System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true,
-                    }
-                );
+                Response responsemsg = null;
+                try
+                {
+                    responsemsg = await System.Text.Json.JsonSerializer.DeserializeAsync<Response>(
+                        stream,
+                        new System.Text.Json.JsonSerializerOptions
+                        {
+                            DefaultIgnoreCondition =
+                                System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                            PropertyNameCaseInsensitive = true,
+                        }
+                    );
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "DeleteStop")
                 {
@@ -763,15 +777,22 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             }
             else
             {
-                var responsemsg = await System.Text.Json.JsonSerializer.DeserializeAsync<Response>(
-                    stream,
-                    new System.Text.Json.JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition =
-                            System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true,
-                    }
-                );
+                Response responsemsg = null;
+                try
+                {
+                    responsemsg = await System.Text.Json.JsonSerializer.DeserializeAsync<Response>(
+                        stream,
+                        new System.Text.Json.JsonSerializerOptions
+                        {
+                            DefaultIgnoreCondition =
+                                System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                            PropertyNameCaseInsensitive = true,
+                        }
+                    );
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "NotFound")
                 {

@@ -1086,11 +1086,18 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             else
             {
 
-                var datam = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                Response datam = null;
+                try
                 {
-                    DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    datam = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (datam?.Message == "DeleteStop")
                 {
@@ -1212,11 +1219,18 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             else
             {
 
-                var datam = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                Response datam = null;
+                try
                 {
-                    DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    datam = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (datam?.Message == "DeleteStop")
                 {
@@ -1277,11 +1291,18 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             else
             {
 
-                var datam = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                Response datam = null;
+                try
                 {
-                    DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    datam = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 // Revert treats only NotFound as a specific error; other failure messages fall
                 // through to the generic popup.

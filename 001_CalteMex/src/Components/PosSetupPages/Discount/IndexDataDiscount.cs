@@ -1230,7 +1230,14 @@ namespace CalteMex.Components.PosSetupPages.Discount
             }
             else
             {
-                Response result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                Response result = null;
+                try
+                {
+                    result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                }
+                catch (JsonException)
+                {
+                }
                 if (result?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1323,7 +1330,14 @@ namespace CalteMex.Components.PosSetupPages.Discount
             }
             else
             {
-                Response result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                Response result = null;
+                try
+                {
+                    result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                }
+                catch (JsonException)
+                {
+                }
                 if (result?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1369,7 +1383,14 @@ namespace CalteMex.Components.PosSetupPages.Discount
                 await JS.InvokeVoidAsync("PopUpSuccess");
                 return;
             }
-            Response result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+            Response result = null;
+            try
+            {
+                result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+            }
+            catch (JsonException)
+            {
+            }
             if (result?.Message == "NotFound")
             {
                 await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");

@@ -1083,13 +1083,20 @@ public class PIndexDataThermalFormat<TModel> : BasePage
 		}
 		else
 		{
-			Response? responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-					 stream,
-					 new System.Text.Json.JsonSerializerOptions
-					 {
-						 DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-						 PropertyNameCaseInsensitive = true
-					 });
+			Response? responsemsg = null;
+			try
+			{
+				responsemsg = await JsonSerializer.DeserializeAsync<Response>(
+						 stream,
+						 new System.Text.Json.JsonSerializerOptions
+						 {
+							 DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+							 PropertyNameCaseInsensitive = true
+						 });
+			}
+			catch (JsonException)
+			{
+			}
 			// Error हुआ तो error डालो
 
 			if (responsemsg?.Message == "DeleteStop")
@@ -1191,13 +1198,20 @@ public class PIndexDataThermalFormat<TModel> : BasePage
 		}
 		else
 		{
-			Response? responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-					 stream,
-					 new System.Text.Json.JsonSerializerOptions
-					 {
-						 DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-						 PropertyNameCaseInsensitive = true
-					 });
+			Response? responsemsg = null;
+			try
+			{
+				responsemsg = await JsonSerializer.DeserializeAsync<Response>(
+						 stream,
+						 new System.Text.Json.JsonSerializerOptions
+						 {
+							 DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+							 PropertyNameCaseInsensitive = true
+						 });
+			}
+			catch (JsonException)
+			{
+			}
 			// Error हुआ तो error डालो
 
 			if (responsemsg?.Message == "DeleteStop")
@@ -1239,13 +1253,20 @@ public class PIndexDataThermalFormat<TModel> : BasePage
 		}
 		else
 		{
-			Response? responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-					 stream,
-					 new System.Text.Json.JsonSerializerOptions
-					 {
-						 DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-						 PropertyNameCaseInsensitive = true
-					 });
+			Response? responsemsg = null;
+			try
+			{
+				responsemsg = await JsonSerializer.DeserializeAsync<Response>(
+						 stream,
+						 new System.Text.Json.JsonSerializerOptions
+						 {
+							 DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+							 PropertyNameCaseInsensitive = true
+						 });
+			}
+			catch (JsonException)
+			{
+			}
 			// Error हुआ तो error डालो
 			if (responsemsg?.Message == "NotFound")
 			{

@@ -991,7 +991,14 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                PelmeNia.OtherMethods.Response responsemsg = null;
+                try
+                {
+                    responsemsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                }
+                catch (JsonException)
+                {
+                }
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1094,7 +1101,14 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                PelmeNia.OtherMethods.Response responsemsg = null;
+                try
+                {
+                    responsemsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                }
+                catch (JsonException)
+                {
+                }
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1142,7 +1156,14 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                PelmeNia.OtherMethods.Response responsemsg = null;
+                try
+                {
+                    responsemsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                }
+                catch (JsonException)
+                {
+                }
                 if (responsemsg?.Message == "NotFound")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");

@@ -469,11 +469,18 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                var result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                Response result = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 // Each known server message gets its own text, and anything else gets the generic
                 // popup.
                 if (result?.Message == "DeleteStop")
@@ -581,11 +588,18 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                var result1 = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                Response result1 = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    result1 = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 if (result1?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -634,11 +648,18 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                var result1 = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                Response result1 = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    result1 = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 if (result1?.Message == "NotFound")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");

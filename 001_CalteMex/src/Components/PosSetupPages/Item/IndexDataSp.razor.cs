@@ -1032,13 +1032,20 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                var errorData = await JsonSerializer.DeserializeAsync<Response>(
-                stream,
-                new JsonSerializerOptions
+                Response errorData = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    errorData = await JsonSerializer.DeserializeAsync<Response>(
+                    stream,
+                    new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (errorData?.Message == "DeleteStop")
                 {
@@ -1170,13 +1177,20 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                var errorData = await JsonSerializer.DeserializeAsync<Response>(
-                stream,
-                new JsonSerializerOptions
+                Response errorData = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    errorData = await JsonSerializer.DeserializeAsync<Response>(
+                    stream,
+                    new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (errorData?.Message == "DeleteStop")
                 {
@@ -1231,13 +1245,20 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                var errorData = await JsonSerializer.DeserializeAsync<Response>(
-                stream,
-                new JsonSerializerOptions
+                Response errorData = null;
+                try
                 {
-                    DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    errorData = await JsonSerializer.DeserializeAsync<Response>(
+                    stream,
+                    new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (errorData?.Message == "NotFound")
                 {

@@ -996,7 +996,14 @@ public class PIndexDataMrCrMap<TModel> : BasePage
         }
         else
         {
-            var responsemsg = await JsonSerializer.DeserializeAsync<Response>(content, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+            Response responsemsg = null;
+            try
+            {
+                responsemsg = await JsonSerializer.DeserializeAsync<Response>(content, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+            }
+            catch (JsonException)
+            {
+            }
             if (responsemsg?.Message == "DeleteStop")
             {
                 await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1103,7 +1110,14 @@ public class PIndexDataMrCrMap<TModel> : BasePage
         }
         else
         {
-            var responsemsg = await JsonSerializer.DeserializeAsync<Response>(content, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+            Response responsemsg = null;
+            try
+            {
+                responsemsg = await JsonSerializer.DeserializeAsync<Response>(content, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+            }
+            catch (JsonException)
+            {
+            }
             if (responsemsg?.Message == "DeleteStop")
             {
                 await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1150,7 +1164,14 @@ public class PIndexDataMrCrMap<TModel> : BasePage
         }
         else
         {
-            var responsemsg = await JsonSerializer.DeserializeAsync<Response>(content, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+            Response responsemsg = null;
+            try
+            {
+                responsemsg = await JsonSerializer.DeserializeAsync<Response>(content, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+            }
+            catch (JsonException)
+            {
+            }
             if (responsemsg?.Message == "NotFound")
             {
                 await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");

@@ -1017,7 +1017,14 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             }
             else
             {
-                Response? responsemsg = await JsonSerializer.DeserializeAsync<Response?>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                Response? responsemsg = null;
+                try
+                {
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response?>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                }
+                catch (JsonException)
+                {
+                }
 
                 // The server message is mapped to a user-facing text. Anything unmapped, including
                 // an empty or unreadable body, shows the generic error popup.
@@ -1128,7 +1135,14 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             }
             else
             {
-                Response? responsemsg = await JsonSerializer.DeserializeAsync<Response?>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                Response? responsemsg = null;
+                try
+                {
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response?>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "DeleteStop")
                 {
@@ -1175,7 +1189,14 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             }
             else
             {
-                Response? responsemsg = await JsonSerializer.DeserializeAsync<Response?>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                Response? responsemsg = null;
+                try
+                {
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response?>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "NotFound")
                 {

@@ -545,13 +545,20 @@ public partial class IndexDataPos<TModel> : BasePage
         }
         else
         {
-            var message = await JsonSerializer.DeserializeAsync<Response>(
-                content,
-                new JsonSerializerOptions
-                {
-                    DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+            Response message = null;
+            try
+            {
+                message = await JsonSerializer.DeserializeAsync<Response>(
+                    content,
+                    new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+            }
+            catch (JsonException)
+            {
+            }
 
             // "VerifedItem" is matched exactly as spelled here, so it has to match the API text
             // letter for letter.
@@ -703,13 +710,20 @@ public partial class IndexDataPos<TModel> : BasePage
         }
         else
         {
-            var message = await JsonSerializer.DeserializeAsync<Response>(
-                content,
-                new JsonSerializerOptions
-                {
-                    DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+            Response message = null;
+            try
+            {
+                message = await JsonSerializer.DeserializeAsync<Response>(
+                    content,
+                    new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+            }
+            catch (JsonException)
+            {
+            }
 
             if (message?.Message == "DeleteStop")
             {
@@ -769,13 +783,20 @@ public partial class IndexDataPos<TModel> : BasePage
         }
         else
         {
-            var message = await JsonSerializer.DeserializeAsync<Response>(
-                content,
-                new JsonSerializerOptions
-                {
-                    DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+            Response message = null;
+            try
+            {
+                message = await JsonSerializer.DeserializeAsync<Response>(
+                    content,
+                    new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+            }
+            catch (JsonException)
+            {
+            }
 
             // Revert maps only "NotFound" to its own text. Every other failure shows the generic
             // popup.

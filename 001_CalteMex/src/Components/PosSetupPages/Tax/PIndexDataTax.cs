@@ -415,11 +415,18 @@ namespace CalteMex.Components.PosSetupPages.Tax
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(resstream, new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(resstream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 // Server messages are mapped to user texts in this order. Any other message, or an
                 // empty body, shows the generic error popup.
                 if (responsemsg?.Message == "DeleteStop")
@@ -516,11 +523,18 @@ namespace CalteMex.Components.PosSetupPages.Tax
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(resstream, new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(resstream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
 
                 if (responsemsg?.Message == "DeleteStop")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -560,11 +574,18 @@ namespace CalteMex.Components.PosSetupPages.Tax
             }
             else
             {
-                var responsemsg = await JsonSerializer.DeserializeAsync<Response>(resstream, new JsonSerializerOptions
+                Response responsemsg = null;
+                try
                 {
-                    DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                    PropertyNameCaseInsensitive = true
-                });
+                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(resstream, new JsonSerializerOptions
+                    {
+                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                catch (JsonException)
+                {
+                }
                 if (responsemsg?.Message == "NotFound")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
                 else await JS.InvokeVoidAsync("PopUpError");
