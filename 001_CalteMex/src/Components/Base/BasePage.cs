@@ -109,6 +109,23 @@ namespace CalteMex.Components.Base
         }
 
         /// <summary>
+        /// The Response a refused call sends back. A body that is empty or not JSON (a plain error
+        /// page, say) gives null, so the caller's message checks fall through to its general error.
+        /// </summary>
+        protected static async Task<PelmeNia.OtherMethods.Response?> ReadFailureAsync(Stream body)
+        {
+            try
+            {
+                return await System.Text.Json.JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(body,
+                    new System.Text.Json.JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+            }
+            catch (System.Text.Json.JsonException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Scans every loaded assembly; the first name match wins, ignoring case and namespace, so
         /// two classes with the same name resolve to whichever comes first.
         /// </summary>

@@ -568,20 +568,9 @@ namespace CalteMex.Components.GenericPages
             }
             else
             {
-                // A failure body that is not valid JSON makes DeserializeAsync throw; the message
-                // then stays null and the general error is shown.
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                // A failure body that is not valid JSON gives no message, so the general error is
+                // shown.
+                var responsemsg = await ReadFailureAsync(responseStream);
 
                 if (responsemsg?.Message == "DeleteStop")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -711,18 +700,7 @@ namespace CalteMex.Components.GenericPages
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(responseStream);
 
                 if (responsemsg?.Message == "DeleteStop")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -776,18 +754,7 @@ namespace CalteMex.Components.GenericPages
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(responseStream);
 
                 if (responsemsg?.Message == "NotFound")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");

@@ -991,18 +991,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1100,18 +1089,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             {
                 // The failure messages match the soft-delete ones in DeleteTempBulk. Any unknown
                 // message falls back to the generic popup.
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1149,18 +1127,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
                 // Revert explains only "NotFound". Every other failure shows the generic popup.
                 if (responsemsg?.Message == "NotFound")
                 {

@@ -471,18 +471,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                Response? responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(responseStream);
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -583,18 +572,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                Response? responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(responseStream);
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -639,18 +617,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                Response? responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(responseStream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(responseStream);
                 if (responsemsg?.Message == "NotFound")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");

@@ -963,19 +963,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             else
             {
 
-                PelmeNia.OtherMethods.Response errormsg = null;
-                try
-                {
-                    errormsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream,
-                        new JsonSerializerOptions
-                        {
-                            DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                            PropertyNameCaseInsensitive = true
-                        });
-                }
-                catch (JsonException)
-                {
-                }
+                var errormsg = await ReadFailureAsync(stream);
                 // "DeleteStop", "VerifedItem" and "NotFound" are the exact server message strings,
                 // spelling included. Any other failure shows the generic popup.
                 if (errormsg?.Message == "DeleteStop")
@@ -1069,19 +1057,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                PelmeNia.OtherMethods.Response errormsg = null;
-                try
-                {
-                    errormsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream,
-                        new JsonSerializerOptions
-                        {
-                            DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                            PropertyNameCaseInsensitive = true
-                        });
-                }
-                catch (JsonException)
-                {
-                }
+                var errormsg = await ReadFailureAsync(stream);
                 if (errormsg?.Message == "DeleteStop")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
                 else if (errormsg?.Message == "VerifedItem")
@@ -1122,19 +1098,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             }
             else
             {
-                PelmeNia.OtherMethods.Response errormsg = null;
-                try
-                {
-                    errormsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream,
-                        new JsonSerializerOptions
-                        {
-                            DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                            PropertyNameCaseInsensitive = true
-                        });
-                }
-                catch (JsonException)
-                {
-                }
+                var errormsg = await ReadFailureAsync(stream);
                 if (errormsg?.Message == "NotFound")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
                 else

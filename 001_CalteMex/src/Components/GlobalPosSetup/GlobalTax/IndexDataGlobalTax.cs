@@ -552,22 +552,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await System.Text.Json.JsonSerializer.DeserializeAsync<Response>(
-                        stream,
-                        new System.Text.Json.JsonSerializerOptions
-                        {
-                            DefaultIgnoreCondition =
-                                System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                            PropertyNameCaseInsensitive = true,
-                        }
-                    );
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
 
                 if (responsemsg?.Message == "DeleteStop")
                 {
@@ -706,22 +691,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await System.Text.Json.JsonSerializer.DeserializeAsync<Response>(
-                        stream,
-                        new System.Text.Json.JsonSerializerOptions
-                        {
-                            DefaultIgnoreCondition =
-                                System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                            PropertyNameCaseInsensitive = true,
-                        }
-                    );
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
 
                 if (responsemsg?.Message == "DeleteStop")
                 {
@@ -777,22 +747,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalTax
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await System.Text.Json.JsonSerializer.DeserializeAsync<Response>(
-                        stream,
-                        new System.Text.Json.JsonSerializerOptions
-                        {
-                            DefaultIgnoreCondition =
-                                System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                            PropertyNameCaseInsensitive = true,
-                        }
-                    );
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
 
                 if (responsemsg?.Message == "NotFound")
                 {

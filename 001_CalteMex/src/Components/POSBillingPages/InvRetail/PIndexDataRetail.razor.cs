@@ -1086,18 +1086,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             else
             {
 
-                Response datam = null;
-                try
-                {
-                    datam = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var datam = await ReadFailureAsync(stream);
 
                 if (datam?.Message == "DeleteStop")
                 {
@@ -1219,18 +1208,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             else
             {
 
-                Response datam = null;
-                try
-                {
-                    datam = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var datam = await ReadFailureAsync(stream);
 
                 if (datam?.Message == "DeleteStop")
                 {
@@ -1291,18 +1269,7 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             else
             {
 
-                Response datam = null;
-                try
-                {
-                    datam = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var datam = await ReadFailureAsync(stream);
 
                 // Revert treats only NotFound as a specific error; other failure messages fall
                 // through to the generic popup.

@@ -1230,14 +1230,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
             }
             else
             {
-                Response result = null;
-                try
-                {
-                    result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-                }
-                catch (JsonException)
-                {
-                }
+                var result = await ReadFailureAsync(stream);
                 if (result?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1330,14 +1323,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
             }
             else
             {
-                Response result = null;
-                try
-                {
-                    result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-                }
-                catch (JsonException)
-                {
-                }
+                var result = await ReadFailureAsync(stream);
                 if (result?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1383,14 +1369,7 @@ namespace CalteMex.Components.PosSetupPages.Discount
                 await JS.InvokeVoidAsync("PopUpSuccess");
                 return;
             }
-            Response result = null;
-            try
-            {
-                result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-            }
-            catch (JsonException)
-            {
-            }
+            var result = await ReadFailureAsync(stream);
             if (result?.Message == "NotFound")
             {
                 await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");

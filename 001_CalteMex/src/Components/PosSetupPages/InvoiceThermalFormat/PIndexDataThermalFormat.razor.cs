@@ -1083,20 +1083,7 @@ public class PIndexDataThermalFormat<TModel> : BasePage
 		}
 		else
 		{
-			Response? responsemsg = null;
-			try
-			{
-				responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-						 stream,
-						 new System.Text.Json.JsonSerializerOptions
-						 {
-							 DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-							 PropertyNameCaseInsensitive = true
-						 });
-			}
-			catch (JsonException)
-			{
-			}
+			var responsemsg = await ReadFailureAsync(stream);
 			// Error हुआ तो error डालो
 
 			if (responsemsg?.Message == "DeleteStop")
@@ -1198,20 +1185,7 @@ public class PIndexDataThermalFormat<TModel> : BasePage
 		}
 		else
 		{
-			Response? responsemsg = null;
-			try
-			{
-				responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-						 stream,
-						 new System.Text.Json.JsonSerializerOptions
-						 {
-							 DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-							 PropertyNameCaseInsensitive = true
-						 });
-			}
-			catch (JsonException)
-			{
-			}
+			var responsemsg = await ReadFailureAsync(stream);
 			// Error हुआ तो error डालो
 
 			if (responsemsg?.Message == "DeleteStop")
@@ -1253,20 +1227,7 @@ public class PIndexDataThermalFormat<TModel> : BasePage
 		}
 		else
 		{
-			Response? responsemsg = null;
-			try
-			{
-				responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-						 stream,
-						 new System.Text.Json.JsonSerializerOptions
-						 {
-							 DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-							 PropertyNameCaseInsensitive = true
-						 });
-			}
-			catch (JsonException)
-			{
-			}
+			var responsemsg = await ReadFailureAsync(stream);
 			// Error हुआ तो error डालो
 			if (responsemsg?.Message == "NotFound")
 			{

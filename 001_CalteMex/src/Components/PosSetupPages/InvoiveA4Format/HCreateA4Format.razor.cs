@@ -145,19 +145,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
                 // The body stream was read before the status check and is only parsed here. Names
                 // match case-insensitively, and a body that deserializes to null skips the
                 // duplicate handling.
-                Response res = null;
-                try
-                {
-                    res = await System.Text.Json.JsonSerializer.DeserializeAsync<Response>(jsonString, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                    // An empty or non-JSON body is handled like a null result.
-                }
+                var res = await ReadFailureAsync(jsonString);
                 // On "Duplicate", each Errors entry is treated as a property name and its message
                 // and attached to that field in the form.
                 if (res?.Message == "Duplicate")

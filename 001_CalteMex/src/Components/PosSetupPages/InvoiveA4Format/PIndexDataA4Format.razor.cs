@@ -991,14 +991,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             }
             else
             {
-                PelmeNia.OtherMethods.Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1101,14 +1094,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             }
             else
             {
-                PelmeNia.OtherMethods.Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
                 if (responsemsg?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1156,14 +1142,7 @@ namespace CalteMex.Components.PosSetupPages.InvoiveA4Format
             }
             else
             {
-                PelmeNia.OtherMethods.Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<PelmeNia.OtherMethods.Response>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
                 if (responsemsg?.Message == "NotFound")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");

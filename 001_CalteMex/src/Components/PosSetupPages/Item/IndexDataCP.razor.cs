@@ -469,18 +469,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response result = null;
-                try
-                {
-                    result = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var result = await ReadFailureAsync(stream);
                 // Each known server message gets its own text, and anything else gets the generic
                 // popup.
                 if (result?.Message == "DeleteStop")
@@ -588,18 +577,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response result1 = null;
-                try
-                {
-                    result1 = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var result1 = await ReadFailureAsync(stream);
                 if (result1?.Message == "DeleteStop")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -648,18 +626,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response result1 = null;
-                try
-                {
-                    result1 = await JsonSerializer.DeserializeAsync<Response>(stream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var result1 = await ReadFailureAsync(stream);
                 if (result1?.Message == "NotFound")
                 {
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");

@@ -525,20 +525,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-                    content,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(content);
 
                 if (responsemsg?.Message == "DeleteStop")
                 {
@@ -670,20 +657,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-                    content,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(content);
 
                 if (responsemsg?.Message == "DeleteStop")
                 {
@@ -744,20 +718,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(
-                    content,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(content);
 
                 if (responsemsg?.Message == "NotFound")
                 {

@@ -1032,20 +1032,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response errorData = null;
-                try
-                {
-                    errorData = await JsonSerializer.DeserializeAsync<Response>(
-                    stream,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var errorData = await ReadFailureAsync(stream);
 
                 if (errorData?.Message == "DeleteStop")
                 {
@@ -1177,20 +1164,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response errorData = null;
-                try
-                {
-                    errorData = await JsonSerializer.DeserializeAsync<Response>(
-                    stream,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var errorData = await ReadFailureAsync(stream);
 
                 if (errorData?.Message == "DeleteStop")
                 {
@@ -1245,20 +1219,7 @@ namespace CalteMex.Components.PosSetupPages.Item
             }
             else
             {
-                Response errorData = null;
-                try
-                {
-                    errorData = await JsonSerializer.DeserializeAsync<Response>(
-                    stream,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var errorData = await ReadFailureAsync(stream);
 
                 if (errorData?.Message == "NotFound")
                 {

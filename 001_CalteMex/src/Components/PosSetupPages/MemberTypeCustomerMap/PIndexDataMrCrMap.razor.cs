@@ -996,14 +996,7 @@ public class PIndexDataMrCrMap<TModel> : BasePage
         }
         else
         {
-            Response responsemsg = null;
-            try
-            {
-                responsemsg = await JsonSerializer.DeserializeAsync<Response>(content, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-            }
-            catch (JsonException)
-            {
-            }
+            var responsemsg = await ReadFailureAsync(content);
             if (responsemsg?.Message == "DeleteStop")
             {
                 await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1110,14 +1103,7 @@ public class PIndexDataMrCrMap<TModel> : BasePage
         }
         else
         {
-            Response responsemsg = null;
-            try
-            {
-                responsemsg = await JsonSerializer.DeserializeAsync<Response>(content, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-            }
-            catch (JsonException)
-            {
-            }
+            var responsemsg = await ReadFailureAsync(content);
             if (responsemsg?.Message == "DeleteStop")
             {
                 await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -1164,14 +1150,7 @@ public class PIndexDataMrCrMap<TModel> : BasePage
         }
         else
         {
-            Response responsemsg = null;
-            try
-            {
-                responsemsg = await JsonSerializer.DeserializeAsync<Response>(content, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-            }
-            catch (JsonException)
-            {
-            }
+            var responsemsg = await ReadFailureAsync(content);
             if (responsemsg?.Message == "NotFound")
             {
                 await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");

@@ -1017,14 +1017,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             }
             else
             {
-                Response? responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response?>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
 
                 // The server message is mapped to a user-facing text. Anything unmapped, including
                 // an empty or unreadable body, shows the generic error popup.
@@ -1135,14 +1128,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             }
             else
             {
-                Response? responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response?>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
 
                 if (responsemsg?.Message == "DeleteStop")
                 {
@@ -1189,14 +1175,7 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             }
             else
             {
-                Response? responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response?>(stream, new JsonSerializerOptions { DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, PropertyNameCaseInsensitive = true });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(stream);
 
                 if (responsemsg?.Message == "NotFound")
                 {

@@ -545,20 +545,7 @@ public partial class IndexDataPos<TModel> : BasePage
         }
         else
         {
-            Response message = null;
-            try
-            {
-                message = await JsonSerializer.DeserializeAsync<Response>(
-                    content,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-            }
-            catch (JsonException)
-            {
-            }
+            var message = await ReadFailureAsync(content);
 
             // "VerifedItem" is matched exactly as spelled here, so it has to match the API text
             // letter for letter.
@@ -710,20 +697,7 @@ public partial class IndexDataPos<TModel> : BasePage
         }
         else
         {
-            Response message = null;
-            try
-            {
-                message = await JsonSerializer.DeserializeAsync<Response>(
-                    content,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-            }
-            catch (JsonException)
-            {
-            }
+            var message = await ReadFailureAsync(content);
 
             if (message?.Message == "DeleteStop")
             {
@@ -783,20 +757,7 @@ public partial class IndexDataPos<TModel> : BasePage
         }
         else
         {
-            Response message = null;
-            try
-            {
-                message = await JsonSerializer.DeserializeAsync<Response>(
-                    content,
-                    new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-            }
-            catch (JsonException)
-            {
-            }
+            var message = await ReadFailureAsync(content);
 
             // Revert maps only "NotFound" to its own text. Every other failure shows the generic
             // popup.

@@ -415,18 +415,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(resstream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(resstream);
                 // Server messages are mapped to user texts in this order. Any other message, or an
                 // empty body, shows the generic error popup.
                 if (responsemsg?.Message == "DeleteStop")
@@ -523,18 +512,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(resstream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(resstream);
 
                 if (responsemsg?.Message == "DeleteStop")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry, Can't be Del !");
@@ -574,18 +552,7 @@ namespace CalteMex.Components.PosSetupPages.Tax
             }
             else
             {
-                Response responsemsg = null;
-                try
-                {
-                    responsemsg = await JsonSerializer.DeserializeAsync<Response>(resstream, new JsonSerializerOptions
-                    {
-                        DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull,
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                catch (JsonException)
-                {
-                }
+                var responsemsg = await ReadFailureAsync(resstream);
                 if (responsemsg?.Message == "NotFound")
                     await JS.InvokeVoidAsync("ErrorMessage", "Entry Could not be Found !");
                 else await JS.InvokeVoidAsync("PopUpError");
