@@ -27,13 +27,15 @@ public sealed class GenericArea : IApiArea
                 lock (db.Lock) return Paged(db, ctx, model, Listed(db, model, compId, isDeleted), pageSize, pageNo);
             });
 
-        // Body = a model row whose filled fields are the filters (strings: contains; others: equal).
-        app.MapPost("{model}/TableSearch", async (string model, int? pageSelectedNum, int? pageSize, bool? isDeleted, HttpContext ctx, DataStore db) =>
+        // Body = a model row whose filled fields are the filters (strings: contains; others: equal);
+        // itemId (the price lists of one item) keeps the rows whose Fk_Item_Name is that item.
+        app.MapPost("{model}/TableSearch", async (string model, int? pageSelectedNum, int? pageSize, bool? isDeleted, string? itemId, HttpContext ctx, DataStore db) =>
         {
             var filter = await Json.ReadBody(ctx.Request) as JsonObject ?? new JsonObject();
             var compId = Scope(ctx, filter.Str("CompId"));
             lock (db.Lock)
-                return Paged(db, ctx, model, Listed(db, model, compId, isDeleted ?? false).Where(r => TableMatch(r, filter, model)),
+                return Paged(db, ctx, model, Listed(db, model, compId, isDeleted ?? false)
+                    .Where(r => TableMatch(r, filter, model) && (string.IsNullOrEmpty(itemId) || Same(r.Str("Fk_Item_Name"), itemId))),
                     pageSize ?? 0, pageSelectedNum ?? 0);
         });
 

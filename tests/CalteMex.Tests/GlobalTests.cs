@@ -204,6 +204,7 @@ public class GlobalTests : AppTest
             Assert.Single(cut.FindAll("#TabItemIndexCt5 a[id^='EditBtn']"));
         }, Wait);
         Assert.Contains("210", cut.Find("#TabItemIndexCt5").TextContent);
+        PriceListSearchesKeepToTheItem(cut, costRows: 2, sellingRows: 1);
 
         await cut.InvokeAsync(() => cut.Find("#SRPAfterTax").Change("0"));
         await cut.InvokeAsync(() => cut.Find("#TabItemIndexCt5 a[id^='EditBtn']").Click());

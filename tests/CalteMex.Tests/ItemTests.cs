@@ -146,6 +146,7 @@ public class ItemTests : AppTest
             Assert.Equal(2, cut.FindAll("#TabItemIndexCt4 a[id='EditBtn-item.Id']").Count);
             Assert.Single(cut.FindAll("#TabItemIndexCt5 a[id='EditBtn-item.Id']"));
         }, Wait);
+        PriceListSearchesKeepToTheItem(cut, costRows: 2, sellingRows: 1);
         await cut.InvokeAsync(() => cut.Find("#SRPAfterTax").Change("0"));
         await cut.InvokeAsync(() => cut.Find("#TabItemIndexCt5 a[id='EditBtn-item.Id']").Click());
         cut.WaitForAssertion(() => Assert.Equal("210", cut.Find("#SRPAfterTax").GetAttribute("value")), Wait);

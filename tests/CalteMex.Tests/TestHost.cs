@@ -92,6 +92,24 @@ public abstract class AppTest : BunitContext
         return cut;
     }
 
+    /// <summary>
+    /// Runs the table search of an item's cost price (tab 4) and selling price (tab 5) lists with empty boxes:
+    /// each must still list only that item's prices.
+    /// </summary>
+    protected static void PriceListSearchesKeepToTheItem(IRenderedComponent<Routes> cut, int costRows, int sellingRows)
+    {
+        var wait = TimeSpan.FromSeconds(10);
+        cut.WaitForAssertion(() => cut.Find("#TabItemIndexCt4 #SearchRightSolidBtn").Click(), wait);
+        cut.WaitForAssertion(() => cut.Find("#TabItemIndexCt5 #SearchRightSolidBtn").Click(), wait);
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Table Search", cut.Find("#TabItemIndexCt4").TextContent);
+            Assert.Contains("Table Search", cut.Find("#TabItemIndexCt5").TextContent);
+            Assert.Equal(costRows, cut.FindAll("#TabItemIndexCt4 a[id^='EditBtn']").Count);
+            Assert.Equal(sellingRows, cut.FindAll("#TabItemIndexCt5 a[id^='EditBtn']").Count);
+        }, wait);
+    }
+
     private sealed class StorageGet : JSRuntimeInvocationHandlerBase<string>
     {
         private readonly Dictionary<string, string> _storage;

@@ -226,7 +226,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             var http = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             // The page and size come from args, while the deleted flag comes from the current list
             // mode, so a search stays inside the live or the deleted view.
-            var response = await http.PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}", args.Model);
+            var response = await http.PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}&ItemId={ItemId}", args.Model);
 
             if (response.IsSuccessStatusCode)
             {

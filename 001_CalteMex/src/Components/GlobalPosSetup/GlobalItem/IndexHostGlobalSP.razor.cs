@@ -270,7 +270,7 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             _lastTableSearchArgs = args;
 
             var response = await (await ApiFactory.CreateClient(GetApiName(ClassName), false, true))
-                .PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}", args.Model);
+                .PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}&ItemId={ItemId}", args.Model);
 
 
             if (response.IsSuccessStatusCode)

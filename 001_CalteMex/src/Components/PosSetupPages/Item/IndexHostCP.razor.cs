@@ -243,9 +243,9 @@ namespace CalteMex.Components.PosSetupPages.Item
             var clientFactory = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
             // The search posts to the route for ClassName, and the body carries the column
-            // criteria; no item id goes with the request.
+            // criteria; the item id keeps it to this item's prices.
             HttpResponseMessage response = await clientFactory.PostAsJsonAsync(
-                $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}",
+                $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}&ItemId={ItemId}",
                 args.Model
             );
 

@@ -239,7 +239,7 @@ namespace CalteMex.Components.PosSetupPages.Item
 
             var api = await ApiFactory.CreateClient(GetApiName(ClassName));
             var res = await api.PostAsJsonAsync(
-                $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}",
+                $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}&ItemId={ItemId}",
                 args.Model);
 
             if (res.IsSuccessStatusCode)
