@@ -612,6 +612,14 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             if (_previousClassName != ClassName)
             {
                 _previousClassName = ClassName;
+                // Rows, paging and search of the model shown before do not fit the new one.
+                PagedResult = null;
+                IsDeletedList = false;
+                PgNo = 1;
+                PgSize = 25;
+                csIndexSearch = new CsIndexSearch();
+                SearchControls.Clear();
+                SelectedFieldName = string.Empty;
 
                 RefreshModelMetadata(ClassName);
 
