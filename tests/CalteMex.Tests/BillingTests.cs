@@ -274,6 +274,7 @@ public class BillingTests : AppTest
         Assert.DoesNotContain(cut.FindAll("#IndexTable tbody tr"), r => HasCell(r, inv));
         await cut.InvokeAsync(() => cut.Find("#DateList-BnID").Click());
         cut.WaitForAssertion(() => Assert.NotNull(Row()), Wait);
+        TableSearchOffline(cut);
 
         await cut.InvokeAsync(() => Row().QuerySelector("i.CT-EditFileLine")!.ParentElement!.Click());
         Assert.Contains($"/editretail/billing/C1001/BLPOS1/PT1/ST1/{bill.TblBillCustomerInfo.Id}/PA3", Nav.Uri);

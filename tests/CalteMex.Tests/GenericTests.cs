@@ -120,6 +120,7 @@ public class GenericTests : AppTest
             Assert.Contains("Table Search", cut.Find("#CommonPg").TextContent);
             Assert.Single(cut.FindAll("#IndexTable tbody tr"));
         }, Wait);
+        TableSearchOffline(cut);
 
         await Act(cut, () => cut.Find("#SerachDataBtn").Click());
         await Act(cut, () => cut.Find("#DateSearchID").Submit());

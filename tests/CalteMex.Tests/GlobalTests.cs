@@ -65,6 +65,7 @@ public class GlobalTests : AppTest
             Assert.Contains("Global GST 12%", cut.Find("#IndexTable").TextContent);
             Assert.DoesNotContain("Today GTax", cut.Find("#IndexTable").TextContent);
         }, Wait);
+        TableSearchOffline(cut);
 
         await cut.InvokeAsync(() => cut.Find("#CreateBtn").Click());
         Assert.Contains("/createglobaltax/glitemtax/C1001", Uri);
@@ -133,6 +134,7 @@ public class GlobalTests : AppTest
         cut.WaitForAssertion(() => Assert.Contains("Date Search", cut.Find("#CommonPg").TextContent), Wait);
         await cut.InvokeAsync(() => cut.Find("#SerachDataBtn").Click());
         cut.WaitForAssertion(() => Assert.DoesNotContain("Today Global Item", cut.Find("#IndexTable").TextContent), Wait);
+        TableSearchOffline(cut);
 
         await cut.InvokeAsync(() => cut.Find("#DeletePBtn").Click());
         cut.WaitForAssertion(() => Assert.DoesNotContain("Basmati Rice 1kg", cut.Find("#CommonPg").TextContent), Wait);
@@ -205,6 +207,8 @@ public class GlobalTests : AppTest
         }, Wait);
         Assert.Contains("210", cut.Find("#TabItemIndexCt5").TextContent);
         PriceListSearchesKeepToTheItem(cut, costRows: 2, sellingRows: 1);
+        TableSearchOffline(cut, "#TabItemIndexCt4 ");
+        TableSearchOffline(cut, "#TabItemIndexCt5 ");
 
         await cut.InvokeAsync(() => cut.Find("#SRPAfterTax").Change("0"));
         await cut.InvokeAsync(() => cut.Find("#TabItemIndexCt5 a[id^='EditBtn']").Click());

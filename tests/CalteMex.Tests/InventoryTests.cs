@@ -86,6 +86,7 @@ public class InventoryTests : AppTest
             Assert.Contains("Date Search", cut.Find("#CommonPg").TextContent);
             Assert.Contains("in-listed", Rows(cut));
         }, Wait);
+        TableSearchOffline(cut);
 
         await cut.InvokeAsync(() => cut.Find($"#DetailBtn-{listed.Id}").Click());
         cut.WaitForAssertion(() => Assert.Contains("in-listed", cut.Find("#DetailTable").TextContent), Wait);

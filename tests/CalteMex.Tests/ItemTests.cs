@@ -147,6 +147,8 @@ public class ItemTests : AppTest
             Assert.Single(cut.FindAll("#TabItemIndexCt5 a[id='EditBtn-item.Id']"));
         }, Wait);
         PriceListSearchesKeepToTheItem(cut, costRows: 2, sellingRows: 1);
+        TableSearchOffline(cut, "#TabItemIndexCt4 ");
+        TableSearchOffline(cut, "#TabItemIndexCt5 ");
         await cut.InvokeAsync(() => cut.Find("#SRPAfterTax").Change("0"));
         await cut.InvokeAsync(() => cut.Find("#TabItemIndexCt5 a[id='EditBtn-item.Id']").Click());
         cut.WaitForAssertion(() => Assert.Equal("210", cut.Find("#SRPAfterTax").GetAttribute("value")), Wait);

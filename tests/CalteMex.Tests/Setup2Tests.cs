@@ -404,6 +404,7 @@ public class Setup2Tests : AppTest
         cut.WaitForAssertion(() => { Assert.Contains("Table Search", cut.Markup); Assert.Single(cut.FindAll("#IndexTable tbody tr")); }, Wait);
         await Click(() => cut.Find("#TableList-BnID"));
         cut.WaitForAssertion(() => { Assert.DoesNotContain("Table Search", cut.Markup); line(); }, Wait);
+        TableSearchOffline(cut);
 
         await Change(() => cut.FindAll("select").First(s => s.QuerySelector("option[value='50']") != null), "50");
         cut.WaitForAssertion(() => Assert.Equal("50", cut.Find("option[selected]").GetAttribute("value")), Wait);

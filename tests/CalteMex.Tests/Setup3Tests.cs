@@ -198,6 +198,7 @@ public class Setup3Tests : AppTest
         On(cut, "#SerachDataBtn", e => e.Click());
         await Task.Delay(300);
         Assert.Contains("Date Search", cut.Find("#CommonPg").TextContent);
+        TableSearchOffline(cut);
 
         On(cut, $"#StarMarkBtn-{f.Id}", e => e.Click());
         cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll($"#UnstarMarkBtn-{f.Id}")), Wait);

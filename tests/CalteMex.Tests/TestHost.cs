@@ -53,8 +53,13 @@ public abstract class AppTest : BunitContext
         Services.AddSingleton<IConfiguration>(config);
         CalteMex.Host.Program.AddAppServices(Services, config);
         Services.ConfigureAll<HttpClientFactoryOptions>(o =>
-            o.HttpMessageHandlerBuilderActions.Add(b => b.PrimaryHandler = api.Server.CreateHandler()));
+            o.HttpMessageHandlerBuilderActions.Add(b => b.PrimaryHandler = new Network(this, api.Server.CreateHandler())));
     }
+
+    /// <summary>
+    /// While set, every table search call fails as it does when the network is down.
+    /// </summary>
+    private bool _tableSearchFails;
 
     /// <summary>
     /// A new load of a page in this browser tab: the given test's own circuit over this tab's storage.
@@ -108,6 +113,34 @@ public abstract class AppTest : BunitContext
             Assert.Equal(costRows, cut.FindAll("#TabItemIndexCt4 a[id^='EditBtn']").Count);
             Assert.Equal(sellingRows, cut.FindAll("#TabItemIndexCt5 a[id^='EditBtn']").Count);
         }, wait);
+    }
+
+    /// <summary>
+    /// Runs the table search of the list (within <paramref name="scope"/>) while its call fails as on a lost
+    /// network: the list shows the error popup instead of ending the session.
+    /// </summary>
+    protected void TableSearchOffline(IRenderedComponent<Routes> cut, string scope = "")
+    {
+        var wait = TimeSpan.FromSeconds(10);
+        var shown = JSInterop.Invocations["PopUpError"].Count;
+        _tableSearchFails = true;
+        try
+        {
+            cut.WaitForAssertion(() => cut.Find(scope + "#SearchRightSolidBtn").Click(), wait);
+            cut.WaitForAssertion(() => Assert.True(JSInterop.Invocations["PopUpError"].Count > shown), wait);
+        }
+        finally
+        {
+            _tableSearchFails = false;
+        }
+    }
+
+    private sealed class Network(AppTest test, HttpMessageHandler server) : DelegatingHandler(server)
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            => test._tableSearchFails && request.RequestUri!.AbsolutePath.EndsWith("/TableSearch")
+                ? throw new HttpRequestException("The network is down.")
+                : base.SendAsync(request, cancellationToken);
     }
 
     private sealed class StorageGet : JSRuntimeInvocationHandlerBase<string>

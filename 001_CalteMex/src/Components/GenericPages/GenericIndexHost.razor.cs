@@ -228,8 +228,9 @@ namespace CalteMex.Components.GenericPages
             // Kept so a later page change re-posts the same criteria; PaginationPgNo edits this
             // same object in place.
             _lastTableSearchArgs = args;
-            // No try/catch here, so a network or deserialization failure propagates to the event
-            // callback instead of showing PopUpError.
+            // Like LoadIndexData, a network or deserialization failure shows PopUpError.
+            try
+            {
             var response = await (await ApiFactory.CreateClient(GetApiName(ClassName), false, true)).PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}", args.Model);
 
             if (response.IsSuccessStatusCode)
@@ -252,6 +253,11 @@ namespace CalteMex.Components.GenericPages
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

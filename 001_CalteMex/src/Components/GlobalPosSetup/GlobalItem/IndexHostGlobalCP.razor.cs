@@ -223,6 +223,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             PgSize = args.PageRecordSize;
             _lastTableSearchArgs = args;
 
+            try
+            {
             var http = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             // The page and size come from args, while the deleted flag comes from the current list
             // mode, so a search stays inside the live or the deleted view.
@@ -252,6 +254,11 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

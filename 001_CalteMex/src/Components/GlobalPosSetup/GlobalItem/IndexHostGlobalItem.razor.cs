@@ -186,6 +186,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             PgSize = args.PageRecordSize;
             _lastTableSearchArgs = args;
 
+            try
+            {
             var http = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             // The current IsDeletedList limits the search to the list being viewed.
             var response = await http.PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}", args.Model);
@@ -212,6 +214,11 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

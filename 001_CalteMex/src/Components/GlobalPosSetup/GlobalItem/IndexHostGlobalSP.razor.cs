@@ -269,6 +269,8 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
             PgSize = args.PageRecordSize;
             _lastTableSearchArgs = args;
 
+            try
+            {
             var response = await (await ApiFactory.CreateClient(GetApiName(ClassName), false, true))
                 .PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}&ItemId={ItemId}", args.Model);
 
@@ -295,6 +297,11 @@ namespace CalteMex.Components.GlobalPosSetup.GlobalItem
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

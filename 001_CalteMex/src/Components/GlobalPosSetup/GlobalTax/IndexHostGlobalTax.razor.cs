@@ -170,6 +170,8 @@ public class IndexHostGlobalTax : BasePage
         // Kept so paging within a column search can resend the same filters with only the page
         // fields changed.
         _lastTableSearchArgs = args;
+        try
+        {
         var api = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
         var responseMessage = await api.PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}", args.Model);
         if (responseMessage.IsSuccessStatusCode)
@@ -190,6 +192,11 @@ public class IndexHostGlobalTax : BasePage
             await JS.InvokeVoidAsync("InitTable");
         }
         else
+        {
+            await JS.InvokeVoidAsync("PopUpError");
+        }
+        }
+        catch (Exception)
         {
             await JS.InvokeVoidAsync("PopUpError");
         }

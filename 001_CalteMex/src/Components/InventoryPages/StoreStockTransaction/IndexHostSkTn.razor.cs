@@ -190,8 +190,7 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
             }
         }
         /// <summary>
-        /// Unlike LoadIndexData this has no try/catch, so a network or JSON failure propagates to
-        /// the event callback.
+        /// Like LoadIndexData, a network or JSON failure is caught and shown with the error popup.
         /// </summary>
         private async Task SearchTableWiseData(TableSearchArgs args)
         {
@@ -203,6 +202,8 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
             _lastTableSearchArgs = args;
 
             // 2. Build Client
+            try
+            {
             var http = await ApiFactory.CreateClient(GetApiName(ClassName));
             var response = await http.PostAsJsonAsync($"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}&TranTypeId={TranTypeId}", args.Model);
 
@@ -237,6 +238,11 @@ namespace CalteMex.Components.InventoryPages.StoreStockTransaction
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

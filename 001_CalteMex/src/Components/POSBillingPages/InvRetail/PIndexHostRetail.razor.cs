@@ -303,6 +303,8 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
             _lastTableSearchArgs = args;
 
 
+            try
+            {
             var response = await (await ApiFactory.CreateClient(GetApiName(ClassName), false, true))
      .PostAsJsonAsync($"InvRetail/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={this.IsDeletedList}", args.Model); //Model is a Serach Condition Model which is build with Index Search Model  or with forgien relation with something
 
@@ -325,6 +327,11 @@ namespace CalteMex.Components.POSBillingPages.InvRetail
 
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

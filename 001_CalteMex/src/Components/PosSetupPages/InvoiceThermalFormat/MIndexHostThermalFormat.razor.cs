@@ -221,6 +221,8 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
             // page number.
             _lastTableSearchArgs = args;
 
+            try
+            {
             var response = await (await ApiFactory.CreateClient(GetApiName(ClassName), false, true))
                 .PostAsJsonAsync(
                     $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}",
@@ -242,6 +244,11 @@ namespace CalteMex.Components.PosSetupPages.InvoiceThermalFormat
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

@@ -240,6 +240,8 @@ namespace CalteMex.Components.PosSetupPages.Item
             PgNo = args.PageNumberSelected;
             PgSize = args.PageRecordSize;
             _lastTableSearchArgs = args;
+            try
+            {
             var clientFactory = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
 
             // The search posts to the route for ClassName, and the body carries the column
@@ -279,6 +281,11 @@ namespace CalteMex.Components.PosSetupPages.Item
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

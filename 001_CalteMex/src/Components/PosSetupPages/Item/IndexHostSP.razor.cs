@@ -237,6 +237,8 @@ namespace CalteMex.Components.PosSetupPages.Item
             PgSize = args.PageRecordSize; 
             _lastTableSearchArgs = args;  // remember it
 
+            try
+            {
             var api = await ApiFactory.CreateClient(GetApiName(ClassName));
             var res = await api.PostAsJsonAsync(
                 $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}&ItemId={ItemId}",
@@ -260,6 +262,11 @@ namespace CalteMex.Components.PosSetupPages.Item
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

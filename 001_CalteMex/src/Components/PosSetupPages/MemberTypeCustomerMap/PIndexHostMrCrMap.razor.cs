@@ -223,6 +223,8 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
             // search with a new page number.
             _lastTableSearchArgs = args;
 
+            try
+            {
             var api = GetApiName(ClassName);
             var client = await ApiFactory.CreateClient(api, false, true);
             var response = await client.PostAsJsonAsync(
@@ -257,6 +259,11 @@ namespace CalteMex.Components.PosSetupPages.MemberTypeCustomerMap
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

@@ -221,6 +221,8 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
             // size changed.
             _lastTableSearchArgs = args;
 
+            try
+            {
             var client = await ApiFactory.CreateClient(GetApiName(ClassName), false, true);
             var url = $"{ClassName}/TableSearch?PageSelectedNum={args.PageNumberSelected}&PageSize={args.PageRecordSize}&IsDeleted={IsDeletedList}";
             var response = await client.PostAsJsonAsync(url, args.Model);
@@ -245,6 +247,11 @@ namespace CalteMex.Components.PosSetupPages.MenuItemMap
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }

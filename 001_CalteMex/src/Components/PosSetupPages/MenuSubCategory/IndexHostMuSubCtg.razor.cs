@@ -237,6 +237,8 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
             // The search is kept so that later page clicks on a "TableList" page repeat the same
             // filter with only the page number and size changed.
             _lastTableSearchArgs = args;
+            try
+            {
             var apiName = GetApiName(ClassName);
             var http = await base.ApiFactory.CreateClient(apiName, false, true);
             // The deleted flag comes from the current list mode, so a search on the deleted list
@@ -263,6 +265,11 @@ namespace CalteMex.Components.PosSetupPages.MenuSubCategory
                 await JS.InvokeVoidAsync("InitTable");
             }
             else
+            {
+                await JS.InvokeVoidAsync("PopUpError");
+            }
+            }
+            catch (Exception)
             {
                 await JS.InvokeVoidAsync("PopUpError");
             }
